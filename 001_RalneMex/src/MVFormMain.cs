@@ -909,13 +909,13 @@ namespace RalneMex
         /// While a child dialog is open, drops on this form are refused. Any non-empty file list is
         /// accepted here, and the content is checked only on drop.
         /// </summary>
-        public static void dragOver(System.Windows.Forms.Form mvForm, DragEventArgs e)
+        public static bool dragOver(System.Windows.Forms.Form mvForm, DragEventArgs e)
         {
             e.Effect = System.Windows.Forms.DragDropEffects.None;
 
             // is dropping accepted by this form, mvForm ...
             int n_max = Application.OpenForms.Count - 1;
-            if (string.Compare(Application.OpenForms[n_max].Name, mvForm.Name) != 0) { return; }
+            if (string.Compare(Application.OpenForms[n_max].Name, mvForm.Name) != 0) { return false; }
 
             if (e.Data.GetDataPresent(DataFormats.FileDrop, true) == true)
             {
@@ -925,6 +925,7 @@ namespace RalneMex
                     e.Effect = DragDropEffects.Copy;
                 }
             }
+            return e.Effect == DragDropEffects.Copy;
         }
 
         /// <summary>

@@ -689,7 +689,7 @@ namespace RalneMex
 
                         foreach (RalneMexSysGew.RalneMexSysFct dglFct in ((RalneMexSysGew)mvSPList[ii]).ralneMexSysFctList)
                         {
-                            if (dglFct.visibleInCoordSys != RalneMexSysGew.RalneMexSysFctVisibleInCoordSys.OFF)
+                            if (dglFct.visibleInCoordSys != RalneMexSysGew.RalneMexSysFct.RalneMexSysGewCoordSys.NONE)
                             {
                                 this.dataGridView.Columns.Add("Col_" + ++cNr,
                                     dglFct.name + " " +
@@ -750,7 +750,7 @@ namespace RalneMex
                             foreach (RalneMexSysGew.RalneMexSysFct dglFct in ((RalneMexSysGew)mvSPList[kk]).ralneMexSysFctList)
                             {
                                 i0++;
-                                if (dglFct.visibleInCoordSys != RalneMexSysGew.RalneMexSysFctVisibleInCoordSys.OFF)
+                                if (dglFct.visibleInCoordSys != RalneMexSysGew.RalneMexSysFct.RalneMexSysGewCoordSys.NONE)
                                 {
                                     tmpStrArray[++jj] = MVExpression.getValueString(mvSPList[kk].dataPt[ii, i0], format);
                                 }
@@ -804,7 +804,7 @@ namespace RalneMex
                                 foreach (RalneMexSysGew.RalneMexSysFct dglFct in ((RalneMexSysGew)mvSPList[kk]).ralneMexSysFctList)
                                 {
                                     jj++;
-                                    if (dglFct.visibleInCoordSys != RalneMexSysGew.RalneMexSysFctVisibleInCoordSys.OFF)
+                                    if (dglFct.visibleInCoordSys != RalneMexSysGew.RalneMexSysFct.RalneMexSysGewCoordSys.NONE)
                                     {
                                         tmpLine = tmpLine + "\t" + MVExpression.getValueStringForTextFile(mvSPList[kk].dataPt[ii, jj], formatStdF);
                                     }

@@ -56,7 +56,7 @@ namespace MCAnalysis
             string msgLastPart = string.Empty;
             //
             bool nameOk = true;
-            if (isValidName(mcFct.name, ref msgLastPart, null, (int)MCGreekSymbolLetter.MCGreekLetterType.ALL) != ErrKeys.NO_ERROR)
+            if (isValidName(mcFct.name, ref msgLastPart, null, Const_MaxNameLength) != MCValidationNameCheckResult.IS_OK)
             {
                 System.Windows.MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\n" + msgLastPart, "Fehler");
                 nameOk = false; ;

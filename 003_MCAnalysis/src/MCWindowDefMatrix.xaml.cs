@@ -63,7 +63,7 @@ namespace MCAnalysis
         {
             string msgLastPart = string.Empty;
             //
-            isValidName(mcMat.name, ref msgLastPart, null, (int)MCGreekSymbolLetter.MCGreekLetterType.ALL);
+            isValidName(mcMat.name, ref msgLastPart, null, Const_MaxNameLength);
             //
             if (mcMat.rows < 1 || mcMat.columns < 1 || mcMat.rows > 200 || mcMat.columns > 200)
             {

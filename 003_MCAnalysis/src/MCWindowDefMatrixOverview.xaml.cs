@@ -383,7 +383,7 @@ namespace MCAnalysis
                 if (rc == MCVarious.MCValueUpdateObjPassed.RCCode.EXCEPTION)
                     MessageBox.Show("Exception im Werte-Update aufgetreten!" + "\r\n" +
                                      "rc" + "=[" + rc.ToString() + "]" + "\r\n" + mcObjPassed.excStr, "Fehler");
-                else if (rc == MCVarious.MCValueUpdateObjPassed.RCCode.OK)
+                else if (rc == MCVarious.MCValueUpdateObjPassed.RCCode.NO_ERROR)
                     MessageBox.Show(mcObjPassed.excStr, "Nachricht:", MessageBoxButton.OK, MessageBoxImage.Information);
                 else if (rc == MCVarious.MCValueUpdateObjPassed.RCCode.CANCELLED_BY_USER)
                     MessageBox.Show("Fehler im Werte-Update aufgetreten!" + "\r\n\n" +

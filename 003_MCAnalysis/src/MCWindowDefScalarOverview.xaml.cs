@@ -1,4 +1,4 @@
-using System;
+using System; using System.Windows.Controls.Primitives;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
@@ -137,7 +137,7 @@ namespace MCAnalysis
       MCRowElement selectedRowElem = null;
       string mcScalarSel = (dataGridMCScalars.SelectedItem as MCRowElement)?.name ?? string.Empty;
       
-      MCOptions.MCMainOptionsElement mainOptions = MCOptions.getMainOptionElement();
+      MCOptions.MCMainOptionElement mainOptions = MCOptions.getMainOptionElement();
       List<MCRowElement> rowElementsList = new List<MCRowElement>();
 
       nrOfInternalScalarsShown = 0;

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Collections.Generic;
 using System.ComponentModel;
-using MCExpression;
+using static MCAnalysis.MCExpression;
 using System.Text.RegularExpressions;
 using System.Numerics;
 using System.Drawing;
@@ -199,7 +199,7 @@ namespace MCAnalysis
             }
 
             // prüfe die Funktionsbezeichnung auf Korrektheit
-            if (MCExpression.MCExpression.isValidName(mcFct.name, ref strTmp, null, 16) != MCKindError.Free)
+            if (MCExpression.isValidName(mcFct.name, ref strTmp, null, 16) != MCValidationNameCheckResult.IS_OK)
             {
                 System.Windows.MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + strTmp, "Fehler");
                 bRc = false;
@@ -208,8 +208,8 @@ namespace MCAnalysis
 
             // Feststellung:  wir brauchen einen Vergleich zwischen 
             // mcFct.dependencyStr gegen mcFctDerGuide.dependencyStr.
-            MatchCollection dependencies_FCT = MCExpression.MCExpression.rxUserSymbol.Matches(mcFct.dependencyStr);
-            MatchCollection dependencies_DerGuide = MCExpression.MCExpression.rxUserSymbol.Matches(mcFctDerGuide.dependencyStr);
+            MatchCollection dependencies_FCT = MCExpression.rxUserSymbol.Matches(mcFct.dependencyStr);
+            MatchCollection dependencies_DerGuide = MCExpression.rxUserSymbol.Matches(mcFctDerGuide.dependencyStr);
             // Repeats count separately, so a second derivative by x alone needs "x x". With grade
             // 0 from getDataItem, only an empty variable list passes this check.
             if(dependencies_DerGuide.Count != mcFctDerGuide.gradeOfDerivative)
@@ -306,7 +306,7 @@ namespace MCAnalysis
                 mcFctDerGuide.gradeOfDerivative = 0;
             }
             // Besonderheit hier: durch Verkettungen ist es notwendig, hier zu behandeln, weil Konstanten ausgeklammert wurden.
-            mcFctDerGuide.guideStr = MCExpression.MCExpression.prepareForProcessing(textBoxDerivativeGuideline.Text);
+            mcFctDerGuide.guideStr = MCExpression.prepareForProcessing(textBoxDerivativeGuideline.Text);
             mcFctDerGuide.dependencyStr = textBoxVariables.Text;
             mcFctDerGuide.active = checkBoxActive.IsChecked.GetValueOrDefault();
 

@@ -111,7 +111,7 @@ namespace MCAnalysis
             rc = true;
             name = String.Empty;
             // On an invalid name, isValidName writes the message text into name.
-            if (MCExpression.isValidName(mcMat.name, ref name, null) != MCExpression.MCCheckNameResult.VALID)
+            if (MCExpression.isValidName(mcMat.name, ref name, null) != MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + name, "Fehler");
                 rc = false;

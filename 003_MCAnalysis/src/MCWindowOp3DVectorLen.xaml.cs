@@ -205,7 +205,7 @@ namespace MCAnalysis
 
             // Scalar prüfen
             if (MCExpression.isValidName(cp.name, ref parseErrMessage, null, 16) !=
-                MCExpression.MCNameError.NO_ERROR)
+                MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + parseErrMessage, "Fehler");
                 isValid = false;
@@ -270,7 +270,7 @@ namespace MCAnalysis
                     return;
                 }
 
-                int noOfDigits = MCOptions.getMainOptionElement();
+                
 
                 var wndFct = new MCWindowDefFctResultFunction(foundItem.getStringValue(MCOptions.MCPrecision.DISPLAY))
                 {
@@ -310,7 +310,7 @@ namespace MCAnalysis
 
                 MCScalar result = new MCScalar();
 
-                int noOfDigits = MCOptions.getMainOptionElement();
+                
 
                 if (mcMat == null)
                 {
@@ -372,7 +372,7 @@ namespace MCAnalysis
                 // below.
                 dialogIsEnabled(true);
 
-                int noOfDigits = MCOptions.getMainOptionElement();
+                
 
                 MCScalar? mcScalar_Len = objPa.mcScalar_Len;
                 MCMat.MCMatError rc = objPa.rc;

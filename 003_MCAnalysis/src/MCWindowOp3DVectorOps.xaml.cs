@@ -302,8 +302,8 @@ namespace MCAnalysis
         {
             string errorStr = string.Empty;
             bool rv = true;
-            if (MCExpression.isValidName(mcMat.name, ref errorStr, allowBrackets: MCExpression.MCBracketAllowance.ALLOWED)
-                != MCExpression.MCNameError.OK)
+            if (MCExpression.isValidName(mcMat.name, ref errorStr)
+                != MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 MessageBox.Show(
                     "Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + errorStr,

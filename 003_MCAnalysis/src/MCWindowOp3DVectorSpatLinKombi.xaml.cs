@@ -821,7 +821,7 @@ namespace MCAnalysis
                     {
                         if (MCVarious.validationCheck(this.localScalarList, this.localMatList, this.localFctList, fctItem) == true)
                         {
-                            MCFct mcFct = MCVarious.placeMCFctInList(this.localScalarList, this.localMatList, this.localFctList, fctItem);
+                            MCVarious.MCReg mcFct = MCVarious.placeMCFctInList(this.localScalarList, this.localMatList, this.localFctList, fctItem);
                             mcReg.Add(mcFct);
                             this.dialogDataChanged = true;
                         }
@@ -837,7 +837,7 @@ namespace MCAnalysis
                     {
                         if (MCVarious.validationCheck(this.localScalarList, this.localMatList, this.localFctList, scItem) == true)
                         {
-                            MCScalar mcScalar = MCVarious.placeMCScalarInList(this.localScalarList, this.localMatList, this.localFctList, scItem);
+                            MCVarious.MCReg mcScalar = MCVarious.placeMCScalarInList(this.localScalarList, this.localMatList, this.localFctList, scItem);
                             mcReg.Add(mcScalar);
                             this.dialogDataChanged = true;
                         }

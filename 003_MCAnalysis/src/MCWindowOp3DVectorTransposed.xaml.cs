@@ -198,7 +198,7 @@ namespace MCAnalysis
             string MCErrorString = string.Empty;
             bool rv = true;
 
-            if (MCExpression.isValidName(cp.name, ref MCErrorString, null, (int)MCExpression.MCValType.MAT) != MCMat.MCMatError.OK)
+            if (MCExpression.isValidName(cp.name, ref MCErrorString, null, 16) != MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + MCErrorString, "Fehler");
                 rv = false;

@@ -342,8 +342,8 @@ namespace MCAnalysis
 			string errorString = string.Empty;
 			bool ret = true;
 
-			MCExpression.MCName_Error nameErr = MCExpression.isValidName( targetName,ref errorString);
-			if( nameErr != MCExpression.MCName_Error.NoError )
+			MCExpression.MCValidationNameCheckResult nameErr = MCExpression.isValidName( targetName,ref errorString);
+			if( nameErr != MCExpression.MCValidationNameCheckResult.IS_OK )
 			{
 					MessageBox.Show( "Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + errorString,"Fehler" );
 				ret = false;

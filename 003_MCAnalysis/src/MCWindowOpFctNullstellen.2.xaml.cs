@@ -476,7 +476,7 @@ namespace MCAnalysis
             {
                 String nameErrorStr = String.Empty;
 
-                if (MCExpression.isValidName(targetName, ref nameErrorStr) != MCExpression.MCValidName.OK)
+                if (MCExpression.isValidName(targetName, ref nameErrorStr) != MCExpression.MCValidationNameCheckResult.IS_OK)
                 {
                     rcStr += nameErrorStr;
                 }

@@ -266,7 +266,7 @@ namespace MCAnalysis
             String strInvalid = String.Empty;
             bool retFlag = true;
 
-            if (MCExpression.isValidName(mcMat.name, ref strInvalid, null, 16) != MCExpression.MCExprStrError.NO_ERROR)
+            if (MCExpression.isValidName(mcMat.name, ref strInvalid, null, 16) != MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n" + strInvalid, "Fehler");
                 retFlag = false;

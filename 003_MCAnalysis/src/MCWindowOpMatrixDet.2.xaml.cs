@@ -231,7 +231,7 @@ namespace MCAnalysis
             Boolean ret = true;
 
             // Result names are checked with a length limit of 16.
-            if (MCExpression.isValidName(cp.name, ref msg, null, 16) != MCExpression.EvalError.MC_EVALERROR_OK)
+            if (MCExpression.isValidName(cp.name, ref msg, null, 16) != MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + msg, "Fehler");
                 ret = false;

@@ -185,7 +185,7 @@ namespace MCAnalysis
         {
             rc_str = string.Empty;
 
-            if (MCExpression.isValidName(name, ref rc_str, null, 16) != MCExpression.MCExprNameError.NOERROR)
+            if (MCExpression.isValidName(name, ref rc_str, null, 16) != MCExpression.MCValidationNameCheckResult.IS_OK)
                 return false;
 
             return true;

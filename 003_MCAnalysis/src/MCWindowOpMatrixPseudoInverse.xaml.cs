@@ -197,8 +197,8 @@ namespace MCAnalysis
             String errorListStr = String.Empty;
             Boolean rc = true;
 
-            MCExpression.MCNameCheckError ncErr = MCExpression.isValidName(cp.name, ref errorListStr);
-            if (ncErr != MCExpression.MCNameCheckError.NONE)
+            MCExpression.MCValidationNameCheckResult ncErr = MCExpression.isValidName(cp.name, ref errorListStr);
+            if (ncErr != MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 System.Windows.MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n"+errorListStr, "Fehler");
                 rc = false;

@@ -192,13 +192,13 @@ namespace MCAnalysis
             string errMsg = string.Empty;
             bool rval = true;
 
-            MCExpression.MCErrorCode rc =
+            MCExpression.MCValidationNameCheckResult rc =
                 MCExpression.isValidName(
                     cp.name,
                     ref errMsg,
                     null,
                     16);
-            if (rc != MCExpression.MCErrorCode.OK_CODE)
+            if (rc != MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 string msg = "Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + errMsg;
 

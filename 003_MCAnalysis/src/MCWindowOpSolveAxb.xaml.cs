@@ -313,7 +313,7 @@ namespace MCAnalysis {
           String dummyString = String.Empty;
           bool result = true;
           
-          if (MCExpression.isValidName(mcMat.name, ref dummyString) != MCExpression.MCExpressionErrorCode.NO_ERROR) {
+          if (MCExpression.isValidName(mcMat.name, ref dummyString) != MCExpression.MCValidationNameCheckResult.IS_OK) {
             MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + dummyString, "Fehler");
             result = false;
           }

@@ -80,7 +80,7 @@ namespace MCAnalysis
             string text = String.Empty;
             bool ret = true;
 
-            if (MCExpression.isValidName(name, ref text) != MCExpression.MCNameAllowance.VALID)
+            if (MCExpression.isValidName(name, ref text) != MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 System.Windows.MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\n" + text, "Fehler");
                 ret = false;

@@ -1086,7 +1086,7 @@ namespace MCAnalysis
                 {
                     System.Windows.MessageBox.Show("Exception im Werte-Update aufgetreten!\r\nrc=[" + mcUpdateResult.ToString() + "]\r\n" + mcObjPassed.excStr, "Fehler");
                 }
-                else if (mcUpdateResult == MCVarious.MCValueUpdateObjPassed.RCCode.SUCCESS)
+                else if (mcUpdateResult == MCVarious.MCValueUpdateObjPassed.RCCode.NO_ERROR)
                 {
                     System.Windows.MessageBox.Show(mcObjPassed.excStr, "Nachricht:", MessageBoxButton.OK, MessageBoxImage.Information);
                 }

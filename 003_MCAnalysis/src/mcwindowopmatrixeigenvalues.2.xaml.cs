@@ -312,7 +312,7 @@ namespace MCAnalysis
 
             // rc_str is passed by ref and may be overwritten on each check. Callers read it right
             // after a failed check.
-            if (MCExpression.isValidName(name, ref rc_str) != MCExpression.MCValidName.VALID)
+            if (MCExpression.isValidName(name, ref rc_str) != MCExpression.MCValidationNameCheckResult.IS_OK)
                 rc = false;
 
             return rc;

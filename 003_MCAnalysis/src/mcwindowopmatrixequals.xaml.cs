@@ -130,7 +130,7 @@ namespace MCAnalysis
 
             // Only the name is checked here; the matrix contents are checked later by
             // MCVarious.validationCheck.
-            if (MCExpression.isValidName(mcMat.name, ref errStr) != MCExpression.MCActualNameStatus.VALID)
+            if (MCExpression.isValidName(mcMat.name, ref errStr) != MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + errStr, "Fehler");
                 retValue = false;

@@ -153,7 +153,7 @@ namespace MCAnalysis
         {
             String errStr = string.Empty; bool retValue = true;
 
-            if ((MCExpression.isValidName(cp.name, ref errStr) != MCExpression.MCActualNameStatus.VALID))
+            if ((MCExpression.isValidName(cp.name, ref errStr) != MCExpression.MCValidationNameCheckResult.IS_OK))
             {
                 MessageBox.Show("Bitte prüfen Sie Ihre Eingaben! :\r\n\r\n" + errStr, "Fehler"); retValue = false;
             }

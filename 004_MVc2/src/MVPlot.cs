@@ -558,6 +558,7 @@ namespace MVc2
     };
 
 
+#if MVC2_MAPPING   // the mapping classes have no caller and need MVc2 plot classes that do not exist; not built
     /// <summary>
     /// Mapping data element.
     /// </summary>
@@ -1006,4 +1007,5 @@ namespace MVc2
             return rc;
         }                                           
     };
+#endif
 }

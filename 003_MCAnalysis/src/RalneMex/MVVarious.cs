@@ -443,7 +443,7 @@ namespace MCAnalysis
             string resultStr = string.Empty;
             Regex rx = new Regex("[^a-zA-Z0-9]");
             string errStr = string.Empty;
-            if (MCExpression.isValidName(inNameStr, ref errStr) == MCExpression.MCExprEvalRc.OKAY)
+            if (MCExpression.isValidName(inNameStr, ref errStr) == MCExpression.MCValidationNameCheckResult.IS_OK)
             {
                 resultStr = inNameStr;
             }
@@ -454,7 +454,7 @@ namespace MCAnalysis
                 {
                     resultStr = resultStr.Substring(0, 16);
                 }
-                if (MCExpression.isValidName(resultStr, ref errStr) != MCExpression.MCExprEvalRc.OKAY)
+                if (MCExpression.isValidName(resultStr, ref errStr) != MCExpression.MCValidationNameCheckResult.IS_OK)
                 {
                     resultStr = Const_MCFctImportDefaultName;
                 }
