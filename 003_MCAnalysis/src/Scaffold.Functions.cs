@@ -6,6 +6,9 @@ using System.Numerics;
 
 namespace MCAnalysis
 {
+  public static partial class MCIntegration {
+    public static MCIntegrationReturnCode doNumericIntegration(MCExpressionEval e, MCIntegrationParameters p, out double[][,] data, out MCMat result) { throw new NotImplementedException(); }
+  }
   public static partial class MCDerivative {
     public enum MCDerivativeReturnCode { UNDEF, NO_ERROR, EXCEPTION, ABORTBYUSER }
     public static MCDerivativeReturnCode doNumericDerivativeCalculation(MCExpressionEval e, MCNumericDerivativeParameters p, out MCMat result) { throw new NotImplementedException(); }
@@ -34,10 +37,7 @@ namespace MCAnalysis
     public void getNumericOptionParametersFrom(MCNumericZeroParameters p) { throw new NotImplementedException(); }
     public void getZeroDetectionParametersFromOptions(MCOptions o) { throw new NotImplementedException(); }
   }
-  public static class MCPolynom {
-    public enum MCPolynomOperationError { UNDEF, NO_ERROR, EXCEPTION, TASK_CANCELED_BY_USER, HAS_NOT_GANZZAHL_POWERS, HAS_NEGATIVE_POWER_ELEMENT, HAS_COMPLEX_POWERS,
-                                          HAS_COMPLEX_COEFFICIENTS, NO_POLYNOM_IN_NUMERATOR, NO_POLYNOM_IN_DENOMINATOR, ERROR_IN_ZERODETECTION }
-    public class MCZeroDetectionParameters { public MCZeroDetectionParameters() {} public void getParamsForEvsCalculation(MCOptions o) { throw new NotImplementedException(); } }
+  public static partial class MCPolynom {
     public static MCPolynomOperationError polynomDivision(MCExpressionPlausibility e, MCPbzParameters p) => throw new NotImplementedException();
   }
   public class MCPbzParameters {
@@ -46,10 +46,4 @@ namespace MCAnalysis
     public MCPbzParameters getCopy() => throw new NotImplementedException();
   }
   public class MCPlot2DContainer { }
-  public class MCSolvingAxbIterativeParameters {
-    public MCSolvingAxbIterativeParameters() {} public MCSolvingAxbIterativeParameters(MCSolvingAxbIterativeParameters cp) {}
-    public int maxSteps; public double deltaPercentage, sorOmega;
-    public void copyTo(MCSolvingAxbIterativeParameters p) { throw new NotImplementedException(); }
-    public void getIterativeParametersFromOptions(MCOptions o) { throw new NotImplementedException(); }
-  }
 }

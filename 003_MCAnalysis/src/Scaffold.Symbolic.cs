@@ -34,7 +34,6 @@ namespace MCAnalysis
   public class MCExpressionSimplifyWOAnalysis : MCExpressionSimplify { public MCExpressionSimplifyWOAnalysis(MCExpression e) : base(e) {} }
   public static partial class MCIntegration {
     public static MCIntegrationReturnCode doSymbolicIntegration(MCExpressionIntegration e, MCIntegrationParameters p, out MCIntegrationResult r) { throw new NotImplementedException(); }
-    public static MCIntegrationReturnCode doNumericIntegration(MCExpressionEval e, MCIntegrationParameters p, out double[][,] data, out MCMat result) { throw new NotImplementedException(); }
   }
   public static class MCSigma { public enum MCSigmaError { NOERROR } public static MCSigmaError sigmaSumSymbolic(MCExpression e, MCSigmaParameters p) => throw new NotImplementedException(); }
   public class MCSigmaParameters { public enum MCSigmaMethod { symbolisch } public MCScalar k0, n, k; public int level; public MCFct mcFct; public MCSigmaMethod method; public MCSymTab result;

@@ -77,64 +77,6 @@ namespace RalneMex
     public string path, separator; public int total_columns, x_column, y_column;
     public void copyTo(MVDatasetDefinition cp) { throw new NotImplementedException(); }
   }
-  public class MVAddDglFct : MVSinglePlot {
-    public enum MVAddFctType { UNDEF = 0, USERS_SYMBOLIC_FCT, PRIM_NUM_ADDFCT, COMPUTED_HOM_SOL, COMPUTED_NONHOM_SOL, COMPUTED_FULL_SOL }
-    public MVAddDglFct() {} public MVAddDglFct(string name, MVFctDefinition fct) {} public MVAddDglFct(MCAddDglFct mcAddFct) {}
-    public MVAddFctType mvAddFctType; public MCFct mcFct; public List<MCScalar> mcScalarList;
-    public bool isSymbolicUserFct() => throw new NotImplementedException(); public bool isNumericUserFct() => throw new NotImplementedException(); public bool isFullSolution() => throw new NotImplementedException(); public bool isDrawable() => throw new NotImplementedException();
-    public string getAddFctTypeInfoString() => throw new NotImplementedException();
-    public bool isAsLocalConstantInUse(string name, RalneMexGew host) => throw new NotImplementedException();
-    public void copyTo(MVAddDglFct cp) { throw new NotImplementedException(); }
-  }
-
-  public class RalneMexGew : MVSinglePlot {
-    public RalneMexGew() {} public RalneMexGew(RalneMexGew host, MVAddDglFct addFct) {}
-    public List<RalneMexMethod> mvMethodList; public List<MVAddDglFct> mvAddFctList; public RalneMexMethod.MVMethodType mvMethodType;
-    public int nrOfDirFieldX, nrOfDirFieldY; public int nth_order;
-    public string variable; public double xmin, xmax, h, x0;
-    public int steps => throw new NotImplementedException();
-    public bool isSymbolic() => throw new NotImplementedException();
-    public int getAddFctArrayOffset() => throw new NotImplementedException();
-    public string getDiff_N_name(int i) => throw new NotImplementedException();
-  }
-  public class RalneMex1Gew : RalneMexGew {
-    public RalneMex1Gew() {} public RalneMex1Gew(RalneMex1Gew cp, RalneMexMethod.MVMethodType t) {}
-    public MCFct mcDglFct, mcYFct; public double y0;
-    public void copyTo(RalneMex1Gew cp) { throw new NotImplementedException(); }
-  }
-  public class RalneMex2Gew : RalneMexGew {
-    public RalneMex2Gew(RalneMex2Gew cp, RalneMexMethod.MVMethodType t) {}
-    public string buildDglStrForOverview() => throw new NotImplementedException();
-  }
-  public class RalneMexNGew : RalneMexGew {
-    public RalneMexNGew() {} public RalneMexNGew(RalneMexNGew cp, RalneMexMethod.MVMethodType t) {}
-    public MCFct mcDglFct_F, mcYFct; public MCScalar[] y0;
-    public void copyTo(RalneMexNGew cp) { throw new NotImplementedException(); }
-  }
-  public class RalneMexSysGew : RalneMexGew {
-    public class RalneMexSysFct {
-      public enum RalneMexSysGewCoordSys { NONE, LEFT }
-      public RalneMexSysFct(string name) {} public RalneMexSysFct(RalneMexSysFct cp) {}
-      public string name; public int nth_order; public MCScalar[] y0; public MVPen mvPen; public MVLegendData mvLegend; public RalneMexSysGewCoordSys visibleInCoordSys;
-      public void resizeOrder(int n) { throw new NotImplementedException(); }
-      public string getDiff_N_name(int i) => throw new NotImplementedException();
-      public RalneMexSysFct getCopy() => throw new NotImplementedException(); public void copyTo(RalneMexSysFct cp) { throw new NotImplementedException(); }
-    }
-    public RalneMexSysGew() {} public RalneMexSysGew(RalneMexSysGew cp, RalneMexMethod.MVMethodType t) {}
-    public MCMat A, rt; public MCFct[] mcYFctSys; public List<RalneMexSysFct> ralneMexSysFctList;
-    public void copyTo(RalneMexSysGew cp) { throw new NotImplementedException(); }
-  }
-
-  public class RalneMexMethod {
-    public enum MVMethodType { DIRECTION_FIELD = 1, EULER, EULER_IMPROVED, HEUN, RUNGE_KUTTA, MIDPOINT, MILNE_SIMPSON, ADAMS_BASHFORTH, SYMBOLIC, NUMERIC_ADDFCT, SYMBOLIC_FULL_SOLUTION }
-    public RalneMexMethod(MVMethodType t, string colorName, float width, DashStyle ds, string legendText, Int16 id) {}
-    public MVMethodType mvMethodType; public string typeName; public MVPen mvPen; public MVLegendData mvLegend;
-    public RalneMexMethod getCopy() => throw new NotImplementedException();
-    public bool isDirectionField() => throw new NotImplementedException(); public bool isEuler() => throw new NotImplementedException(); public bool isEulerImproved() => throw new NotImplementedException(); public bool isHeun() => throw new NotImplementedException();
-    public bool isRungeKutta() => throw new NotImplementedException(); public bool isMidPoint() => throw new NotImplementedException(); public bool isMilneSipson() => throw new NotImplementedException(); public bool isAdamsBashforth() => throw new NotImplementedException();
-    public bool isSymbolic() => throw new NotImplementedException(); public bool isNumericAddFct() => throw new NotImplementedException(); public bool isSymbolicFullSolution() => throw new NotImplementedException();
-    public static string getMethodInfoString(MVMethodType t) => throw new NotImplementedException();
-  }
 
   public class MVPen {
     public enum MVCurveStyle { MVLINEAR, MVSTAIRS, MVCROSSES, MVCIRCLES, MVBARS_VERTICAL }
@@ -180,29 +122,6 @@ namespace RalneMex
     public void setStyleToFormulaBox() { throw new NotImplementedException(); }
   }
 
-  public class MVFormGraphics {
-    public class MVCalculationObjPassed_Base {
-      public enum MVCalcPurpose { UNDEF, DRAW_PICTUREBOX, DRAW_EMFFILE, DRAW_EMFCLIPBOARD, UPDATE_TABLE, EXPORT_TABLE }
-      public MVCalculationObjPassed_Base(MVCalcPurpose purpose) {}
-      public MVCalcPurpose purpose; public MVSinglePlot.MVSinglePlotError rc; public string excStr, fileName;
-      public List<MVSinglePlot> mvPlotList; public MVSinglePlot.MVCalcParams mvCalcParams;
-    }
-    public MVFormGraphics(MVGraphics g, PictureBox pBox) {}
-    public void drawingSetup(int menuHeight) { throw new NotImplementedException(); }
-    public void drawCoordinateSystem(Graphics g) { throw new NotImplementedException(); }
-    public void drawSinglePlot(Graphics g, MVSinglePlot p) { throw new NotImplementedException(); }
-    public void drawSinglePlot_DirectionField(Graphics g, RalneMex1Gew p) { throw new NotImplementedException(); }
-    public void drawSinglePlot_DglSystem(Graphics g, RalneMexSysGew p) { throw new NotImplementedException(); }
-    public void drawAddFctPlots(Graphics g, RalneMexGew p) { throw new NotImplementedException(); }
-    public void drawLegend(Graphics g, List<MVSinglePlot> plots) { throw new NotImplementedException(); }
-  }
-
-  public class MCDglGew {
-    public enum MCSolutionError { UNDEF = -1, NO_ERROR = 0, CANCELLED_BY_USER, EXCEPTION, OK = NO_ERROR /* NO_ERROR: MVFormPlotOverview. OK: MVFormDglAddFcts */ }
-    public MCSolutionError computeSolutions(out List<MCAddDglFct> addFcts, out string rcStr) { throw new NotImplementedException(); }
-  }
-  public class MCDglNGew : MCDglGew { public MCDglNGew(RalneMexGew dgl, List<MCScalar> scalars) {} }
-  public class MCDglSysGew : MCDglGew { public MCDglSysGew(RalneMexSysGew dgl, List<MCScalar> scalars) {} }
 
   public static class ImportMVs2_TransferBridge {
     public enum ImportMVs2Error { NO_ERROR }
@@ -213,5 +132,4 @@ namespace RalneMex
     public static ImportMCAnaError transfer(MVGraphics g, MVModel dst, MCAnaModel src, out string rcStr) { throw new NotImplementedException(); }
   }
 
-  public class MVFormDgl2Gew : Form { public MVFormDgl2Gew(object sender, MVModel model, List<MVSinglePlot> plots, string plotName = null) {} }
 }
