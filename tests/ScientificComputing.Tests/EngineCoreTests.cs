@@ -82,5 +82,17 @@ namespace ScientificComputing.Tests
         {
             Assert.Equal(expected, typeLine(expr).mcScalar.d_value, 8);
         }
+    
+        [Fact]
+        public void PolynomialRootsAreFoundWithTheirMultiplicity()
+        {
+            // (x-1)^2 (x^2+4) = x^4 - 2x^3 + 5x^2 - 8x + 4
+            Complex[] c = { 1, -2, 5, -8, 4 };
+            Assert.Equal(MCPolynom.MCPolynomOperationError.NO_ERROR, MCPolynom.getRoots(c, new MCPolynom.MCZeroDetectionParameters(), out Complex[] r));
+            Assert.Equal(4, r.Length);
+            Assert.Equal(2, Array.FindAll(r, z => Complex.Abs(z - 1) < 1e-6).Length);
+            Assert.Contains(r, z => Complex.Abs(z - new Complex(0, 2)) < 1e-9);
+            Assert.Contains(r, z => Complex.Abs(z - new Complex(0, -2)) < 1e-9);
+        }
     }
 }

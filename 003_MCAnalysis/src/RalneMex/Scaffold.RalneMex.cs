@@ -45,7 +45,14 @@ namespace RalneMex
   public class MVSinglePlot : IEquatable<MVSinglePlot> {
     public enum MVSinglePlotType { FUNCTION, PARAMFCT, DATASET, DGL1GEW, DGL2GEW, DGLNGEW, DGLSYSGEW, DGLADDFCT }
     public enum MVSinglePlotError { UNDEF = -1, NO_ERROR = 0, CANCELLED_BY_USER, EXCEPTION }
-    public class MVCalcParams { public MVCalcParams(MVModel m, MVGraphics g) {} public MVCoordSys cs; }
+    public class MVCalcParams { public MVCalcParams(MVModel m, MVGraphics g) {} public MVCoordSys cs; public List<MCScalar> mcScalarList; }
+    public const int Const_MaxSteps = 5000;
+    // base record of every plot: subclasses call base.writeToFile / base.readFromFile first, then write their own tagged block (as 002 MVFctDefinition does)
+    public virtual void writeToFile(BinaryWriter bw) { throw new NotImplementedException(); }
+    public virtual bool readFromFile(BinaryReader br) => throw new NotImplementedException();
+    public void copyTo(MVSinglePlot cp) { throw new NotImplementedException(); }
+    // creates an empty plot of the type (used by MVModel when reading; every plot type, the differential equations included)
+    public static MVSinglePlot createSinglePlot(MVSinglePlotType t) => throw new NotImplementedException();
     public MVSinglePlot() {} public MVSinglePlot(string name) {}
     public string name; public bool visible; public MVPen mvPen; public MVLegendData mvLegend; public List<string> mvGraphicNamesList;
     public double[,] dataPt; public bool hasDrawableData;
