@@ -14,7 +14,6 @@ namespace MCAnalysis {
     public class MCExpressionEval : MCExpression {
 
         protected const int Const_MaxRecursiveCallsOfEval = 50;
-        private const int Const_MaxSumOrProductSteps = 10000000;
 
         public MCExpressionEval() : base() {
         }
@@ -484,15 +483,26 @@ namespace MCAnalysis {
             return r.mcScalar.getComplex();
         }
 
+        /// <summary>
+        /// Sum or product over k = k0, k0+1, ... n. An infinite n stops after the steps the options
+        /// allow for it; a finite range longer than the limit of the options is refused.
+        /// </summary>
         private MCScalar sumOrProduct(string f, string var, double k0, double n, bool product, int level) {
+            MCOptions opt = MCOptions.getMainOptionElement();
+            int maxIfInfinity = product ? opt.productNumericMaxStepsIfInfinity : opt.sumNumericMaxStepsIfInfinity;
+            int maxIfLimited = product ? opt.productNumericMaxStepsIfLimited : opt.sumNumericMaxStepsIfLimited;
+            if (!double.IsInfinity(n) && n - k0 + 1 > maxIfLimited) {
+                throw new Exception("Zu viele Schritte (" + (n - k0 + 1) + " > " + maxIfLimited + ") bei der Berechnung von " + (product ? "Produkt" : "Summe")
+                    + "! Die Grenze kann unter \"Datei\"->\"Einstellungen\" geändert werden.");
+            }
+            if (double.IsInfinity(n)) {
+                n = k0 + maxIfInfinity - 1;
+            }
             return withVariable(var, v => {
                 Complex acc = product ? Complex.One : Complex.Zero;
                 long steps = 0;
                 for (double k = k0; k <= n; k += 1.0) {
-                    if (++steps > Const_MaxSumOrProductSteps) {
-                        throw new Exception("Zu viele Schritte (> " + Const_MaxSumOrProductSteps + ") bei der Berechnung von Summe oder Produkt!");
-                    }
-                    if ((steps & 1023) == 0) {
+                    if ((++steps & 1023) == 0) {
                         MCTask.throwIfCancellationRequested();
                     }
                     Complex t = evalComplexAt(f, v, k, level);

@@ -72,15 +72,15 @@ namespace MCAnalysis {
         public double toleranceForSolver = 1e-12;
         public double toleranceForSymbolic = 1e-10;
 
-        public int iterativeSteps = 1000;
+        public int iterativeSteps = 100;
         public double iterativeDeltaPercentage = 1e-8;
         public double iterativeRelaxationFactor = 1.0;
 
         public double toleranceForQREigenvalues = 1e-12;
-        public int qrSteps = 1000;
+        public int qrSteps = 199;
         public double qrDeltaPercentage = 1e-10;
         public double toleranceForPolynomEvs = 1e-12;
-        public int maxPolynomEvsSteps = 1000;
+        public int maxPolynomEvsSteps = 199;
         public double eigenvaluesGanzzahlTolerance = 1e-9;
         public double eigenvaluesDifferencePercentage = 1e-6;
         public double toleranceForEigenvectorsGJP = 1e-8;
@@ -89,18 +89,18 @@ namespace MCAnalysis {
         public double toleranceForEigenvectorsLinearIndependence = 1e-8;
 
         public MCZeroDetection.MCDetectionMethod numZeroDetectionMethod = MCZeroDetection.MCDetectionMethod.INTERVALL;
-        public int numZeroDetectionMaxSteps = 1000;
+        public int numZeroDetectionMaxSteps = 200;
         public double numZeroDetectionDeltaPercentage = 1e-10;
         public double numZeroDetectionTolerance = 1e-10;
 
-        public int productNumericMaxStepsIfInfinity = 100000;
-        public int productNumericMaxStepsIfLimited = 1000000;
+        public int productNumericMaxStepsIfInfinity = 10000;
+        public int productNumericMaxStepsIfLimited = 10000;
         public bool productExpandIfInfinity = false;
         public int productExpandNrOfStepsIfInfinity = 10;
         public bool productExpandIfLimited = true;
         public int productExpandNrOfStepsThreshold = 20;
-        public int sumNumericMaxStepsIfInfinity = 100000;
-        public int sumNumericMaxStepsIfLimited = 1000000;
+        public int sumNumericMaxStepsIfInfinity = 10000;
+        public int sumNumericMaxStepsIfLimited = 10000;
         public bool sumExpandIfInfinity = false;
         public int sumExpandNrOfStepsIfInfinity = 10;
         public bool sumExpandIfLimited = true;
@@ -116,7 +116,7 @@ namespace MCAnalysis {
         public MCIntegrationParameters.MCIntegrationMethod numericIntegrationMethod = MCIntegrationParameters.MCIntegrationMethod.Adaptive;
         public int numericIntegrationIntervals = 1000;
         public double numericIntegrationPrecision = 1e-10;
-        public int numericIntegration_adaptiveMaxDepth = 50;
+        public int numericIntegration_adaptiveMaxDepth = 16;
 
         public double equationMinPrecisionForReducing = 1e-10;
         public double factorialStartOfStirling = 171.0;
