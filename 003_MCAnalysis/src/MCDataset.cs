@@ -57,13 +57,13 @@ namespace MCAnalysis {
         }
 
         /// <summary>
-        /// Fills column 0 with the steps + 1 points of the sweep and gives every active column
-        /// room for its values.
+        /// Fills column 0 with the steps + 1 points of the sweep and gives every column room for
+        /// its values (the export window writes the inactive ones too).
         /// </summary>
         public void initializeColumnValues() {
             int n = Math.Max(0, steps) + 1;
             for (int c = 0; c < column.Length; c++) {
-                column[c].d_value = (c == 0 || column[c].active) ? new double[n] : null;
+                column[c].d_value = new double[n];
             }
             for (int i = 0; i < n; i++) {
                 double t = steps > 0 ? (double)i / steps : 0.0;
