@@ -7,7 +7,6 @@
  * `st_dataGridMatrixVariable` are shared with `ConvertNumericIntegralItemToIndexOfDataGridRow`,
  * which reads them to label each row header.
  */
-using MCAnalysis.MCDocumentation;
 using System;
 using System.Globalization;
 using System.Windows;

@@ -154,7 +154,7 @@ namespace ScientificComputing.Tests
             MCExpressionPlausibility e = new MCExpressionPlausibility(new MCExpressionEval(scalars, mats, fcts), MCExpressionPlausibility.MCPlbPurpose.NOT_SPECIAL);
             e.fillSymbolList(scalars, mats, fcts);
             MCPbzParameters p = new MCPbzParameters { Px = px, Qx = qx, tx = "x" };
-            MCPolynom.MCPolynomOperationError rc = pbz ? MCPolynom.partialFractionDecomposition(e, p) : MCPolynom.polynomDivision(e, p);
+            MCPolynom.MCPolynomOperationError rc = pbz ? MCPolynom.partialFractionDecomposition(new MCExpressionEval(scalars, mats, fcts), p) : MCPolynom.polynomDivision(e, p);
             result = p.resultStr;
             return rc;
         }
