@@ -45,7 +45,7 @@ namespace MCAnalysis
             cp.isDraft = isDraft;
         }
 
-        public bool Equals(VAElement right) { return string.Compare(name, right.name) == 0; }
+        public bool Equals(VAElement right) { return right != null && string.Compare(name, right.name) == 0; }
 
         public virtual bool referencesCoordSys(VACoordSys vaCs) { return false; }
 
