@@ -81,6 +81,8 @@ public partial class MCWindowVAOpSpaceCurve : Window
             string err = string.Empty;
             string name = MCExpression.getPreparedNameString(comboBoxName.Text);
             MCExpression.isValidName(name, ref err);
+            if (lists.VA.Exists(x => string.Compare(x.name, name) == 0 && !x.isSpaceCurve()))
+                err += "- Der Name [" + name + "] gehört bereits zu einem anderen Vektoranalysis-Element.\r\n";
             VAPosVector rt = (VAPosVector)lists.find(x => x.isPosVector(), comboBox_rt.SelectedItem?.ToString() ?? string.Empty);
             if (rt == null) err += "- Es ist kein parametrisierter Vektor r(t) ausgewählt.\r\n";
             string t = comboBox_t.SelectedItem?.ToString();
@@ -142,16 +144,17 @@ public partial class MCWindowVAOpSpaceCurve : Window
                 return;
             }
 
+            // zuerst setzen: die Auswahl in der Namensliste leert die Anzeige
+            VAElement old = lists.find(x => x.isSpaceCurve(), curve.name);
+            if (old != null) lists.VA.Remove(old);
+            lists.VA.Add(curve);
+            updateComboBoxName(curve.name);
+
             string[] c = new string[3];
             for (int k = 0; k < 3; k++) c[k] = ch.T.v_kart.m[k, 0].getValueAsStringToShow(MCOptions.MCPrecision.DISPLAY, true);
             labelTangent.Content = "( " + string.Join(" ; ", c) + " )";
             labelDsdt.Content = ch.dsdt.getValueAsStringToShow(MCOptions.MCPrecision.DISPLAY, true)
                               + " = " + ch.dsdt.getValueAsStringToShow(MCOptions.MCPrecision.DISPLAY);
-
-            VAElement old = lists.VA.Find(x => string.Compare(x.name, curve.name) == 0);
-            if (old != null) lists.VA.Remove(old);
-            lists.VA.Add(curve);
-            updateComboBoxName(curve.name);
         }
         catch (Exception exc)
         {
