@@ -281,10 +281,10 @@ namespace MCAnalysis {
         /// The text an element stands for in a symbolic operation.
         /// </summary>
         public static string elementText(MCScalar s) {
-            if (s.isSymbolic() || s.isDraft()) {
+            if (!string.IsNullOrEmpty(s.str_value)) {
                 return s.str_value;
             }
-            return s.getValueAsReadableString(MCOptions.MCPrecision.HIGH, true);
+            return s.getValueAsReadableString(MCOptions.MCPrecision.HIGH, false);
         }
 
         /// <summary>
