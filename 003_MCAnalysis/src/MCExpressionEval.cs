@@ -527,6 +527,10 @@ namespace MCAnalysis {
                 }
                 return r.mcScalar;
             }
+            MCScalar sym = symbolicDerivativeValue(f, d => d.deriveN(f, var, n, true, true), level);
+            if (sym != null) {
+                return sym;
+            }
             return withVariable(var, v => {
                 double x0 = v.d_value;
                 return new MCScalar(MCDerivative.numericDerivative(x => evalComplexAt(f, v, x, level), x0, n, MCOptions.getMainOptionElement()));
@@ -536,6 +540,10 @@ namespace MCAnalysis {
         private MCScalar differentiate2(string f, string var1, string var2, int level) {
             if (string.CompareOrdinal(var1, var2) == 0) {
                 return differentiate(f, var1, 2, level);
+            }
+            MCScalar sym = symbolicDerivativeValue(f, d => d.deriveTwice(f, var1, var2, true, true), level);
+            if (sym != null) {
+                return sym;
             }
             return withVariable(var1, v1 => withVariable(var2, v2 => {
                 double x0 = v1.d_value, y0 = v2.d_value;
@@ -547,6 +555,30 @@ namespace MCAnalysis {
                 Complex d = (g(x0 + h1, y0 + h2) - g(x0 + h1, y0 - h2) - g(x0 - h1, y0 + h2) + g(x0 - h1, y0 - h2)) / (4.0 * h1 * h2);
                 return new MCScalar(d);
             }));
+        }
+
+        /// <summary>
+        /// With ALLWAYS_SYMBOLIC the value of the symbolic derivative of f; null where it cannot
+        /// be formed or computed, so that the numeric difference is taken.
+        /// </summary>
+        private MCScalar symbolicDerivativeValue(string f, Func<MCExpressionDerivative, MCExpressionDerivative.MCDerResult> derive, int level) {
+            if (MCOptions.getMainOptionElement().numericDiff_applyNumericIn_eval != MCOptions.MCNumericDecision.ALLWAYS_SYMBOLIC || containsMatrix(f)) {
+                return null;
+            }
+            try {
+                MCExpressionDerivative.MCDerResult r = derive(new MCExpressionDerivative(this));
+                if (r.isString()) {
+                    MCSymTab v = eval(prepareForProcessing(r.str), level + 1);
+                    if (v.isScalar()) {
+                        return v.mcScalar;
+                    }
+                }
+            } catch (Exception exc) {
+                if (MCTask.isOperationCanceledException(exc)) {
+                    throw;
+                }
+            }
+            return null;
         }
 
         /// <summary>
