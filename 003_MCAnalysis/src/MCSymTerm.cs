@@ -407,7 +407,8 @@ namespace MCAnalysis {
             }
             neg = coef < 0.0;
             double a = Math.Abs(coef);
-            if (rational(a, out long p, out long q)) {
+            // a complex number keeps the form im*i+re the evaluator writes
+            if (!(nu.Count == 1 && de.Count == 0 && nu[0] == "i") && rational(a, out long p, out long q)) {
                 if (p != 1 || nu.Count == 0) {
                     nu.Insert(0, p.ToString(CultureInfo.InvariantCulture));
                 }
@@ -455,7 +456,7 @@ namespace MCAnalysis {
             if (double.IsInfinity(d)) {
                 return d > 0 ? "inf" : "-inf";
             }
-            return d.ToString("G15", CultureInfo.InvariantCulture);
+            return MCExpression.getValueString(d, MCOptions.getMainOptionElement().getPrecisionDisplayFormat(MCOptions.MCPrecision.HIGH));
         }
 
         // ------------------------------ reading ------------------------------

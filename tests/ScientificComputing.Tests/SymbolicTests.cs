@@ -94,7 +94,7 @@ namespace ScientificComputing.Tests
         [Theory]
         [InlineData("cos(2*x+1)", "sin(2*x+1)/2")]
         [InlineData("1/x", "ln(abs(x))")]
-        [InlineData("pow(2,x)", "1.44269504088896*pow(2,x)")]
+        [InlineData("pow(2,x)", "1.442695040888963*pow(2,x)")]
         [InlineData("(x+1)*(x-1)", "pow(x,3)/3-x")]
         public void IntegrationRules(string f, string antiderivative)
         {
