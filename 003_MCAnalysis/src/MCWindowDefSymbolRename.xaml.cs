@@ -7,7 +7,8 @@ using static MCAnalysis.MCExpression;
 namespace MCAnalysis
 {
     /// <summary>
-    /// Interaktionslogik für MCWindowDefSymbolRename.xaml
+    /// Interaktionslogik für MCWindowDefSymbolRename.xaml: renames an element (or, as
+    /// MCWindowDefSymbolCopy, copies it under a new name).
     /// </summary>
     public partial class MCWindowDefSymbolRename : Window
     {
@@ -19,8 +20,13 @@ namespace MCAnalysis
         private MCAnaModel mcAnaModel;
         private string oldName;
         private MCListTypeIndex mcListType;
+        private bool copy;
 
-        public MCWindowDefSymbolRename(MCAnaModel mcAnaModel, string name, MCListTypeIndex mcListType)
+        public MCWindowDefSymbolRename(MCAnaModel mcAnaModel, string name, MCListTypeIndex mcListType) : this(mcAnaModel, name, mcListType, false)
+        {
+        }
+
+        protected MCWindowDefSymbolRename(MCAnaModel mcAnaModel, string name, MCListTypeIndex mcListType, bool copy)
         {
             InitializeComponent();
             //-------------------------------------
@@ -35,8 +41,14 @@ namespace MCAnalysis
             this.mcAnaModel = mcAnaModel;
             this.oldName = name ?? string.Empty;
             this.mcListType = mcListType;
+            this.copy = copy;
             labelOldName.Content = this.oldName;
             textBoxNewName.Text = this.oldName;
+            if (copy)
+            {
+                Title = "Kopieren";
+                labelNewName.Content = "Name der Kopie:";
+            }
         }
 
         //  * * *   E V E N T S   * * *
@@ -54,7 +66,10 @@ namespace MCAnalysis
             try
             {
                 string errStr = string.Empty;
-                if (MCSymbolEdit.rename(mcAnaModel, oldName, getPreparedNameString(textBoxNewName.Text), mcListType == MCListTypeIndex.VAELEMENT, ref errStr))
+                string newName = getPreparedNameString(textBoxNewName.Text);
+                bool vaElement = mcListType == MCListTypeIndex.VAELEMENT;
+                if (copy ? MCSymbolEdit.copy(mcAnaModel, oldName, newName, vaElement, ref errStr)
+                         : MCSymbolEdit.rename(mcAnaModel, oldName, newName, vaElement, ref errStr))
                 {
                     DialogResult = true;
                     Close();
@@ -74,7 +89,7 @@ namespace MCAnalysis
         {
             if (e.Key == Key.F1)
             {
-                Help.ShowHelp(null, "MCAnaHelp.chm", HelpNavigator.KeywordIndex, "Umbenennen");
+                Help.ShowHelp(null, "MCAnaHelp.chm", HelpNavigator.KeywordIndex, copy ? "Kopieren" : "Umbenennen");
             }
             else if (e.Key == Key.Escape)
             {
