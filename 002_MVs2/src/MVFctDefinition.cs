@@ -4,6 +4,7 @@ namespace MVs2 {
 	using System.Collections.Generic;
 
 	using MCAnalysis;
+	using RalneMex;
 
 	/// <summary>
 	/// Function plot: the expression in mcFct is sampled over [xmin, xmax] in 'steps' intervals,

@@ -6,6 +6,7 @@ namespace MVs2 {
 	using System.Windows.Forms;
 
 	using MCAnalysis;
+	using RalneMex;
 
 	/// <summary>
 	/// Dialog that adds a named constant to the caller's scalar list, or overwrites it in place.

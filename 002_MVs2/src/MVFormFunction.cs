@@ -13,6 +13,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using RalneMex;
 
 namespace MVs2
 {

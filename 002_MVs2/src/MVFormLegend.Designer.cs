@@ -1,5 +1,6 @@
 using System.Resources;
 using System.Windows.Forms;
+using RalneMex;
 using System.Drawing;
 using System.ComponentModel;
 using System.Collections.Generic;

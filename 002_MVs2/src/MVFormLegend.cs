@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using RalneMex;
 using System.Drawing;
 using System.Collections.Generic;
 

@@ -120,10 +120,14 @@ namespace MVc2
         // default constructor for CS
         public MVCoordSys()
         {
-            // Ranges, grid and labels stay at their defaults here; xStyle and yStyle are 0, which
-            // matches neither LINEAR nor LOGARITHM because that enum starts at 1.
+            // a linear system from -10 to 10 on both axes, so a new page can be drawn and saved
             csType = mvCSType.ABSOLUTE_VALUE;
             x0 = new double[2];
+            xmin = ymin = grid_xstart = grid_ystart = -10.0;
+            xmax = ymax = 10.0;
+            grid_xdelta = grid_ydelta = 1.0;
+            xStyle = yStyle = mvCSStyle.LINEAR;
+            labelx = "x"; labely = "y";
         }
 
         // constructor for CS
