@@ -301,7 +301,10 @@ namespace ScientificComputing.Tests
             MVModel m = new MVModel();
             m.initMVGraphics();
             RalneMex2Gew d2 = new RalneMex2Gew { name = "d2", xmin = 0.0, xmax = 1.0, h = 0.1, mvGraphicNamesList = new List<string> { m.mvGraphics.name } };
-            List<MVSinglePlot> plots = new List<MVSinglePlot> { d2, rotation() };
+            RalneMexSysGew s = rotation();
+            s.name = "s";
+            s.mvGraphicNamesList = new List<string> { m.mvGraphics.name };
+            List<MVSinglePlot> plots = new List<MVSinglePlot> { d2, s };
             Assert.NotNull(new MVFormDglNGew(null, m, plots));
             Assert.NotNull(new MVFormDglSystemGew(null, m, plots));
             Assert.NotNull(new MVFormDglSystemGewAypr(null, m, rotation(), new MCMat("A", 2, 2), new MCMat("rt", 2, 1)));
