@@ -67,7 +67,7 @@ namespace MCAnalysis {
                 parts.Add(toText(s, p.tx));
             }
             if (!isZero(r)) {
-                if (getRoots(den.Reverse().ToArray(), new MCZeroDetectionParameters(), out Complex[] roots) != MCPolynomOperationError.NO_ERROR) {
+                if (getRoots(Enumerable.Reverse(den).ToArray(), new MCZeroDetectionParameters(), out Complex[] roots) != MCPolynomOperationError.NO_ERROR) {
                     return MCPolynomOperationError.ERROR_IN_ZERODETECTION;
                 }
                 foreach (KeyValuePair<Complex, int> z in groupRoots(roots)) {
