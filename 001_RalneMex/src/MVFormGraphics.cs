@@ -72,7 +72,7 @@ namespace RalneMex
             lineHeight = menuHeight > 0 ? menuHeight : Const_DefaultLineHeight;
 
             Size size = pBox.ClientSize;
-            area = RectangleF.FromLTRB(3.5f * lineHeight, lineHeight, size.Width - lineHeight, size.Height - 1.5f * lineHeight);
+            area = RectangleF.FromLTRB((int)(3.5f * lineHeight), lineHeight, size.Width - lineHeight, size.Height - (int)(1.5f * lineHeight));
 
             // A range that cannot be mapped (empty, or not positive on a log axis) draws nothing.
             csValid = area.Width > 0 && area.Height > 0 && cs.xmax > cs.xmin && cs.ymax > cs.ymin
@@ -99,15 +99,16 @@ namespace RalneMex
             using (Font font = createFont())
             using (Brush brush = new SolidBrush(Color.Black))
             {
+                // grid and axes on whole pixels, so that they stay sharp with anti-aliasing
                 if (cs.grid_LinesVisible)
                 {
-                    foreach (double x in xGrid) { float px = (float)xToPix(x); g.DrawLine(gridPen, px, area.Top, px, area.Bottom); }
-                    foreach (double y in yGrid) { float py = (float)yToPix(y); g.DrawLine(gridPen, area.Left, py, area.Right, py); }
+                    foreach (double x in xGrid) { float px = (float)Math.Round(xToPix(x)); g.DrawLine(gridPen, px, area.Top, px, area.Bottom); }
+                    foreach (double y in yGrid) { float py = (float)Math.Round(yToPix(y)); g.DrawLine(gridPen, area.Left, py, area.Right, py); }
                 }
 
                 // The axes cross at x0; an x0 outside the range puts the axis on the border.
-                float ax = (float)Math.Max(area.Left, Math.Min(area.Right, xToPix(cs.x0[0])));
-                float ay = (float)Math.Max(area.Top, Math.Min(area.Bottom, yToPix(cs.x0[1])));
+                float ax = (float)Math.Round(Math.Max(area.Left, Math.Min(area.Right, xToPix(cs.x0[0]))));
+                float ay = (float)Math.Round(Math.Max(area.Top, Math.Min(area.Bottom, yToPix(cs.x0[1]))));
                 if (float.IsNaN(ax)) ax = area.Left;
                 if (float.IsNaN(ay)) ay = area.Bottom;
                 g.DrawLine(axisPen, area.Left, ay, area.Right, ay);

@@ -214,7 +214,9 @@ namespace RalneMex
           localCheckedPlotNamesList = mvGr.mvPlotNamesList;
           updateDataGridViewPlots();
         }
-        else
+        // Mono raises this event from Rows.Add/Insert before the new row has its name; the
+        // callers run it again once the row is filled.
+        else if (mvGrName.Length > 0)
           System.Windows.Forms.MessageBox.Show("Ausgewählte Daten konnten nicht gefunden werden!");
 
       }
