@@ -316,6 +316,9 @@ namespace ScientificComputing.Tests
             {
                 List<Control> all = new List<Control>() { f };
                 for (int i = 0; i < all.Count; i++) all.AddRange(all[i].Controls.Cast<Control>());
+                // Mono's dialog starts in the folder it last used; from the home folder on, a
+                // full path is taken whatever that was
+                typeof(Control).GetMethod("OnClick", Any).Invoke(all.First(c => c.GetType().Name == "PopupButton" && c.Text == "Personal"), new object[] { EventArgs.Empty });
                 all.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
                 all.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
             }
@@ -358,7 +361,9 @@ namespace ScientificComputing.Tests
                     }
                     else if (top.GetType().Name == "MessageBoxForm")
                     {
-                        messages.Add((string)field(top, "msgbox_text"));
+                        // not the program's: Mono's file dialog when the folder it last used is gone
+                        string text = (string)field(top, "msgbox_text");
+                        if (!text.EndsWith("correct directory name.")) messages.Add(text);
                         pending = top;
                         top.BeginInvoke((Action)(() => { pending = null; top.Controls.OfType<Button>().Last().PerformClick(); }));
                     }
