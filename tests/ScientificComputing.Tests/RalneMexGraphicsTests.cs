@@ -17,6 +17,12 @@ namespace ScientificComputing.Tests
     // MVFormGraphics draws into a Bitmap the way MVFormMain draws into its PictureBox:
     // drawingSetup(menu height), drawCoordinateSystem, the plots, drawLegend. The plots carry
     // their points in dataPt, filled here by hand.
+    // The window tests drive the program's own dialogs, found among Application.OpenForms: no
+    // other test class may open forms meanwhile.
+    [CollectionDefinition("RalneMex window", DisableParallelization = true)]
+    public class RalneMexWindowCollection { }
+
+    [Collection("RalneMex window")]
     public class RalneMexGraphicsTests
     {
         private static MVGraphics page(double xmin, double xmax, double ymin, double ymax, double x0y)
@@ -350,7 +356,7 @@ namespace ScientificComputing.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f != main);
+                    Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f != main && !f.InvokeRequired);
                     if (top == null || top == pending) return;
                     if (DateTime.Now > deadline) { messages.Add("timeout in " + top.Text); top.Close(); return; }
                     if (next < steps.Length && steps[next].match(top))
