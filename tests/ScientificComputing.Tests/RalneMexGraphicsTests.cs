@@ -17,12 +17,8 @@ namespace ScientificComputing.Tests
     // MVFormGraphics draws into a Bitmap the way MVFormMain draws into its PictureBox:
     // drawingSetup(menu height), drawCoordinateSystem, the plots, drawLegend. The plots carry
     // their points in dataPt, filled here by hand.
-    // The window tests drive the program's own dialogs, found among Application.OpenForms: no
-    // other test class may open forms meanwhile.
-    [CollectionDefinition("RalneMex window", DisableParallelization = true)]
-    public class RalneMexWindowCollection { }
-
-    [Collection("RalneMex window")]
+    // The window tests drive the program's own dialogs, found among Application.OpenForms (the
+    // tests run one after another, AssemblyInfo.cs).
     public class RalneMexGraphicsTests
     {
         private static MVGraphics page(double xmin, double xmax, double ymin, double ymax, double x0y)
@@ -242,7 +238,7 @@ namespace ScientificComputing.Tests
         }
 
         // getAddFctArrayOffset is the Dgl merge's (column 2 for an equation of 1st order)
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void AddFunctions_TheVisibleNumericOnesAreDrawnFromTheirColumns()
         {
             MVGraphics p = page(0, 4, -2, 2, 0);
@@ -281,9 +277,6 @@ namespace ScientificComputing.Tests
     
         #region the program through its main window and its own handlers
 
-        // These run once the model (issues 9, 11) and the differential equations (issue 10) are
-        // merged; until then their placeholders throw. After the merge: NeedsMerge = null.
-        private const string NeedsMerge = "needs the RalneMex model and Dgl merges (issues 9, 10, 11)";
 
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         private static object field(object o, string name) => o.GetType().GetField(name, Any).GetValue(o);
@@ -459,7 +452,7 @@ namespace ScientificComputing.Tests
             click(f, "buttonAdd"); click(f, "buttonOk");
         });
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void Program_StartsWithItsMenuAndAnEmptyCoordinateSystem()
         {
             MVFormMain main = start();
@@ -475,7 +468,7 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void Function_DefinedThroughTheMenu_IsDrawnOnAClick()
         {
             MVFormMain main = start();
@@ -491,7 +484,7 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void ParameterFunctionAndDataSeries_AreDrawnOnASecondPage()
         {
             string file = Path.GetTempFileName();
@@ -527,7 +520,7 @@ namespace ScientificComputing.Tests
             finally { close(main); File.Delete(file); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void Dgl_RungeKuttaCurveOfYPrimeEqualsY_AndItsDirectionField_AreDrawn()
         {
             MVFormMain main = start();
@@ -561,7 +554,7 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void PlotOverview_ListsThePlots()
         {
             MVFormMain main = start();
@@ -579,7 +572,7 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void DataAndExport_WritesThePlottedPointsToATextFile()
         {
             string file = Path.Combine(Path.GetTempPath(), "ralnemex_export_" + Guid.NewGuid().ToString("N") + ".txt");
@@ -606,7 +599,7 @@ namespace ScientificComputing.Tests
             finally { close(main); File.Delete(file); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void Calculator_Evaluates2Times3Plus4To14()
         {
             MVFormMain main = start();
@@ -626,7 +619,7 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void Appearance_DrawsThePlotInTheChosenColour()
         {
             MVFormMain main = start();
@@ -646,7 +639,7 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void Legend_AppearsAtTheTopRightWhenSwitchedOn()
         {
             MVFormMain main = start();
@@ -667,7 +660,7 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void Cosys_ChangedRange_ScalesTheCurve()
         {
             MVFormMain main = start();
@@ -688,7 +681,7 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void GraphicsAdmin_NewPage_ShowsNoneOfThePlotsOfTheFirst()
         {
             MVFormMain main = start();
@@ -705,7 +698,7 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void SaveThenOpen_RestoresTheDrawing()
         {
             string file = Path.Combine(Path.GetTempPath(), "ralnemex_" + Guid.NewGuid().ToString("N") + ".ralnemex");
@@ -727,7 +720,7 @@ namespace ScientificComputing.Tests
 
         // Under Mono the metafile is recorded empty and user32 has no clipboard: the jobs end and
         // report as the code does (the dialog enabled again, at most the copy error).
-        [Fact(Skip = NeedsMerge)]
+        [Fact]
         public void EditExportAndCopy_EndAndReportAsTheCodeDoes()
         {
             string file = Path.Combine(Path.GetTempPath(), "ralnemex_" + Guid.NewGuid().ToString("N") + ".emf");
