@@ -270,7 +270,6 @@ namespace MCAnalysis
                     return;
                 }
 
-                
 
                 var wndFct = new MCWindowDefFctResultFunction(foundItem.getStringValue(MCOptions.MCPrecision.DISPLAY))
                 {
@@ -310,7 +309,6 @@ namespace MCAnalysis
 
                 MCScalar result = new MCScalar();
 
-                
 
                 if (mcMat == null)
                 {
@@ -372,7 +370,6 @@ namespace MCAnalysis
                 // below.
                 dialogIsEnabled(true);
 
-                
 
                 MCScalar? mcScalar_Len = objPa.mcScalar_Len;
                 MCMat.MCMatError rc = objPa.rc;
