@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -41,7 +40,7 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         textBoxTarget.Text = "I_Surface";
 
         lists.names(x => x.isPosVector()).ForEach(n => comboBox_r.Items.Add(n));
-        fillParameterComboBoxes();
+        lists.fillScalarComboBoxes(comboBox_u, comboBox_v);
         if (comboBox_r.Items.Count > 0) comboBox_r.SelectedIndex = 0;
         if (comboBox_u.Items.Count > 0) comboBox_u.SelectedIndex = 0;
         if (comboBox_v.Items.Count > 1) comboBox_v.SelectedIndex = 1;
@@ -52,20 +51,6 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         else radioButton_dS.IsChecked = true;
 
         showResult(null);
-    }
-
-    private void fillParameterComboBoxes()
-    {
-        string u = comboBox_u.SelectedItem?.ToString(), v = comboBox_v.SelectedItem?.ToString();
-        comboBox_u.Items.Clear();
-        comboBox_v.Items.Clear();
-        foreach (MCScalar s in lists.S)
-        {
-            comboBox_u.Items.Add(s.name);
-            comboBox_v.Items.Add(s.name);
-        }
-        comboBox_u.SelectedItem = u;
-        comboBox_v.SelectedItem = v;
     }
 
     private bool isScalarFieldIntegral()
@@ -88,22 +73,12 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         else if (sender == radioButton_FdSVec) vaIntegralType = VASurfaceIntegration.VAIntegral_Type.F_DSVEC;
         else if (sender == radioButton_FxdSVec) vaIntegralType = VASurfaceIntegration.VAIntegral_Type.F_X_DSVEC;
 
-        comboBox_OmF.Items.Clear();
-        label_OmF.Content = isScalarFieldIntegral() ? "Ω:" : isVectorFieldIntegral() ? "F:" : "-:";
-        if (isScalarFieldIntegral()) lists.names(x => x.isScalarField()).ForEach(n => comboBox_OmF.Items.Add(n));
-        if (isVectorFieldIntegral()) lists.names(x => x.isVectorField()).ForEach(n => comboBox_OmF.Items.Add(n));
-        if (comboBox_OmF.Items.Count > 0) comboBox_OmF.SelectedIndex = 0;
-    }
-
-    private void showStdExceptionMessage(Exception exc)
-    {
-        MCVarious.showStdExceptionMessage(exc, string.Empty, string.Empty);
+        lists.fillFieldComboBox(label_OmF, comboBox_OmF, isScalarFieldIntegral(), isVectorFieldIntegral());
     }
 
     private bool questionForCancellation()
     {
-        return MCTask.questionForCancellation(symbolicActionWorker_Task,
-            "Angewählter Vorgang nicht möglich! Die Berechnung dauert noch an!\r\n\r\nSoll die Berechnung abgebrochen werden?");
+        return MCTask.questionForCancellation(symbolicActionWorker_Task);
     }
 
     private void dialogIsEnabled(bool isEn)
@@ -179,7 +154,7 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         catch (Exception exc)
         {
             dialogIsEnabled(true);
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -215,8 +190,7 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
                     mcObj.rc = VASurfaceIntegration.VASurfaceIntError.ERROR_UNDEFINED_METHOD;
                     break;
             }
-            if (mcObj.resultScalar?.isSymbolic() == true)
-                mcObj.resultFct = new MCFct(string.Empty, mcObj.resultScalar.getStringValue(MCOptions.MCPrecision.HIGH));
+            mcObj.setResultFct();
         }
         catch (Exception exc)
         {
@@ -231,33 +205,20 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         try
         {
             dialogIsEnabled(true);
-            int partial = mcObj.rcIntegration?.Count(x => x == MCIntegration.MCIntegrationReturnCode.PARTIALLY_OR_COMPLETELY_NO_SOLUTION) ?? 0;
-            bool success = mcObj.rcIntegration?.All(x => x == MCIntegration.MCIntegrationReturnCode.NO_ERROR
-                                                      || x == MCIntegration.MCIntegrationReturnCode.PARTIALLY_OR_COMPLETELY_NO_SOLUTION) ?? true;
-            if (mcObj.rc != VASurfaceIntegration.VASurfaceIntError.NO_ERROR || !success)
+            if (mcObj.rc != VASurfaceIntegration.VASurfaceIntError.NO_ERROR || !mcObj.integrationsSucceeded())
             {
                 mcObjForView = null;
-                MessageBox.Show("Berechnung kehrt mit Fehlercode zurück!\r\n[rc=" + mcObj.rc + "]\r\n\n" + errorText(mcObj), "Fehler aufgetreten!");
+                MCWindowVAOpLists.showCalculationError(mcObj.rc, errorText(mcObj));
                 return;
             }
 
             mcObjForView = mcObj;
             showResult(mcObj);
-            if (partial > 0)
-            {
-                MessageBox.Show("Es ist bei der Berechnung der Return-Code [" + MCIntegration.MCIntegrationReturnCode.PARTIALLY_OR_COMPLETELY_NO_SOLUTION +
-                                "] aufgetreten. Die nicht gelösten Teile des Integrals stehen weiterhin als Integrale im Ergebnis; es wird nicht gespeichert.",
-                                "Unvollständiges Berechnungsergebnis!", MessageBoxButton.OK, MessageBoxImage.Warning);
-            }
-            else if (mcObj.targetName.Length > 0)
-            {
-                if (lists.storeResult(mcObj.targetName, mcObj.resultFct, mcObj.resultScalar, mcObj.resultVector)?.scalarListChanged == true)
-                    fillParameterComboBoxes();
-            }
+            if (lists.storeIntegralResult(mcObj)) lists.fillScalarComboBoxes(comboBox_u, comboBox_v);
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -289,8 +250,7 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         Visibility vis = mcObj == null ? Visibility.Hidden : Visibility.Visible;
         labelEqualResult.Visibility = vis;
         buttonViewResult.Visibility = vis;
-        bool showValue = mcObj?.resultScalar != null && mcObj.mcIntPara.All(p => p.isBestimmt);
-        labelViewResult.Content = showValue ? mcObj.resultScalar.getValueAsStringToShow(MCOptions.MCPrecision.DISPLAY) : string.Empty;
+        labelViewResult.Content = mcObj?.valueToShow() ?? string.Empty;
     }
 
     private void buttonViewResult_Click(object sender, RoutedEventArgs e)
@@ -298,24 +258,11 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         try
         {
             if (questionForCancellation() || mcObjForView == null) return;
-            if (mcObjForView.resultFct != null)
-            {
-                new MCWindowDefFctResultFunction(mcObjForView.resultFct.fctStr).ShowDialog();
-            }
-            else if (mcObjForView.resultVector != null)
-            {
-                MCWindowDefMatrixData w = new MCWindowDefMatrixData(lists.S, lists.M, lists.F, mcObjForView.resultVector);
-                w.ShowDialog();
-                w.Dispose();
-            }
-            else if (mcObjForView.resultScalar != null)
-            {
-                new MCWindowDefFctResultFunction(mcObjForView.resultScalar.getStringValue(MCOptions.MCPrecision.DISPLAY)).ShowDialog();
-            }
+            lists.viewIntegralResult(mcObjForView);
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -328,7 +275,7 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -342,7 +289,7 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -363,7 +310,7 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -381,19 +328,10 @@ public partial class MCWindowVAOpBasicSurfaceIntegral : Window
     /// <summary>
     /// Datentransfer vom Arbeits-Task zur Anzeige.
     /// </summary>
-    private class MCSymbolicObjPassed
+    private class MCSymbolicObjPassed : MCVAIntegralObjPassed
     {
-        public VAScalarField Om;
-        public VAVectorField F;
         public VASurface vaSurface;
-        public MCIntegrationParameters[] mcIntPara;
         public VASurfaceIntegration.VAIntegral_Type vaIntegralType;
         public VASurfaceIntegration.VASurfaceIntError rc = VASurfaceIntegration.VASurfaceIntError.UNDEF;
-        public MCIntegration.MCIntegrationReturnCode[] rcIntegration;
-        public string excStr = string.Empty;
-        public string targetName = string.Empty;
-        public MCFct resultFct;
-        public MCScalar resultScalar;
-        public MCMat resultVector;
     }
 }

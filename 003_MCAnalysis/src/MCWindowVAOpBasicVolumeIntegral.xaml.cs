@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -41,7 +40,7 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         textBoxTarget.Text = "I_Volume";
 
         lists.names(x => x.isPosVector()).ForEach(n => comboBox_r.Items.Add(n));
-        fillParameterComboBoxes();
+        lists.fillScalarComboBoxes(comboBox_u, comboBox_v, comboBox_w);
         if (comboBox_r.Items.Count > 0) comboBox_r.SelectedIndex = 0;
         if (comboBox_u.Items.Count > 0) comboBox_u.SelectedIndex = 0;
         if (comboBox_v.Items.Count > 1) comboBox_v.SelectedIndex = 1;
@@ -53,23 +52,6 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         else radioButton_dV.IsChecked = true;
 
         showResult(null);
-    }
-
-    private void fillParameterComboBoxes()
-    {
-        string u = comboBox_u.SelectedItem?.ToString(), v = comboBox_v.SelectedItem?.ToString(), w = comboBox_w.SelectedItem?.ToString();
-        comboBox_u.Items.Clear();
-        comboBox_v.Items.Clear();
-        comboBox_w.Items.Clear();
-        foreach (MCScalar s in lists.S)
-        {
-            comboBox_u.Items.Add(s.name);
-            comboBox_v.Items.Add(s.name);
-            comboBox_w.Items.Add(s.name);
-        }
-        comboBox_u.SelectedItem = u;
-        comboBox_v.SelectedItem = v;
-        comboBox_w.SelectedItem = w;
     }
 
     private bool isScalarFieldIntegral()
@@ -88,22 +70,12 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         else if (sender == radioButton_dV) vaIntegralType = VAVolumeIntegration.VAIntegral_Type.DV;
         else if (sender == radioButton_FdV) vaIntegralType = VAVolumeIntegration.VAIntegral_Type.F_DV;
 
-        comboBox_OmF.Items.Clear();
-        label_OmF.Content = isScalarFieldIntegral() ? "Ω:" : isVectorFieldIntegral() ? "F:" : "-:";
-        if (isScalarFieldIntegral()) lists.names(x => x.isScalarField()).ForEach(n => comboBox_OmF.Items.Add(n));
-        if (isVectorFieldIntegral()) lists.names(x => x.isVectorField()).ForEach(n => comboBox_OmF.Items.Add(n));
-        if (comboBox_OmF.Items.Count > 0) comboBox_OmF.SelectedIndex = 0;
-    }
-
-    private void showStdExceptionMessage(Exception exc)
-    {
-        MCVarious.showStdExceptionMessage(exc, string.Empty, string.Empty);
+        lists.fillFieldComboBox(label_OmF, comboBox_OmF, isScalarFieldIntegral(), isVectorFieldIntegral());
     }
 
     private bool questionForCancellation()
     {
-        return MCTask.questionForCancellation(symbolicActionWorker_Task,
-            "Angewählter Vorgang nicht möglich! Die Berechnung dauert noch an!\r\n\r\nSoll die Berechnung abgebrochen werden?");
+        return MCTask.questionForCancellation(symbolicActionWorker_Task);
     }
 
     private void dialogIsEnabled(bool isEn)
@@ -184,7 +156,7 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         catch (Exception exc)
         {
             dialogIsEnabled(true);
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -211,8 +183,7 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
                     mcObj.rc = VAVolumeIntegration.VAVolumeIntError.ERROR_UNDEFINED_METHOD;
                     break;
             }
-            if (mcObj.resultScalar?.isSymbolic() == true)
-                mcObj.resultFct = new MCFct(string.Empty, mcObj.resultScalar.getStringValue(MCOptions.MCPrecision.HIGH));
+            mcObj.setResultFct();
         }
         catch (Exception exc)
         {
@@ -227,33 +198,20 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         try
         {
             dialogIsEnabled(true);
-            int partial = mcObj.rcIntegration?.Count(x => x == MCIntegration.MCIntegrationReturnCode.PARTIALLY_OR_COMPLETELY_NO_SOLUTION) ?? 0;
-            bool success = mcObj.rcIntegration?.All(x => x == MCIntegration.MCIntegrationReturnCode.NO_ERROR
-                                                      || x == MCIntegration.MCIntegrationReturnCode.PARTIALLY_OR_COMPLETELY_NO_SOLUTION) ?? true;
-            if (mcObj.rc != VAVolumeIntegration.VAVolumeIntError.NO_ERROR || !success)
+            if (mcObj.rc != VAVolumeIntegration.VAVolumeIntError.NO_ERROR || !mcObj.integrationsSucceeded())
             {
                 mcObjForView = null;
-                MessageBox.Show("Berechnung kehrt mit Fehlercode zurück!\r\n[rc=" + mcObj.rc + "]\r\n\n" + errorText(mcObj), "Fehler aufgetreten!");
+                MCWindowVAOpLists.showCalculationError(mcObj.rc, errorText(mcObj));
                 return;
             }
 
             mcObjForView = mcObj;
             showResult(mcObj);
-            if (partial > 0)
-            {
-                MessageBox.Show("Es ist bei der Berechnung der Return-Code [" + MCIntegration.MCIntegrationReturnCode.PARTIALLY_OR_COMPLETELY_NO_SOLUTION +
-                                "] aufgetreten. Die nicht gelösten Teile des Integrals stehen weiterhin als Integrale im Ergebnis; es wird nicht gespeichert.",
-                                "Unvollständiges Berechnungsergebnis!", MessageBoxButton.OK, MessageBoxImage.Warning);
-            }
-            else if (mcObj.targetName.Length > 0)
-            {
-                if (lists.storeResult(mcObj.targetName, mcObj.resultFct, mcObj.resultScalar, mcObj.resultVector)?.scalarListChanged == true)
-                    fillParameterComboBoxes();
-            }
+            if (lists.storeIntegralResult(mcObj)) lists.fillScalarComboBoxes(comboBox_u, comboBox_v, comboBox_w);
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -285,8 +243,7 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         Visibility vis = mcObj == null ? Visibility.Hidden : Visibility.Visible;
         labelEqualResult.Visibility = vis;
         buttonViewResult.Visibility = vis;
-        bool showValue = mcObj?.resultScalar != null && mcObj.mcIntPara.All(p => p.isBestimmt);
-        labelViewResult.Content = showValue ? mcObj.resultScalar.getValueAsStringToShow(MCOptions.MCPrecision.DISPLAY) : string.Empty;
+        labelViewResult.Content = mcObj?.valueToShow() ?? string.Empty;
     }
 
     private void buttonViewResult_Click(object sender, RoutedEventArgs e)
@@ -294,24 +251,11 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         try
         {
             if (questionForCancellation() || mcObjForView == null) return;
-            if (mcObjForView.resultFct != null)
-            {
-                new MCWindowDefFctResultFunction(mcObjForView.resultFct.fctStr).ShowDialog();
-            }
-            else if (mcObjForView.resultVector != null)
-            {
-                MCWindowDefMatrixData w = new MCWindowDefMatrixData(lists.S, lists.M, lists.F, mcObjForView.resultVector);
-                w.ShowDialog();
-                w.Dispose();
-            }
-            else if (mcObjForView.resultScalar != null)
-            {
-                new MCWindowDefFctResultFunction(mcObjForView.resultScalar.getStringValue(MCOptions.MCPrecision.DISPLAY)).ShowDialog();
-            }
+            lists.viewIntegralResult(mcObjForView);
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -324,7 +268,7 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -338,7 +282,7 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -359,7 +303,7 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
         }
         catch (Exception exc)
         {
-            showStdExceptionMessage(exc);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -377,19 +321,10 @@ public partial class MCWindowVAOpBasicVolumeIntegral : Window
     /// <summary>
     /// Datentransfer vom Arbeits-Task zur Anzeige.
     /// </summary>
-    private class MCSymbolicObjPassed
+    private class MCSymbolicObjPassed : MCVAIntegralObjPassed
     {
-        public VAScalarField Om;
-        public VAVectorField F;
         public VAVolume vaVolume;
-        public MCIntegrationParameters[] mcIntPara;
         public VAVolumeIntegration.VAIntegral_Type vaIntegralType;
         public VAVolumeIntegration.VAVolumeIntError rc = VAVolumeIntegration.VAVolumeIntError.UNDEF;
-        public MCIntegration.MCIntegrationReturnCode[] rcIntegration;
-        public string excStr = string.Empty;
-        public string targetName = string.Empty;
-        public MCFct resultFct;
-        public MCScalar resultScalar;
-        public MCMat resultVector;
     }
 }

@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
 
 namespace MCAnalysis
 {
     /// <summary>
     /// Die lokalen Listen der Operationsfenster Raumkurve, Oberflächen- und Volumenintegral: sie
-    /// arbeiten auf Kopien; der Aufrufer erhält die Listen erst mit Übernehmen oder OK.
+    /// arbeiten auf Kopien; der Aufrufer erhält die Listen erst mit Übernehmen oder OK. Dazu, was
+    /// die Fenster gleich mit den Listen tun: Auswahllisten füllen, Ergebnisse speichern und zeigen.
     /// </summary>
     internal class MCWindowVAOpLists
     {
@@ -134,10 +137,57 @@ namespace MCAnalysis
         }
 
         /// <summary>
+        /// Füllt die Auswahllisten mit den Namen der Skalare; eine vorhandene Auswahl bleibt.
+        /// </summary>
+        public void fillScalarComboBoxes(params ComboBox[] boxes)
+        {
+            foreach (ComboBox box in boxes)
+            {
+                object selected = box.SelectedItem;
+                box.Items.Clear();
+                S.ForEach(s => box.Items.Add(s.name));
+                box.SelectedItem = selected;
+            }
+        }
+
+        /// <summary>
+        /// Die Auswahl Ω (Skalarfeld) bzw. F (Vektorfeld) zum gewählten Integraltyp; ohne Feld leer.
+        /// </summary>
+        public void fillFieldComboBox(ContentControl label, ComboBox box, bool scalarField, bool vectorField)
+        {
+            box.Items.Clear();
+            label.Content = scalarField ? "Ω:" : vectorField ? "F:" : "-:";
+            if (scalarField) names(x => x.isScalarField()).ForEach(n => box.Items.Add(n));
+            if (vectorField) names(x => x.isVectorField()).ForEach(n => box.Items.Add(n));
+            if (box.Items.Count > 0) box.SelectedIndex = 0;
+        }
+
+        public static void showCalculationError(object rc, string text)
+        {
+            MessageBox.Show("Berechnung kehrt mit Fehlercode zurück!\r\n[rc=" + rc + "]\r\n\n" + text, "Fehler aufgetreten!");
+        }
+
+        /// <summary>
+        /// Das Ergebnis einer gelungenen Integration: mit nicht gelösten Teilen nur eine Warnung, sonst
+        /// unter dem Zielnamen gespeichert. true, wenn sich dabei die Skalarliste geändert hat.
+        /// </summary>
+        public bool storeIntegralResult(MCVAIntegralObjPassed r)
+        {
+            if (r.rcIntegration?.Contains(MCIntegration.MCIntegrationReturnCode.PARTIALLY_OR_COMPLETELY_NO_SOLUTION) == true)
+            {
+                MessageBox.Show("Es ist bei der Berechnung der Return-Code [" + MCIntegration.MCIntegrationReturnCode.PARTIALLY_OR_COMPLETELY_NO_SOLUTION +
+                                "] aufgetreten. Die nicht gelösten Teile des Integrals stehen weiterhin als Integrale im Ergebnis; es wird nicht gespeichert.",
+                                "Unvollständiges Berechnungsergebnis!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return false;
+            }
+            return r.targetName.Length > 0 && storeResult(r.targetName, r.resultFct, r.resultScalar, r.resultVector)?.scalarListChanged == true;
+        }
+
+        /// <summary>
         /// Speichert ein Ergebnis unter dem Zielnamen in den lokalen Listen: eine symbolische Zahl
         /// als Funktion, sonst als Skalar oder Vektor.
         /// </summary>
-        public MCVarious.MCReg storeResult(string targetName, MCFct resultFct, MCScalar resultScalar, MCMat resultVector)
+        private MCVarious.MCReg storeResult(string targetName, MCFct resultFct, MCScalar resultScalar, MCMat resultVector)
         {
             if (resultFct != null)
             {
@@ -155,6 +205,70 @@ namespace MCAnalysis
                 return MCVarious.validationCheck(S, M, F, resultVector) ? MCVarious.placeMCMatInList(S, M, F, resultVector) : null;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Zeigt ein Ergebnis: eine Funktion oder einen Skalar als Text, einen Vektor in der Matrixansicht.
+        /// </summary>
+        public void viewIntegralResult(MCVAIntegralObjPassed r)
+        {
+            if (r.resultFct != null)
+            {
+                new MCWindowDefFctResultFunction(r.resultFct.fctStr).ShowDialog();
+            }
+            else if (r.resultVector != null)
+            {
+                MCWindowDefMatrixData w = new MCWindowDefMatrixData(S, M, F, r.resultVector);
+                w.ShowDialog();
+                w.Dispose();
+            }
+            else if (r.resultScalar != null)
+            {
+                new MCWindowDefFctResultFunction(r.resultScalar.getStringValue(MCOptions.MCPrecision.DISPLAY)).ShowDialog();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Datentransfer vom Arbeits-Task zur Anzeige, gemeinsam für Oberflächen- und Volumenintegral:
+    /// das Feld, die Integrationsparameter und das Ergebnis.
+    /// </summary>
+    internal class MCVAIntegralObjPassed
+    {
+        public VAScalarField Om;
+        public VAVectorField F;
+        public MCIntegrationParameters[] mcIntPara;
+        public MCIntegration.MCIntegrationReturnCode[] rcIntegration;
+        public string excStr = string.Empty;
+        public string targetName = string.Empty;
+        public MCFct resultFct;
+        public MCScalar resultScalar;
+        public MCMat resultVector;
+
+        /// <summary>
+        /// Ein symbolisches skalares Ergebnis wird als Funktion gezeigt und gespeichert.
+        /// </summary>
+        public void setResultFct()
+        {
+            if (resultScalar?.isSymbolic() == true)
+                resultFct = new MCFct(string.Empty, resultScalar.getStringValue(MCOptions.MCPrecision.HIGH));
+        }
+
+        /// <summary>
+        /// Jede Integration ist gelungen, wenn auch vielleicht nur teilweise.
+        /// </summary>
+        public bool integrationsSucceeded()
+        {
+            return rcIntegration?.All(x => x == MCIntegration.MCIntegrationReturnCode.NO_ERROR
+                                        || x == MCIntegration.MCIntegrationReturnCode.PARTIALLY_OR_COMPLETELY_NO_SOLUTION) ?? true;
+        }
+
+        /// <summary>
+        /// Der Wert eines bestimmten skalaren Integrals für die Anzeige, sonst leer.
+        /// </summary>
+        public string valueToShow()
+        {
+            return resultScalar != null && mcIntPara.All(p => p.isBestimmt) ? resultScalar.getValueAsStringToShow(MCOptions.MCPrecision.DISPLAY) : string.Empty;
         }
     }
 }

@@ -59,8 +59,7 @@ public partial class MCWindowVAOpSpaceCurve : Window
 
     private bool questionForCancellation()
     {
-        return MCTask.questionForCancellation(symbolicActionWorker_Task,
-            "Angewählter Vorgang nicht möglich! Die Berechnung dauert noch an!\r\n\r\nSoll die Berechnung abgebrochen werden?");
+        return MCTask.questionForCancellation(symbolicActionWorker_Task);
     }
 
     private void dialogIsEnabled(bool isEn)
@@ -100,7 +99,7 @@ public partial class MCWindowVAOpSpaceCurve : Window
         catch (Exception exc)
         {
             dialogIsEnabled(true);
-            MCVarious.showStdExceptionMessage(exc, string.Empty, string.Empty);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
@@ -140,7 +139,7 @@ public partial class MCWindowVAOpSpaceCurve : Window
                 string ss = rc == VASpaceCurve.VACurveError.PARAMETER_NOSCALAR_ERROR ? "Der Parameter t ist kein Skalar!"
                           : rc == VASpaceCurve.VACurveError.DATA_NULL_ERROR ? "Der Vektor r(t) hat kein (vollständiges) Koordinatensystem!"
                           : excStr;
-                MessageBox.Show("Berechnung kehrt mit Fehlercode zurück!\r\n[rc=" + rc + "]\r\n\n" + ss, "Fehler aufgetreten!");
+                MCWindowVAOpLists.showCalculationError(rc, ss);
                 return;
             }
 
@@ -158,7 +157,7 @@ public partial class MCWindowVAOpSpaceCurve : Window
         }
         catch (Exception exc)
         {
-            MCVarious.showStdExceptionMessage(exc, string.Empty, string.Empty);
+            MCVarious.showStdExceptionMessage(exc);
         }
     }
 
