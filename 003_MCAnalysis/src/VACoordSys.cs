@@ -215,7 +215,7 @@ namespace MCAnalysis
         {
             string sum = "0";
             for (int i = 0; i < 3; i++)
-                sum = plus(sum, diff(mul(mul(h((i + 1) % 3), h((i + 2) % 3)), textOf(f.m[i, 0])), u[i]));
+                sum = plus(sum, diff(mul(mul(h((i + 1) % 3), h((i + 2) % 3)), MCMat.elementText(f.m[i, 0])), u[i]));
             return div(sum, mul(mul(h(0), h(1)), h(2)));
         }
 
@@ -225,7 +225,7 @@ namespace MCAnalysis
             for (int i = 0; i < 3; i++)
             {
                 int j = (i + 1) % 3, k = (i + 2) % 3;
-                string t = minus(diff(mul(h(k), textOf(f.m[k, 0])), u[j]), diff(mul(h(j), textOf(f.m[j, 0])), u[k]));
+                string t = minus(diff(mul(h(k), MCMat.elementText(f.m[k, 0])), u[j]), diff(mul(h(j), MCMat.elementText(f.m[j, 0])), u[k]));
                 r[i] = div(t, mul(h(j), h(k)));
             }
             return r;
@@ -248,7 +248,7 @@ namespace MCAnalysis
             if (Array.TrueForAll(h_uvw, x => x.fctStr == "1"))
             {
                 for (int i = 0; i < 3; i++)
-                    r[i] = getLaplace(textOf(f.m[i, 0]));
+                    r[i] = getLaplace(MCMat.elementText(f.m[i, 0]));
                 return r;
             }
             string[] gradDiv = getGrad(getDiv(f));
@@ -265,15 +265,6 @@ namespace MCAnalysis
         #endregion
 
         #region Geometrie an einer Stelle r(u(..), v(..), w(..))
-
-        /// <summary>
-        /// Der Text eines Elements: sein Formeltext oder seine Zahl.
-        /// </summary>
-        internal static string textOf(MCScalar s)
-        {
-            if (!string.IsNullOrEmpty(s.str_value)) return s.str_value;
-            return s.getValueAsReadableString(MCOptions.MCPrecision.HIGH, false);
-        }
 
         internal static MCScalar scalarOf(string text)
         {
@@ -322,7 +313,7 @@ namespace MCAnalysis
         internal string[] positionTexts(MCMat r_uvw)
         {
             string[] p = new string[3];
-            for (int i = 0; i < 3; i++) p[i] = r_uvw == null ? u[i] : textOf(r_uvw.m[i, 0]);
+            for (int i = 0; i < 3; i++) p[i] = r_uvw == null ? u[i] : MCMat.elementText(r_uvw.m[i, 0]);
             return p;
         }
 
@@ -345,7 +336,7 @@ namespace MCAnalysis
         {
             string[] p = positionTexts(r_uvw);
             string[] e = new string[3];
-            for (int k = 0; k < 3; k++) e[k] = substitute(textOf(e_uvw[i].v_kart.m[k, 0]), u, p);
+            for (int k = 0; k < 3; k++) e[k] = substitute(MCMat.elementText(e_uvw[i].v_kart.m[k, 0]), u, p);
             return e;
         }
 
@@ -361,7 +352,7 @@ namespace MCAnalysis
             for (int k = 0; k < 3; k++)
             {
                 string t = "0";
-                for (int i = 0; i < 3; i++) t = plus(t, mul(textOf(v_uvw.m[i, 0]), e[i][k]));
+                for (int i = 0; i < 3; i++) t = plus(t, mul(MCMat.elementText(v_uvw.m[i, 0]), e[i][k]));
                 v.m[k, 0] = simplified(mcSimplify, t);
             }
             return v;
@@ -406,7 +397,7 @@ namespace MCAnalysis
             bool numeric = true;
             for (int i = 0; i < 3; i++)
             {
-                string t = textOf(c.m[i, 0]);
+                string t = MCMat.elementText(c.m[i, 0]);
                 if (isZero(t)) continue;
                 if (MCExpression.isSingleNumber(t, out double d)) numSum += d * d;
                 else numeric = false;
@@ -444,7 +435,7 @@ namespace MCAnalysis
                 foreach (MCFct f in h_uvw) binWriter.Write(f.fctStr);
                 binWriter.Write((int)VACoordSysFid.FID_E);
                 foreach (VAFieldVector e in e_uvw)
-                    for (int k = 0; k < 3; k++) binWriter.Write(textOf(e.v_kart.m[k, 0]));
+                    for (int k = 0; k < 3; k++) binWriter.Write(MCMat.elementText(e.v_kart.m[k, 0]));
                 binWriter.Write((int)VACoordSysFid.FID_ORTHOGONAL);
                 binWriter.Write((int)isOrthogonal());
             }

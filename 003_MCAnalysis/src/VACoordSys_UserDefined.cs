@@ -44,13 +44,13 @@ namespace MCAnalysis
                     MCExpression.doOperation(out string sq, MCExpression.MCExprSymbolicOp.MCOP_SQUARED, d[k], null);
                     MCExpression.doOperation(out sum, MCExpression.MCExprSymbolicOp.MCOP_PLUS, sum, sq);
                 }
-                string h = textOf(simplified(mcSimplify, "sqrt(" + sum + ")"));
+                string h = MCMat.elementText(simplified(mcSimplify, "sqrt(" + sum + ")"));
                 h_uvw[i] = new MCFct("h_" + u[i], h);
                 string[] e = new string[3];
                 for (int k = 0; k < 3; k++)
                 {
                     MCExpression.doOperation(out string q, MCExpression.MCExprSymbolicOp.MCOP_DIV, d[k], h);
-                    e[k] = textOf(simplified(mcSimplify, q));
+                    e[k] = MCMat.elementText(simplified(mcSimplify, q));
                 }
                 e_uvw[i] = unitVector(i, e);
             }
@@ -71,7 +71,7 @@ namespace MCAnalysis
                 double[,] e = new double[3, 3];
                 for (int i = 0; i < 3; i++)
                     for (int k = 0; k < 3; k++)
-                        e[i, k] = mcEval.eval(textOf(e_uvw[i].v_kart.m[k, 0])).mcScalar.d_value;
+                        e[i, k] = mcEval.eval(MCMat.elementText(e_uvw[i].v_kart.m[k, 0])).mcScalar.d_value;
                 for (int i = 0; i < 3; i++)
                 {
                     int j = (i + 1) % 3;
