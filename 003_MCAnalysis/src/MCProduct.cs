@@ -18,17 +18,11 @@ namespace MCAnalysis {
         public static MCProductError productSymbolic(MCExpression mcExpr, MCProductParameters p) {
             MCExpressionSimplify simp = new MCExpressionSimplify(mcExpr);
             string f = MCExpression.prepareForProcessing(p.mcFct.fctStr), k = p.k.name;
+            if (MCSigma.emptyOrWrittenOut(simp, p, f, true, out double count)) {
+                return MCProductError.NOERROR;
+            }
             double k0 = p.k0.d_value, n = p.n.d_value;
             bool inf = double.IsPositiveInfinity(n);
-            double count = n < k0 ? 0.0 : inf ? n : Math.Floor(n - k0) + 1.0;
-            if (count == 0.0) {
-                p.result = simp.simplify("1", p.level);
-                return MCProductError.NOERROR;
-            }
-            if (inf ? p.expandIfInfinity : p.expandIfLimited && count <= p.expandNrOfStepsThreshold) {
-                p.result = MCSigma.writtenOut(simp, f, k, k0, inf ? p.expandNrOfStepsIfInfinity : (int)count, true, p.level);
-                return MCProductError.NOERROR;
-            }
             if (!inf && count > p.maxStepsIfLimited) {
                 return MCProductError.TOO_MANY_STEPS;
             }
@@ -54,27 +48,15 @@ namespace MCAnalysis {
         }
     }
 
-    /// <summary>
-    /// Parameters of a symbolic product: bounds k0, n (values and texts), index k, factor mcFct,
-    /// and from the options how far a product is written out or multiplied numerically.
-    /// </summary>
-    public class MCProductParameters {
+    public class MCProductParameters : MCSumProductParameters {
 
         public enum MCProductMethod {
             symbolisch = 0
         }
 
-        public MCScalar k0, n, k;
-        public int level;
-        public MCFct mcFct;
         public MCProductMethod method;
-        public MCSymTab result;
-        public int maxStepsIfInfinity, maxStepsIfLimited, expandNrOfStepsIfInfinity, expandNrOfStepsThreshold;
-        public bool expandIfInfinity, expandIfLimited;
 
         public MCProductParameters() {
-            k0 = new MCScalar(0.0);
-            n = new MCScalar(0.0);
             method = MCProductMethod.symbolisch;
             getOptionParametersFrom(MCOptions.getMainOptionElement());
         }
@@ -86,13 +68,6 @@ namespace MCAnalysis {
             expandNrOfStepsIfInfinity = o.productExpandNrOfStepsIfInfinity;
             expandIfLimited = o.productExpandIfLimited;
             expandNrOfStepsThreshold = o.productExpandNrOfStepsThreshold;
-        }
-
-        /// <summary>
-        /// The source text of a bound, kept beside its value.
-        /// </summary>
-        public static string assignStrValue(string str) {
-            return MCExpression.prepareForProcessing(str);
         }
     }
 }

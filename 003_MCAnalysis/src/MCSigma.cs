@@ -18,17 +18,11 @@ namespace MCAnalysis {
         public static MCSigmaError sigmaSumSymbolic(MCExpression mcExpr, MCSigmaParameters p) {
             MCExpressionSimplify simp = new MCExpressionSimplify(mcExpr);
             string f = MCExpression.prepareForProcessing(p.mcFct.fctStr), k = p.k.name;
+            if (emptyOrWrittenOut(simp, p, f, false, out double count)) {
+                return MCSigmaError.NOERROR;
+            }
             double k0 = p.k0.d_value, n = p.n.d_value;
             bool inf = double.IsPositiveInfinity(n);
-            double count = n < k0 ? 0.0 : inf ? n : Math.Floor(n - k0) + 1.0;
-            if (count == 0.0) {
-                p.result = simp.simplify("0", p.level);
-                return MCSigmaError.NOERROR;
-            }
-            if (inf ? p.expandIfInfinity : p.expandIfLimited && count <= p.expandNrOfStepsThreshold) {
-                p.result = writtenOut(simp, f, k, k0, inf ? p.expandNrOfStepsIfInfinity : (int)count, false, p.level);
-                return MCSigmaError.NOERROR;
-            }
             if (!inf && count > p.maxStepsIfLimited) {
                 return MCSigmaError.TOO_MANY_STEPS;
             }
@@ -54,6 +48,26 @@ namespace MCAnalysis {
             }
             p.result = simp.simplify(MCSymTerm.makeAdd(parts).text(), p.level);
             return MCSigmaError.NOERROR;
+        }
+
+        /// <summary>
+        /// The ways sums and products share before the term by term one: the number of steps
+        /// (count); an empty range gives 0 or 1, a range the options let be written out is
+        /// written out. True if p.result is set so.
+        /// </summary>
+        internal static bool emptyOrWrittenOut(MCExpressionSimplify simp, MCSumProductParameters p, string f, bool product, out double count) {
+            double k0 = p.k0.d_value, n = p.n.d_value;
+            bool inf = double.IsPositiveInfinity(n);
+            count = n < k0 ? 0.0 : inf ? n : Math.Floor(n - k0) + 1.0;
+            if (count == 0.0) {
+                p.result = simp.simplify(product ? "1" : "0", p.level);
+                return true;
+            }
+            if (inf ? p.expandIfInfinity : p.expandIfLimited && count <= p.expandNrOfStepsThreshold) {
+                p.result = writtenOut(simp, f, p.k.name, k0, inf ? p.expandNrOfStepsIfInfinity : (int)count, product, p.level);
+                return true;
+            }
+            return false;
         }
 
         /// <summary>
@@ -110,26 +124,41 @@ namespace MCAnalysis {
     }
 
     /// <summary>
-    /// Parameters of a symbolic sum: bounds k0, n (values and texts), index k, summand mcFct,
-    /// and from the options how far a sum is written out or summed numerically.
+    /// Parameters of a symbolic sum or product: bounds k0, n (values and texts), index k, the
+    /// summand or factor mcFct, and from the options how far it is written out or computed
+    /// numerically.
     /// </summary>
-    public class MCSigmaParameters {
+    public abstract class MCSumProductParameters {
+
+        public MCScalar k0, n, k;
+        public int level;
+        public MCFct mcFct;
+        public MCSymTab result;
+        public int maxStepsIfInfinity, maxStepsIfLimited, expandNrOfStepsIfInfinity, expandNrOfStepsThreshold;
+        public bool expandIfInfinity, expandIfLimited;
+
+        protected MCSumProductParameters() {
+            k0 = new MCScalar(0.0);
+            n = new MCScalar(0.0);
+        }
+
+        /// <summary>
+        /// The source text of a bound, kept beside its value.
+        /// </summary>
+        public static string assignStrValue(string str) {
+            return MCExpression.prepareForProcessing(str);
+        }
+    }
+
+    public class MCSigmaParameters : MCSumProductParameters {
 
         public enum MCSigmaMethod {
             symbolisch = 0
         }
 
-        public MCScalar k0, n, k;
-        public int level;
-        public MCFct mcFct;
         public MCSigmaMethod method;
-        public MCSymTab result;
-        public int maxStepsIfInfinity, maxStepsIfLimited, expandNrOfStepsIfInfinity, expandNrOfStepsThreshold;
-        public bool expandIfInfinity, expandIfLimited;
 
         public MCSigmaParameters() {
-            k0 = new MCScalar(0.0);
-            n = new MCScalar(0.0);
             method = MCSigmaMethod.symbolisch;
             getOptionParametersFrom(MCOptions.getMainOptionElement());
         }
@@ -141,13 +170,6 @@ namespace MCAnalysis {
             expandNrOfStepsIfInfinity = o.sumExpandNrOfStepsIfInfinity;
             expandIfLimited = o.sumExpandIfLimited;
             expandNrOfStepsThreshold = o.sumExpandNrOfStepsThreshold;
-        }
-
-        /// <summary>
-        /// The source text of a bound, kept beside its value.
-        /// </summary>
-        public static string assignStrValue(string str) {
-            return MCExpression.prepareForProcessing(str);
         }
     }
 }
