@@ -22,15 +22,22 @@ namespace MCAnalysis {
             bool complexValue = false;
             double[][,] pages = null;
             MCMat res = ve.with(p.variable.name, v => {
-                MCSymTab probe = ve.resultAt(str, v, double.IsInfinity(a) || double.IsInfinity(b) ? 0.0 : 0.5 * (a + b));
+                Func<double, MCSymTab> at = x => ve.resultAt(str, v, x);
+                MCSymTab probe = at(double.IsInfinity(a) || double.IsInfinity(b) ? 0.0 : 0.5 * (a + b));
                 MCMat shape = probe.isMatrix() ? probe.mcMat : new MCMat(string.Empty, 1, 1);
+                if (shape.rows * shape.columns > 1) {
+                    // a matrix is evaluated once at a point, not once for each of its elements
+                    Dictionary<double, MCSymTab> values = new Dictionary<double, MCSymTab>();
+                    Func<double, MCSymTab> evaluate = at;
+                    at = x => values.TryGetValue(x, out MCSymTab s) ? s : values[x] = evaluate(x);
+                }
                 MCMat r = new MCMat(string.Empty, shape.rows, shape.columns, shape.is3dVector);
                 pages = new double[shape.rows * shape.columns][,];
                 for (int i = 0; i < shape.rows; i++) {
                     for (int j = 0; j < shape.columns; j++) {
                         int row = i, col = j;
                         Func<double, double> f = x => {
-                            MCSymTab s = ve.resultAt(str, v, x);
+                            MCSymTab s = at(x);
                             MCScalar c = s.isMatrix() ? s.mcMat.m[row, col] : s.mcScalar;
                             if (c.isComplex()) {
                                 complexValue = true;
