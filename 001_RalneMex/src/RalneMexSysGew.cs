@@ -90,12 +90,12 @@ namespace RalneMex
                 if (mvPen != null)
                 {
                     bw.Write((Int32)RalneMexSysFctFid.FID_PEN);
-                    RalneMexMethod.writePen(bw, mvPen);
+                    mvPen.writeToFile(bw);
                 }
                 if (mvLegend != null)
                 {
                     bw.Write((Int32)RalneMexSysFctFid.FID_LEGEND);
-                    RalneMexMethod.writeLegend(bw, mvLegend);
+                    mvLegend.writeToFile(bw);
                 }
                 bw.Write((Int32)RalneMexSysFctFid.FID_VISIBLE);
                 bw.Write((Int32)visibleInCoordSys);
@@ -118,8 +118,14 @@ namespace RalneMex
                             if (!s.readFromFile(br)) return false;
                             l.Add(s);
                             break;
-                        case RalneMexSysFctFid.FID_PEN: mvPen = RalneMexMethod.readPen(br); break;
-                        case RalneMexSysFctFid.FID_LEGEND: mvLegend = RalneMexMethod.readLegend(br); break;
+                        case RalneMexSysFctFid.FID_PEN:
+                            mvPen = new MVPen();
+                            if (!mvPen.readFromFile(br)) return false;
+                            break;
+                        case RalneMexSysFctFid.FID_LEGEND:
+                            mvLegend = new MVLegendData();
+                            if (!mvLegend.readFromFile(br)) return false;
+                            break;
                         case RalneMexSysFctFid.FID_VISIBLE: visibleInCoordSys = (RalneMexSysGewCoordSys)br.ReadInt32(); break;
                         default: return false;
                     }

@@ -93,9 +93,9 @@ namespace RalneMex
             bw.Write((Int32)RalneMexMethodFid.FID_ID);
             bw.Write(id);
             bw.Write((Int32)RalneMexMethodFid.FID_PEN);
-            writePen(bw, mvPen);
+            mvPen.writeToFile(bw);
             bw.Write((Int32)RalneMexMethodFid.FID_LEGEND);
-            writeLegend(bw, mvLegend);
+            mvLegend.writeToFile(bw);
             bw.Write((Int32)RalneMexMethodFid.FID_END);
         }
 
@@ -108,48 +108,12 @@ namespace RalneMex
                     case RalneMexMethodFid.FID_TYPE: mvMethodType = (MVMethodType)br.ReadInt32(); break;
                     case RalneMexMethodFid.FID_TYPENAME: typeName = br.ReadString(); break;
                     case RalneMexMethodFid.FID_ID: id = br.ReadInt16(); break;
-                    case RalneMexMethodFid.FID_PEN: mvPen = readPen(br); break;
-                    case RalneMexMethodFid.FID_LEGEND: mvLegend = readLegend(br); break;
+                    case RalneMexMethodFid.FID_PEN: if (!mvPen.readFromFile(br)) { return false; } break;
+                    case RalneMexMethodFid.FID_LEGEND: if (!mvLegend.readFromFile(br)) { return false; } break;
                     default: return false;
                 }
             }
             return true;
-        }
-
-        // pen and legend of the Dgl methods and system functions: color, dash, curve style, width
-        // and active, text, position, in this order
-        internal static void writePen(BinaryWriter bw, MVPen p)
-        {
-            bw.Write(p.color ?? string.Empty);
-            bw.Write((Int32)p.dashStyle);
-            bw.Write((Int32)p.curveStyle);
-            bw.Write(p.width);
-        }
-
-        internal static MVPen readPen(BinaryReader br)
-        {
-            MVPen p = new MVPen();
-            p.color = br.ReadString();
-            p.dashStyle = (DashStyle)br.ReadInt32();
-            p.curveStyle = (MVPen.MVCurveStyle)br.ReadInt32();
-            p.width = br.ReadSingle();
-            return p;
-        }
-
-        internal static void writeLegend(BinaryWriter bw, MVLegendData l)
-        {
-            bw.Write(l.active);
-            bw.Write(l.text ?? string.Empty);
-            bw.Write((Int32)l.position);
-        }
-
-        internal static MVLegendData readLegend(BinaryReader br)
-        {
-            MVLegendData l = new MVLegendData();
-            l.active = br.ReadBoolean();
-            l.text = br.ReadString();
-            l.position = br.ReadInt32();
-            return l;
         }
     }
 }
