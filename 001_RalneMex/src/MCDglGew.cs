@@ -109,40 +109,24 @@ namespace RalneMex
 
         #region characteristic roots and basis
 
-        // the n roots of det(λI - M) (Faddeev-LeVerrier), multiple ones made equal
+        // the n roots of det(λI - M) (the eigenvalues of M), multiple ones made equal
         private List<Complex> characteristicRoots()
         {
             int n = M.GetLength(0);
-            Complex[] coeff = new Complex[n + 1];
-            coeff[0] = Complex.One;
-            double[,] mk = new double[n, n];
-            for (int k = 1; k <= n; k++)
+            MCMat a = new MCMat("M", n, n);
+            for (int i = 0; i < n; i++)
             {
-                double[,] next = new double[n, n];
-                for (int i = 0; i < n; i++)
-                {
-                    for (int j = 0; j < n; j++)
-                    {
-                        double s = (i == j) ? coeff[k - 1].Real : 0.0;
-                        for (int l = 0; l < n; l++) s += M[i, l] * mk[l, j];
-                        next[i, j] = s;
-                    }
-                }
-                mk = next;
-                double tr = 0.0;
-                for (int i = 0; i < n; i++)
-                {
-                    for (int l = 0; l < n; l++) tr += M[i, l] * mk[l, i];
-                }
-                coeff[k] = -tr / k;
+                for (int j = 0; j < n; j++) a.m[i, j].setValue(M[i, j]);
             }
-            if (MCPolynom.getRoots(coeff, new MCPolynom.MCZeroDetectionParameters(), out Complex[] r) != MCPolynom.MCPolynomOperationError.NO_ERROR)
+            MCMat ev = new MCMat("ev");
+            if (MCMat.calc_Eigenvalues_PolynomMethod(a, ev, new MCPolynom.MCZeroDetectionParameters()) != MCMat.MCMatError.NOERROR)
             {
                 throw new Exception("Die Nullstellen des charakteristischen Polynoms konnten nicht bestimmt werden!");
             }
             // a multiple root comes out as a small cluster (a real one maybe as a pair close to the
             // real axis): each gets the cluster's mean
-            List<Complex> roots = new List<Complex>(r);
+            List<Complex> roots = new List<Complex>();
+            for (int i = 0; i < ev.rows; i++) roots.Add(ev.m[i, 0].getComplex());
             for (int i = 0; i < roots.Count; i++)
             {
                 double tol = 1e-5 * Math.Max(1.0, Complex.Abs(roots[i]));
