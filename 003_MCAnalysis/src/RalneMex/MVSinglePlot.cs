@@ -102,7 +102,7 @@ namespace RalneMex
                 case MVSinglePlotType.PARAMFCT: return new MVParameterFct();
                 case MVSinglePlotType.DATASET: return new MVDatasetDefinition();
                 case MVSinglePlotType.DGL1GEW: return new RalneMex1Gew();
-                case MVSinglePlotType.DGL2GEW: return (MVSinglePlot)Activator.CreateInstance(typeof(RalneMex2Gew)); // its parameterless constructor
+                case MVSinglePlotType.DGL2GEW: return new RalneMex2Gew();
                 case MVSinglePlotType.DGLNGEW: return new RalneMexNGew();
                 case MVSinglePlotType.DGLSYSGEW: return new RalneMexSysGew();
                 case MVSinglePlotType.DGLADDFCT: return new MVAddDglFct();
