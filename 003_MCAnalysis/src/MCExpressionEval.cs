@@ -15,13 +15,7 @@ namespace MCAnalysis {
 
         protected const int Const_MaxRecursiveCallsOfEval = 50;
 
-        public MCExpressionEval() : base() {
-        }
-
         public MCExpressionEval(MCExpression mcExpr) : base(mcExpr) {
-        }
-
-        public MCExpressionEval(List<MCSymTab> list) : base(list) {
         }
 
         public MCExpressionEval(List<MCScalar> pOSL) : base(pOSL, null, null) {

@@ -264,17 +264,6 @@ namespace MCAnalysis {
             }
         }
 
-        /// <summary>
-        /// Makes res a zero matrix of the given shape, keeping its name.
-        /// </summary>
-        protected static void resize(MCMat res, int r, int c, bool is3d) {
-            res.rows = r;
-            res.columns = c;
-            res.is3dVector = is3d;
-            res.m = new MCScalar[r, c];
-            emptyFill(res);
-        }
-
         // ------------------------------ element texts ------------------------------
 
         /// <summary>

@@ -73,10 +73,6 @@ namespace MCAnalysis {
             return id == MCExprId.MCScalar && mcScalar != null && mcScalar.isComplex();
         }
 
-        public bool isFunction() {
-            return id == MCExprId.MCFct1 || id == MCExprId.MCFct2 || id == MCExprId.MCFct3;
-        }
-
         public bool isLogFunction() {
             return mcTrigFunction == MCTrigFct.MCln || mcTrigFunction == MCTrigFct.MClog || mcTrigFunction == MCTrigFct.MCld;
         }
@@ -102,12 +98,6 @@ namespace MCAnalysis {
             cp.func2_ptr = func2_ptr;
             cp.funcC1_ptr = funcC1_ptr;
             cp.funcC2_ptr = funcC2_ptr;
-        }
-
-        public MCSymTab getCopy() {
-            MCSymTab cp = new MCSymTab();
-            copyTo(cp);
-            return cp;
         }
     }
 }
