@@ -98,7 +98,10 @@ namespace MCAnalysis {
         protected const string NumberPattern = @"(?:\d+\.?\d*|\.\d+)(?:[eE][+\-]?\d+)?";
         protected const string SymbolPattern = @"[A-Za-z_\u0370-\u03FF][A-Za-z0-9_\u0370-\u03FF]*";
 
-        protected static Regex rxSymbolOrNumberAtStart = new Regex(@"^(?:" + NumberPattern + "|" + SymbolPattern + ")", RegexOptions.Compiled);
+        /// <summary>
+        /// A symbol or number where the match starts (Match(s, p) reads at p without a copy of the rest).
+        /// </summary>
+        protected static Regex rxSymbolOrNumberAtStart = new Regex(@"\G(?:" + NumberPattern + "|" + SymbolPattern + ")", RegexOptions.Compiled);
         protected static Regex rxSymbolOrNumber = new Regex(NumberPattern + "|" + SymbolPattern, RegexOptions.Compiled);
         protected static Regex rxNumberAtStart = new Regex(@"^" + NumberPattern, RegexOptions.Compiled);
         /// <summary>
@@ -826,7 +829,7 @@ namespace MCAnalysis {
                 }
                 p = c + 1;
             } else {
-                Match m = rxSymbolOrNumberAtStart.Match(s.Substring(p));
+                Match m = rxSymbolOrNumberAtStart.Match(s, p);
                 if (!m.Success) {
                     return -1;
                 }

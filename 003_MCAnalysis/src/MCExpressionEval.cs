@@ -219,7 +219,7 @@ namespace MCAnalysis {
                 p = c + 1;
                 return inner;
             }
-            Match m = rxSymbolOrNumberAtStart.Match(str.Substring(p));
+            Match m = rxSymbolOrNumberAtStart.Match(str, p);
             if (!m.Success) {
                 throw new Exception("Unerwartetes Zeichen '" + str[p] + "' in Formel!\r\n" + limitedOnEPSL(str));
             }
