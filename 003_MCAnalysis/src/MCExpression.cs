@@ -462,11 +462,15 @@ namespace MCAnalysis {
         #region names and plain texts
 
         /// <summary>
-        /// Input text made ready for parsing: all white space removed.
+        /// Input text made ready for parsing: all white space removed. A text without white space
+        /// is returned as it is (eval prepares a user function's text at every use).
         /// </summary>
         public static string prepareForProcessing(string str) {
             if (str == null) {
                 return string.Empty;
+            }
+            if (!str.Any(char.IsWhiteSpace)) {
+                return str;
             }
             StringBuilder sb = new StringBuilder(str.Length);
             foreach (char c in str) {
