@@ -283,6 +283,18 @@ namespace MCAnalysis {
         }
 
         /// <summary>
+        /// The table entry of exactly this name, or null (a plain loop: eval looks up every operand).
+        /// </summary>
+        protected MCSymTab findSymbol(string name) {
+            for (int k = 0; k < mcSymTabList.Count; k++) {
+                if (string.CompareOrdinal(mcSymTabList[k].name, name) == 0) {
+                    return mcSymTabList[k];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// The table entry of a symbol; a number gives a new fixed-value scalar. Null when
         /// unknown.
         /// </summary>
@@ -290,7 +302,7 @@ namespace MCAnalysis {
             if (string.IsNullOrEmpty(name)) {
                 return null;
             }
-            MCSymTab s = mcSymTabList.Find(x => string.CompareOrdinal(x.name, name) == 0);
+            MCSymTab s = findSymbol(name);
             if (s != null) {
                 return s;
             }
@@ -434,7 +446,7 @@ namespace MCAnalysis {
                 if (!visited.Add(n)) {
                     continue;
                 }
-                MCSymTab s = mcSymTabList.Find(x => string.CompareOrdinal(x.name, n) == 0);
+                MCSymTab s = findSymbol(n);
                 if (s == null) {
                     continue;
                 }

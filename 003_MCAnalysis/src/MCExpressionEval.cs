@@ -441,7 +441,7 @@ namespace MCAnalysis {
         /// its entry back afterwards. An unknown var is added for the time of the call.
         /// </summary>
         protected T withVariable<T>(string var, Func<MCScalar, T> action) {
-            MCSymTab entry = mcSymTabList.Find(x => string.CompareOrdinal(x.name, var) == 0);
+            MCSymTab entry = findSymbol(var);
             if (entry != null && !entry.isScalar()) {
                 throw new Exception("Die Variable [" + var + "] ist kein Skalar!");
             }
@@ -601,7 +601,7 @@ namespace MCAnalysis {
                 return false;
             }
             foreach (Match m in rxSymbolOrNumber.Matches(str)) {
-                MCSymTab s = mcSymTabList.Find(x => string.CompareOrdinal(x.name, m.Value) == 0);
+                MCSymTab s = findSymbol(m.Value);
                 if (s == null) {
                     continue;
                 }
