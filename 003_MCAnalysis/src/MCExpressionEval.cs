@@ -51,10 +51,15 @@ namespace MCAnalysis {
             if (string.IsNullOrEmpty(str)) {
                 throw new Exception("Keine Eingabe: der Ausdruck ist leer!");
             }
-            List<MCSymTab> operands = new List<MCSymTab>();
-            List<char> ops = new List<char>();
             int p = 0;
-            operands.Add(evalUnary(str, ref p, level));
+            MCSymTab first = evalUnary(str, ref p, level);
+            if (p == str.Length) {
+                // one operand (a bracket's or an argument's text, mostly): nothing to combine
+                first.name = str;
+                return first;
+            }
+            List<MCSymTab> operands = new List<MCSymTab> { first };
+            List<char> ops = new List<char>();
             while (p < str.Length) {
                 char op = str[p];
                 if (!isBasicOperator(op)) {
