@@ -267,13 +267,10 @@ namespace MCAnalysis {
         // ------------------------------ element texts ------------------------------
 
         /// <summary>
-        /// The text an element stands for in a symbolic operation.
+        /// The text an element stands for in a symbolic operation: its text, else its number.
         /// </summary>
         public static string elementText(MCScalar s) {
-            if (!string.IsNullOrEmpty(s.str_value)) {
-                return s.str_value;
-            }
-            return s.getValueAsReadableString(MCOptions.MCPrecision.HIGH, false);
+            return s.getStringValue(MCOptions.MCPrecision.HIGH);
         }
 
         /// <summary>
@@ -385,7 +382,7 @@ namespace MCAnalysis {
         public static MCMatError scalarProduct(MCMat a, MCScalar s, MCMat res, MCExpression e = null, int level = 0) {
             MCScalar[,] r = new MCScalar[a.rows, a.columns];
             bool sSym = s.isSymbolic() || (!string.IsNullOrEmpty(s.str_value) && e is MCExpressionSimplify);
-            string sText = string.IsNullOrEmpty(s.str_value) ? elementText(s) : s.str_value;
+            string sText = elementText(s);
             for (int i = 0; i < a.rows; i++) {
                 for (int j = 0; j < a.columns; j++) {
                     MCScalar x = a.m[i, j];
