@@ -170,25 +170,21 @@ namespace MCAnalysis {
         /// </summary>
         public static readonly string mcInf_SysStr = "∞";
 
-        private static readonly string[] builtInConstants = { "pi", "π", "e", "i", "inf", "∞" };
+        /// <summary>
+        /// The built-in constants; they keep their names in symbolic texts.
+        /// </summary>
+        private static readonly (string name, Complex value)[] builtInConstants = {
+            ("pi", Math.PI), ("π", Math.PI), ("e", Math.E), ("inf", double.PositiveInfinity), (mcInf_SysStr, double.PositiveInfinity), ("i", Complex.ImaginaryOne)
+        };
 
         /// <summary>
-        /// The built-in constants keep their names in symbolic texts.
+        /// Every table gets scalars of its own for the constants (a table may swap its scalars).
         /// </summary>
         private static void addBuiltIns(List<MCSymTab> l) {
-            l.Add(constant("pi", Math.PI));
-            l.Add(constant("π", Math.PI));
-            l.Add(constant("e", Math.E));
-            l.Add(constant("inf", double.PositiveInfinity));
-            l.Add(constant(mcInf_SysStr, double.PositiveInfinity));
-            MCSymTab im = new MCSymTab("i") { id = MCSymTab.MCExprId.MCScalar };
-            im.mcScalar = new MCScalar("i", Complex.ImaginaryOne, MCScalar.MCScalarType.INTERMEDIATE);
-            l.Add(im);
+            foreach ((string name, Complex value) in builtInConstants) {
+                l.Add(new MCSymTab(name) { id = MCSymTab.MCExprId.MCScalar, mcScalar = new MCScalar(name, value, MCScalar.MCScalarType.INTERMEDIATE) });
+            }
             l.AddRange(builtInFunctions);
-        }
-
-        private static MCSymTab constant(string name, double d) {
-            return new MCSymTab(name) { id = MCSymTab.MCExprId.MCScalar, mcScalar = new MCScalar(name, d, MCScalar.MCScalarType.INTERMEDIATE) };
         }
 
         private static MCSymTab f1(string name, MCSymTab.MCTrigFct t, Func<double, double> f, Func<Complex, Complex> fc) {
@@ -279,7 +275,7 @@ namespace MCAnalysis {
         /// The names a user may not take: the built-in functions and constants.
         /// </summary>
         public static bool isReservedName(string name) {
-            return builtInConstants.Contains(name) || builtInFunctions.Any(x => x.name == name);
+            return builtInConstants.Any(c => c.name == name) || builtInFunctions.Any(x => x.name == name);
         }
 
         /// <summary>
