@@ -18,8 +18,7 @@ namespace MCAnalysis {
                     != MCExpression.MCValidationNameCheckResult.IS_OK) {
                 return false;
             }
-            if (model.mcScalarList.Exists(x => x.name == newName) || model.mcMatList.Exists(x => x.name == newName)
-                    || model.mcFctList.Exists(x => x.name == newName) || model.mcVAElementList.Exists(x => x.name == newName)) {
+            if (exists(model, newName, false) || exists(model, newName, true)) {
                 errStr += "Der Name [" + newName + "] ist bereits vergeben!\r\n";
                 return false;
             }
@@ -32,16 +31,23 @@ namespace MCAnalysis {
         }
 
         /// <summary>
+        /// True if the element oldName exists and newName may be given to it (or to its copy).
+        /// </summary>
+        private static bool canTakeNewName(MCAnaModel model, string oldName, string newName, bool vaElement, ref string errStr) {
+            if (!exists(model, oldName, vaElement)) {
+                errStr += "Das Element [" + oldName + "] existiert nicht!\r\n";
+                return false;
+            }
+            return isNewNameValid(model, newName, ref errStr);
+        }
+
+        /// <summary>
         /// Renames the element oldName and the symbol in every scalar, matrix, function, data
         /// series and VA element that uses it. Returns false (reason in errStr) if there is no
         /// such element or the new name is not allowed.
         /// </summary>
         public static bool rename(MCAnaModel model, string oldName, string newName, bool vaElement, ref string errStr) {
-            if (!exists(model, oldName, vaElement)) {
-                errStr += "Das Element [" + oldName + "] existiert nicht!\r\n";
-                return false;
-            }
-            if (!isNewNameValid(model, newName, ref errStr)) {
+            if (!canTakeNewName(model, oldName, newName, vaElement, ref errStr)) {
                 return false;
             }
             if (vaElement) {
@@ -69,11 +75,7 @@ namespace MCAnalysis {
         /// Places a copy of the element oldName under newName in the same list.
         /// </summary>
         public static bool copy(MCAnaModel model, string oldName, string newName, bool vaElement, ref string errStr) {
-            if (!exists(model, oldName, vaElement)) {
-                errStr += "Das Element [" + oldName + "] existiert nicht!\r\n";
-                return false;
-            }
-            if (!isNewNameValid(model, newName, ref errStr)) {
+            if (!canTakeNewName(model, oldName, newName, vaElement, ref errStr)) {
                 return false;
             }
             if (vaElement) {
