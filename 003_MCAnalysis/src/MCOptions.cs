@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace MCAnalysis {
     /// <summary>
@@ -145,16 +146,7 @@ namespace MCAnalysis {
             MemoryStream a = new MemoryStream(), b = new MemoryStream();
             writeToFile(new BinaryWriter(a));
             o.writeToFile(new BinaryWriter(b));
-            byte[] x = a.ToArray(), y = b.ToArray();
-            if (x.Length != y.Length) {
-                return true;
-            }
-            for (int i = 0; i < x.Length; i++) {
-                if (x[i] != y[i]) {
-                    return true;
-                }
-            }
-            return false;
+            return !a.ToArray().SequenceEqual(b.ToArray());
         }
 
         private static int digits(string nr, int fallback) {
