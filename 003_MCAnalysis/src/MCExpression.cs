@@ -938,7 +938,10 @@ namespace MCAnalysis {
             return l;
         }
 
-        private static string getFctArgs(MCSymTab fct, string rest, int count, out List<string> args) {
+        /// <summary>
+        /// The text between the call brackets that start rest; args are its count arguments.
+        /// </summary>
+        protected static string getFctArgs(MCSymTab fct, string rest, int count, out List<string> args) {
             if (string.IsNullOrEmpty(rest) || rest[0] != '(') {
                 throw new Exception("Die Funktion " + fct.name + "() wird ohne Klammer und Argument aufgerufen!\r\n" + limitedOnEPSL(fct.name + rest));
             }

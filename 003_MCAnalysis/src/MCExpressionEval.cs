@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Numerics;
 using System.Text.RegularExpressions;
 
@@ -264,19 +263,8 @@ namespace MCAnalysis {
         }
 
         private MCSymTab evalFunction(MCSymTab fct, string str, ref int p, int level) {
-            string rest = str.Substring(p);
-            List<string> args;
-            string inner;
-            if (fct.id == MCSymTab.MCExprId.MCFct1) {
-                inner = getFirstFctArg(fct, rest, out string a1);
-                args = new List<string> { a1 };
-            } else if (fct.id == MCSymTab.MCExprId.MCFct2) {
-                inner = getFirstAndSecondFctArg(fct, rest, out string a1, out string a2);
-                args = new List<string> { a1, a2 };
-            } else {
-                inner = getFirstToThirdFctArg(fct, rest, out string a1, out string a2, out string a3);
-                args = new List<string> { a1, a2, a3 };
-            }
+            int count = fct.id == MCSymTab.MCExprId.MCFct1 ? 1 : fct.id == MCSymTab.MCExprId.MCFct2 ? 2 : 3;
+            string inner = getFctArgs(fct, str.Substring(p), count, out List<string> args);
             p += inner.Length + 2;
             switch (fct.mcTrigFunction) {
                 case MCSymTab.MCTrigFct.MCInt:
@@ -308,11 +296,11 @@ namespace MCAnalysis {
                 case MCSymTab.MCTrigFct.MCDiff2:
                     return scalarResult(differentiate2(args[0], args[1], args[2], level));
             }
-            List<MCSymTab> v = args.Select(a => eval(a, level + 1)).ToList();
+            MCSymTab x = eval(args[0], level + 1);
             if (fct.id == MCSymTab.MCExprId.MCFct1) {
-                return evalFunction1(fct, v[0], level);
+                return evalFunction1(fct, x, level);
             }
-            return evalFunction2(fct, v[0], v[1], level);
+            return evalFunction2(fct, x, eval(args[1], level + 1), level);
         }
 
         private double getRealArg(string arg, string fctName, string what, int level) {
