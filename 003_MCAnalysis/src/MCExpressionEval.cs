@@ -487,11 +487,8 @@ namespace MCAnalysis {
             }
             return withVariable(var, v => {
                 Complex acc = product ? Complex.One : Complex.Zero;
-                long steps = 0;
+                // (each step's eval asks for a cancellation)
                 for (double k = k0; k <= n; k += 1.0) {
-                    if ((++steps & 1023) == 0) {
-                        MCTask.throwIfCancellationRequested();
-                    }
                     Complex t = evalComplexAt(f, v, k, level);
                     acc = product ? acc * t : acc + t;
                 }
