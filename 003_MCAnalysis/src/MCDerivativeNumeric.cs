@@ -29,6 +29,14 @@ namespace MCAnalysis {
         }
 
         /// <summary>
+        /// The mixed second derivative of f(x, y) at (x0, y0) by central differences with the
+        /// steps h and k.
+        /// </summary>
+        public static Complex mixedDerivative(Func<double, double, Complex> f, double x0, double y0, double h, double k) {
+            return (f(x0 + h, y0 + k) - f(x0 + h, y0 - k) - f(x0 - h, y0 + k) + f(x0 - h, y0 - k)) / (4.0 * h * k);
+        }
+
+        /// <summary>
         /// (1/h^n) * sum over k of (-1)^k * C(n,k) * f(x0 + (n/2 - k) h).
         /// </summary>
         private static Complex centralDifference(Func<double, Complex> f, double x0, int n, double h) {

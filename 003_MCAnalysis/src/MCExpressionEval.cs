@@ -541,13 +541,12 @@ namespace MCAnalysis {
             }
             return withVariable(var1, v1 => withVariable(var2, v2 => {
                 double x0 = v1.d_value, y0 = v2.d_value;
-                double h1 = MCDerivative.stepWidth(x0, 2, MCOptions.getMainOptionElement()), h2 = MCDerivative.stepWidth(y0, 2, MCOptions.getMainOptionElement());
+                MCOptions o = MCOptions.getMainOptionElement();
                 Func<double, double, Complex> g = (x, y) => {
                     v1.setValue(x);
                     return evalComplexAt(f, v2, y, level);
                 };
-                Complex d = (g(x0 + h1, y0 + h2) - g(x0 + h1, y0 - h2) - g(x0 - h1, y0 + h2) + g(x0 - h1, y0 - h2)) / (4.0 * h1 * h2);
-                return new MCScalar(d);
+                return new MCScalar(MCDerivative.mixedDerivative(g, x0, y0, MCDerivative.stepWidth(x0, 2, o), MCDerivative.stepWidth(y0, 2, o)));
             }));
         }
 
