@@ -98,7 +98,10 @@ namespace MCAnalysis {
         protected const string NumberPattern = @"(?:\d+\.?\d*|\.\d+)(?:[eE][+\-]?\d+)?";
         protected const string SymbolPattern = @"[A-Za-z_\u0370-\u03FF][A-Za-z0-9_\u0370-\u03FF]*";
 
-        protected static Regex rxSymbolOrNumberAtStart = new Regex(@"^(?:" + NumberPattern + "|" + SymbolPattern + ")", RegexOptions.Compiled);
+        /// <summary>
+        /// A symbol or number where the match starts (Match(s, p) reads at p without a copy of the rest).
+        /// </summary>
+        protected static Regex rxSymbolOrNumberAtStart = new Regex(@"\G(?:" + NumberPattern + "|" + SymbolPattern + ")", RegexOptions.Compiled);
         protected static Regex rxSymbolOrNumber = new Regex(NumberPattern + "|" + SymbolPattern, RegexOptions.Compiled);
         protected static Regex rxNumberAtStart = new Regex(@"^" + NumberPattern, RegexOptions.Compiled);
         /// <summary>
@@ -167,25 +170,21 @@ namespace MCAnalysis {
         /// </summary>
         public static readonly string mcInf_SysStr = "∞";
 
-        private static readonly string[] builtInConstants = { "pi", "π", "e", "i", "inf", "∞" };
+        /// <summary>
+        /// The built-in constants; they keep their names in symbolic texts.
+        /// </summary>
+        private static readonly (string name, Complex value)[] builtInConstants = {
+            ("pi", Math.PI), ("π", Math.PI), ("e", Math.E), ("inf", double.PositiveInfinity), (mcInf_SysStr, double.PositiveInfinity), ("i", Complex.ImaginaryOne)
+        };
 
         /// <summary>
-        /// The built-in constants keep their names in symbolic texts.
+        /// Every table gets scalars of its own for the constants (a table may swap its scalars).
         /// </summary>
         private static void addBuiltIns(List<MCSymTab> l) {
-            l.Add(constant("pi", Math.PI));
-            l.Add(constant("π", Math.PI));
-            l.Add(constant("e", Math.E));
-            l.Add(constant("inf", double.PositiveInfinity));
-            l.Add(constant(mcInf_SysStr, double.PositiveInfinity));
-            MCSymTab im = new MCSymTab("i") { id = MCSymTab.MCExprId.MCScalar };
-            im.mcScalar = new MCScalar("i", Complex.ImaginaryOne, MCScalar.MCScalarType.INTERMEDIATE);
-            l.Add(im);
+            foreach ((string name, Complex value) in builtInConstants) {
+                l.Add(new MCSymTab(name) { id = MCSymTab.MCExprId.MCScalar, mcScalar = new MCScalar(name, value, MCScalar.MCScalarType.INTERMEDIATE) });
+            }
             l.AddRange(builtInFunctions);
-        }
-
-        private static MCSymTab constant(string name, double d) {
-            return new MCSymTab(name) { id = MCSymTab.MCExprId.MCScalar, mcScalar = new MCScalar(name, d, MCScalar.MCScalarType.INTERMEDIATE) };
         }
 
         private static MCSymTab f1(string name, MCSymTab.MCTrigFct t, Func<double, double> f, Func<Complex, Complex> fc) {
@@ -276,7 +275,19 @@ namespace MCAnalysis {
         /// The names a user may not take: the built-in functions and constants.
         /// </summary>
         public static bool isReservedName(string name) {
-            return builtInConstants.Contains(name) || builtInFunctions.Any(x => x.name == name);
+            return builtInConstants.Any(c => c.name == name) || builtInFunctions.Any(x => x.name == name);
+        }
+
+        /// <summary>
+        /// The table entry of exactly this name, or null (a plain loop: eval looks up every operand).
+        /// </summary>
+        protected MCSymTab findSymbol(string name) {
+            for (int k = 0; k < mcSymTabList.Count; k++) {
+                if (string.CompareOrdinal(mcSymTabList[k].name, name) == 0) {
+                    return mcSymTabList[k];
+                }
+            }
+            return null;
         }
 
         /// <summary>
@@ -287,7 +298,7 @@ namespace MCAnalysis {
             if (string.IsNullOrEmpty(name)) {
                 return null;
             }
-            MCSymTab s = mcSymTabList.Find(x => string.CompareOrdinal(x.name, name) == 0);
+            MCSymTab s = findSymbol(name);
             if (s != null) {
                 return s;
             }
@@ -431,7 +442,7 @@ namespace MCAnalysis {
                 if (!visited.Add(n)) {
                     continue;
                 }
-                MCSymTab s = mcSymTabList.Find(x => string.CompareOrdinal(x.name, n) == 0);
+                MCSymTab s = findSymbol(n);
                 if (s == null) {
                     continue;
                 }
@@ -459,11 +470,15 @@ namespace MCAnalysis {
         #region names and plain texts
 
         /// <summary>
-        /// Input text made ready for parsing: all white space removed.
+        /// Input text made ready for parsing: all white space removed. A text without white space
+        /// is returned as it is (eval prepares a user function's text at every use).
         /// </summary>
         public static string prepareForProcessing(string str) {
             if (str == null) {
                 return string.Empty;
+            }
+            if (!str.Any(char.IsWhiteSpace)) {
+                return str;
             }
             StringBuilder sb = new StringBuilder(str.Length);
             foreach (char c in str) {
@@ -826,7 +841,7 @@ namespace MCAnalysis {
                 }
                 p = c + 1;
             } else {
-                Match m = rxSymbolOrNumberAtStart.Match(s.Substring(p));
+                Match m = rxSymbolOrNumberAtStart.Match(s, p);
                 if (!m.Success) {
                     return -1;
                 }
@@ -923,7 +938,10 @@ namespace MCAnalysis {
             return l;
         }
 
-        private static string getFctArgs(MCSymTab fct, string rest, int count, out List<string> args) {
+        /// <summary>
+        /// The text between the call brackets that start rest; args are its count arguments.
+        /// </summary>
+        protected static string getFctArgs(MCSymTab fct, string rest, int count, out List<string> args) {
             if (string.IsNullOrEmpty(rest) || rest[0] != '(') {
                 throw new Exception("Die Funktion " + fct.name + "() wird ohne Klammer und Argument aufgerufen!\r\n" + limitedOnEPSL(fct.name + rest));
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Numerics;
 using System.Text.RegularExpressions;
 
@@ -15,13 +14,7 @@ namespace MCAnalysis {
 
         protected const int Const_MaxRecursiveCallsOfEval = 50;
 
-        public MCExpressionEval() : base() {
-        }
-
         public MCExpressionEval(MCExpression mcExpr) : base(mcExpr) {
-        }
-
-        public MCExpressionEval(List<MCSymTab> list) : base(list) {
         }
 
         public MCExpressionEval(List<MCScalar> pOSL) : base(pOSL, null, null) {
@@ -57,10 +50,15 @@ namespace MCAnalysis {
             if (string.IsNullOrEmpty(str)) {
                 throw new Exception("Keine Eingabe: der Ausdruck ist leer!");
             }
-            List<MCSymTab> operands = new List<MCSymTab>();
-            List<char> ops = new List<char>();
             int p = 0;
-            operands.Add(evalUnary(str, ref p, level));
+            MCSymTab first = evalUnary(str, ref p, level);
+            if (p == str.Length) {
+                // one operand (a bracket's or an argument's text, mostly): nothing to combine
+                first.name = str;
+                return first;
+            }
+            List<MCSymTab> operands = new List<MCSymTab> { first };
+            List<char> ops = new List<char>();
             while (p < str.Length) {
                 char op = str[p];
                 if (!isBasicOperator(op)) {
@@ -225,7 +223,7 @@ namespace MCAnalysis {
                 p = c + 1;
                 return inner;
             }
-            Match m = rxSymbolOrNumberAtStart.Match(str.Substring(p));
+            Match m = rxSymbolOrNumberAtStart.Match(str, p);
             if (!m.Success) {
                 throw new Exception("Unerwartetes Zeichen '" + str[p] + "' in Formel!\r\n" + limitedOnEPSL(str));
             }
@@ -265,19 +263,8 @@ namespace MCAnalysis {
         }
 
         private MCSymTab evalFunction(MCSymTab fct, string str, ref int p, int level) {
-            string rest = str.Substring(p);
-            List<string> args;
-            string inner;
-            if (fct.id == MCSymTab.MCExprId.MCFct1) {
-                inner = getFirstFctArg(fct, rest, out string a1);
-                args = new List<string> { a1 };
-            } else if (fct.id == MCSymTab.MCExprId.MCFct2) {
-                inner = getFirstAndSecondFctArg(fct, rest, out string a1, out string a2);
-                args = new List<string> { a1, a2 };
-            } else {
-                inner = getFirstToThirdFctArg(fct, rest, out string a1, out string a2, out string a3);
-                args = new List<string> { a1, a2, a3 };
-            }
+            int count = fct.id == MCSymTab.MCExprId.MCFct1 ? 1 : fct.id == MCSymTab.MCExprId.MCFct2 ? 2 : 3;
+            string inner = getFctArgs(fct, str.Substring(p), count, out List<string> args);
             p += inner.Length + 2;
             switch (fct.mcTrigFunction) {
                 case MCSymTab.MCTrigFct.MCInt:
@@ -309,11 +296,11 @@ namespace MCAnalysis {
                 case MCSymTab.MCTrigFct.MCDiff2:
                     return scalarResult(differentiate2(args[0], args[1], args[2], level));
             }
-            List<MCSymTab> v = args.Select(a => eval(a, level + 1)).ToList();
+            MCSymTab x = eval(args[0], level + 1);
             if (fct.id == MCSymTab.MCExprId.MCFct1) {
-                return evalFunction1(fct, v[0], level);
+                return evalFunction1(fct, x, level);
             }
-            return evalFunction2(fct, v[0], v[1], level);
+            return evalFunction2(fct, x, eval(args[1], level + 1), level);
         }
 
         private double getRealArg(string arg, string fctName, string what, int level) {
@@ -447,7 +434,7 @@ namespace MCAnalysis {
         /// its entry back afterwards. An unknown var is added for the time of the call.
         /// </summary>
         protected T withVariable<T>(string var, Func<MCScalar, T> action) {
-            MCSymTab entry = mcSymTabList.Find(x => string.CompareOrdinal(x.name, var) == 0);
+            MCSymTab entry = findSymbol(var);
             if (entry != null && !entry.isScalar()) {
                 throw new Exception("Die Variable [" + var + "] ist kein Skalar!");
             }
@@ -500,11 +487,8 @@ namespace MCAnalysis {
             }
             return withVariable(var, v => {
                 Complex acc = product ? Complex.One : Complex.Zero;
-                long steps = 0;
+                // (each step's eval asks for a cancellation)
                 for (double k = k0; k <= n; k += 1.0) {
-                    if ((++steps & 1023) == 0) {
-                        MCTask.throwIfCancellationRequested();
-                    }
                     Complex t = evalComplexAt(f, v, k, level);
                     acc = product ? acc * t : acc + t;
                 }
@@ -557,13 +541,12 @@ namespace MCAnalysis {
             }
             return withVariable(var1, v1 => withVariable(var2, v2 => {
                 double x0 = v1.d_value, y0 = v2.d_value;
-                double h1 = MCDerivative.stepWidth(x0, 2, MCOptions.getMainOptionElement()), h2 = MCDerivative.stepWidth(y0, 2, MCOptions.getMainOptionElement());
+                MCOptions o = MCOptions.getMainOptionElement();
                 Func<double, double, Complex> g = (x, y) => {
                     v1.setValue(x);
                     return evalComplexAt(f, v2, y, level);
                 };
-                Complex d = (g(x0 + h1, y0 + h2) - g(x0 + h1, y0 - h2) - g(x0 - h1, y0 + h2) + g(x0 - h1, y0 - h2)) / (4.0 * h1 * h2);
-                return new MCScalar(d);
+                return new MCScalar(MCDerivative.mixedDerivative(g, x0, y0, MCDerivative.stepWidth(x0, 2, o), MCDerivative.stepWidth(y0, 2, o)));
             }));
         }
 
@@ -607,7 +590,7 @@ namespace MCAnalysis {
                 return false;
             }
             foreach (Match m in rxSymbolOrNumber.Matches(str)) {
-                MCSymTab s = mcSymTabList.Find(x => string.CompareOrdinal(x.name, m.Value) == 0);
+                MCSymTab s = findSymbol(m.Value);
                 if (s == null) {
                     continue;
                 }

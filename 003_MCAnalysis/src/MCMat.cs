@@ -36,7 +36,6 @@ namespace MCAnalysis {
             ERROR_RESULT_APPARENTLY_FALSE,
             ERROR_IN_EIGENVALUEPROBLEM,
             ERROR_LIST_SIZE,
-            ERROR_DRAFT_OR_SYMBOLIC,
             NO_ERROR = NOERROR, OK = NOERROR, NONE = NOERROR, NOERR = NOERROR, SUCCESS = NOERROR,
             CANCELLED = CANCELLED_BY_USER, CANCEL = CANCELLED_BY_USER, CANCELED = CANCELLED_BY_USER, USER_CANCELED = CANCELLED_BY_USER,
             MAT_ARITH_CANCELED = CANCELLED_BY_USER, OPERATION_CANCELED = CANCELLED_BY_USER, TASK_CANCELED = CANCELLED_BY_USER,
@@ -264,27 +263,13 @@ namespace MCAnalysis {
             }
         }
 
-        /// <summary>
-        /// Makes res a zero matrix of the given shape, keeping its name.
-        /// </summary>
-        protected static void resize(MCMat res, int r, int c, bool is3d) {
-            res.rows = r;
-            res.columns = c;
-            res.is3dVector = is3d;
-            res.m = new MCScalar[r, c];
-            emptyFill(res);
-        }
-
         // ------------------------------ element texts ------------------------------
 
         /// <summary>
-        /// The text an element stands for in a symbolic operation.
+        /// The text an element stands for in a symbolic operation: its text, else its number.
         /// </summary>
         public static string elementText(MCScalar s) {
-            if (!string.IsNullOrEmpty(s.str_value)) {
-                return s.str_value;
-            }
-            return s.getValueAsReadableString(MCOptions.MCPrecision.HIGH, false);
+            return s.getStringValue(MCOptions.MCPrecision.HIGH);
         }
 
         /// <summary>
@@ -396,7 +381,7 @@ namespace MCAnalysis {
         public static MCMatError scalarProduct(MCMat a, MCScalar s, MCMat res, MCExpression e = null, int level = 0) {
             MCScalar[,] r = new MCScalar[a.rows, a.columns];
             bool sSym = s.isSymbolic() || (!string.IsNullOrEmpty(s.str_value) && e is MCExpressionSimplify);
-            string sText = string.IsNullOrEmpty(s.str_value) ? elementText(s) : s.str_value;
+            string sText = elementText(s);
             for (int i = 0; i < a.rows; i++) {
                 for (int j = 0; j < a.columns; j++) {
                     MCScalar x = a.m[i, j];
