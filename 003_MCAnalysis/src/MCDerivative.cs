@@ -54,7 +54,7 @@ namespace MCAnalysis {
                     v1.setValue(x);
                     return ve.valueAt(str, v2, y);
                 };
-                return new MCScalar((g(x0 + h, y0 + k) - g(x0 + h, y0 - k) - g(x0 - h, y0 + k) + g(x0 - h, y0 - k)) / (4.0 * h * k));
+                return new MCScalar(mixedDerivative(g, x0, y0, h, k));
             }));
         }
 

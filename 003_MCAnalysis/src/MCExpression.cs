@@ -95,8 +95,8 @@ namespace MCAnalysis {
 
         #region regular expressions
 
-        protected const string NumberPattern = @"(?:\d+\.?\d*|\.\d+)(?:[eE][+\-]?\d+)?";
-        protected const string SymbolPattern = @"[A-Za-z_\u0370-\u03FF][A-Za-z0-9_\u0370-\u03FF]*";
+        internal const string NumberPattern = @"(?:\d+\.?\d*|\.\d+)(?:[eE][+\-]?\d+)?";
+        internal const string SymbolPattern = @"[A-Za-z_\u0370-\u03FF][A-Za-z0-9_\u0370-\u03FF]*";
 
         /// <summary>
         /// A symbol or number where the match starts (Match(s, p) reads at p without a copy of the rest).

@@ -461,7 +461,7 @@ namespace MCAnalysis {
             }
         }
 
-        private Complex evalComplexAt(string f, MCScalar v, double x, int level) {
+        protected Complex evalComplexAt(string f, MCScalar v, double x, int level) {
             v.setValue(x);
             MCSymTab r = eval(f, level + 1);
             if (!r.isScalar()) {

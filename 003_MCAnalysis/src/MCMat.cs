@@ -298,7 +298,7 @@ namespace MCAnalysis {
             return value;
         }
 
-        private static string op(MCExpression.MCExprSymbolicOp o, string a, string b) {
+        internal static string op(MCExpression.MCExprSymbolicOp o, string a, string b) {
             MCExpression.doOperation(out string r, o, a, b);
             return r;
         }

@@ -40,8 +40,8 @@ namespace MCAnalysis {
         /// Built-in functions, to fold calls with numbers as arguments.
         /// </summary>
         private static readonly MCExpression builtIns = new MCExpression();
-        private static readonly Regex rxNumber = new Regex(@"\G(?:\d+\.?\d*|\.\d+)(?:[eE][+\-]?\d+)?", RegexOptions.Compiled);
-        private static readonly Regex rxSymbol = new Regex(@"\G[A-Za-z_\u0370-\u03FF][A-Za-z0-9_\u0370-\u03FF]*", RegexOptions.Compiled);
+        private static readonly Regex rxNumber = new Regex(@"\G" + MCExpression.NumberPattern, RegexOptions.Compiled);
+        private static readonly Regex rxSymbol = new Regex(@"\G" + MCExpression.SymbolPattern, RegexOptions.Compiled);
 
         private MCSymTerm(Kind kind, double num, string name, List<MCSymTerm> args, List<MCSymTerm> bounds) {
             this.kind = kind;

@@ -19,13 +19,8 @@ namespace MCAnalysis {
         /// <summary>
         /// The value of the text with the variable v set to x; it must be a scalar.
         /// </summary>
-        public Complex valueAt(string str, MCScalar v, Complex x) {
-            v.setValue(x);
-            MCSymTab r = eval(str);
-            if (!r.isScalar()) {
-                throw new Exception("Der Ausdruck [" + limitedOnEPSL(str) + "] liefert keinen Skalar!");
-            }
-            return r.mcScalar.getComplex();
+        public Complex valueAt(string str, MCScalar v, double x) {
+            return evalComplexAt(str, v, x, 0);
         }
 
         /// <summary>

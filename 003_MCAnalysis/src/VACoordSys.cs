@@ -185,16 +185,10 @@ namespace MCAnalysis
 
         private string h(int i) { return h_uvw[i].fctStr; }
 
-        private static string op(MCExpression.MCExprSymbolicOp o, string a, string b)
-        {
-            MCExpression.doOperation(out string r, o, a, b);
-            return r;
-        }
-
-        private static string mul(string a, string b) { return op(MCExpression.MCExprSymbolicOp.MCOP_MUL, a, b); }
-        private static string div(string a, string b) { return op(MCExpression.MCExprSymbolicOp.MCOP_DIV, a, b); }
-        private static string plus(string a, string b) { return op(MCExpression.MCExprSymbolicOp.MCOP_PLUS, a, b); }
-        private static string minus(string a, string b) { return op(MCExpression.MCExprSymbolicOp.MCOP_MINUS, a, b); }
+        private static string mul(string a, string b) { return MCMat.op(MCExpression.MCExprSymbolicOp.MCOP_MUL, a, b); }
+        private static string div(string a, string b) { return MCMat.op(MCExpression.MCExprSymbolicOp.MCOP_DIV, a, b); }
+        private static string plus(string a, string b) { return MCMat.op(MCExpression.MCExprSymbolicOp.MCOP_PLUS, a, b); }
+        private static string minus(string a, string b) { return MCMat.op(MCExpression.MCExprSymbolicOp.MCOP_MINUS, a, b); }
 
         private static string diff(string f, string var)
         {
@@ -401,7 +395,7 @@ namespace MCAnalysis
                 if (isZero(t)) continue;
                 if (MCExpression.isSingleNumber(t, out double d)) numSum += d * d;
                 else numeric = false;
-                sum = plus(sum, op(MCExpression.MCExprSymbolicOp.MCOP_SQUARED, t, null));
+                sum = plus(sum, MCMat.op(MCExpression.MCExprSymbolicOp.MCOP_SQUARED, t, null));
             }
             return numeric ? new MCScalar(Math.Sqrt(numSum)) : simplified(mcSimplify, "sqrt(" + sum + ")");
         }
