@@ -101,8 +101,8 @@ namespace MCAnalysis {
         /// <summary>
         /// A symbol or number where the match starts (Match(s, p) reads at p without a copy of the rest).
         /// </summary>
-        protected static Regex rxSymbolOrNumberAtStart = new Regex(@"\G(?:" + NumberPattern + "|" + SymbolPattern + ")", RegexOptions.Compiled);
-        protected static Regex rxSymbolOrNumber = new Regex(NumberPattern + "|" + SymbolPattern, RegexOptions.Compiled);
+        protected static Regex rxSymbolOrNumberAtStart = new Regex(@"\G(?:" + NumberPattern + "|∞|" + SymbolPattern + ")", RegexOptions.Compiled);
+        protected static Regex rxSymbolOrNumber = new Regex(NumberPattern + "|∞|" + SymbolPattern, RegexOptions.Compiled);
         protected static Regex rxNumberAtStart = new Regex(@"^" + NumberPattern, RegexOptions.Compiled);
         /// <summary>
         /// A name of the user's symbols (also used to split a list of names).

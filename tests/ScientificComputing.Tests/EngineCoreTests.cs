@@ -78,6 +78,7 @@ namespace ScientificComputing.Tests
         [InlineData("Sum(k,k)[1,10]", 55.0)]
         [InlineData("Product(k,k)[1,5]", 120.0)]
         [InlineData("Int(x*x,x)[0,3]", 9.0)]
+        [InlineData("-∞", double.NegativeInfinity)]
         public void OperatorsAndBuiltInFunctions(string expr, double expected)
         {
             Assert.Equal(expected, typeLine(expr).mcScalar.d_value, 8);
