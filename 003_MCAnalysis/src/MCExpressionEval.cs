@@ -521,6 +521,7 @@ namespace MCAnalysis {
                 }
                 return r.mcScalar;
             }
+            checkDiffVariable(var);
             MCScalar sym = symbolicDerivativeValue(f, d => d.deriveN(f, var, n, true, true), level);
             if (sym != null) {
                 return sym;
@@ -532,6 +533,8 @@ namespace MCAnalysis {
         }
 
         private MCScalar differentiate2(string f, string var1, string var2, int level) {
+            checkDiffVariable(var1);
+            checkDiffVariable(var2);
             if (string.CompareOrdinal(var1, var2) == 0) {
                 return differentiate(f, var1, 2, level);
             }
@@ -548,6 +551,16 @@ namespace MCAnalysis {
                 };
                 return new MCScalar(MCDerivative.mixedDerivative(g, x0, y0, MCDerivative.stepWidth(x0, 2, o), MCDerivative.stepWidth(y0, 2, o)));
             }));
+        }
+
+        /// <summary>
+        /// The variable of Diff, Diff2 and DiffN is the point where the derivative is taken: an
+        /// unknown one is reported like any other unknown symbol.
+        /// </summary>
+        private void checkDiffVariable(string var) {
+            if (findSymbol(var) == null) {
+                throw new Exception("Unbekanntes Symbol!:   " + var);
+            }
         }
 
         /// <summary>

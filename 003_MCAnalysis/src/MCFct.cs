@@ -16,7 +16,7 @@ namespace MCAnalysis {
         }
 
         public enum MCFctAbstract {
-            IS_NOT_ABSTRACT = 0, IS_ABSTRACT = 1, DO_SUBSTITUTE = 2
+            IS_NOT_ABSTRACT = 0, IS_ABSTRACT = 1, DO_SUBSTITUTE = IS_NOT_ABSTRACT
         }
 
         public string name;

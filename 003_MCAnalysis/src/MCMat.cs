@@ -435,6 +435,7 @@ namespace MCAnalysis {
                 sum = sum + a.m[i, i];
                 symbolic |= a.m[i, i].isSymbolic();
             }
+            string name = res?.name ?? string.Empty;
             res = withText(sum, symbolic, () => {
                 string t = string.Empty;
                 for (int i = 0; i < a.rows; i++) {
@@ -442,6 +443,7 @@ namespace MCAnalysis {
                 }
                 return t;
             }, e, level);
+            res.name = name;
             return MCMatError.NOERROR;
         }
 
@@ -459,6 +461,7 @@ namespace MCAnalysis {
                 sum = sum + va[k] * vb[k];
                 symbolic |= va[k].isSymbolic() || vb[k].isSymbolic();
             }
+            string name = res?.name ?? string.Empty;
             res = withText(sum, symbolic, () => {
                 string t = string.Empty;
                 for (int k = 0; k < va.Count; k++) {
@@ -466,6 +469,7 @@ namespace MCAnalysis {
                 }
                 return t;
             }, e, level);
+            res.name = name;
             return MCMatError.NOERROR;
         }
 
@@ -507,6 +511,7 @@ namespace MCAnalysis {
                 sum += abs * abs;
                 symbolic |= s.isSymbolic();
             }
+            string name = res?.name ?? string.Empty;
             res = withText(new MCScalar(Math.Sqrt(sum)), symbolic, () => {
                 string t = string.Empty;
                 foreach (MCScalar s in v) {
@@ -514,6 +519,7 @@ namespace MCAnalysis {
                 }
                 return "sqrt(" + t + ")";
             }, e, level);
+            res.name = name;
             return MCMatError.NOERROR;
         }
 

@@ -557,6 +557,7 @@ namespace MCAnalysis
              {
              // Only a system that passes its own check registers its scalars in the local lists.
              vacs.registerScalars(localScalarList, localMatList, localFctList);
+             mcExpressionEval.fillSymbolList(localScalarList, localMatList, localFctList);
              }
 
           // Converts the uvw definition into the Cartesian form, which is then given to the

@@ -64,10 +64,13 @@ namespace ScientificComputing.Tests
             Assert.Throws<Exception>(() => typeLine("A[3,1]"));
         }
 
-        [Fact]
-        public void UnknownSymbolIsRefused()
+        [Theory]
+        [InlineData("2*q")]
+        [InlineData("Diff(x*x*x,x)")]
+        [InlineData("Diff2(x*y,x,y)")]
+        public void UnknownSymbolIsRefused(string line)
         {
-            Exception e = Assert.Throws<Exception>(() => typeLine("2*q"));
+            Exception e = Assert.Throws<Exception>(() => typeLine(line));
             Assert.Contains("Unbekanntes Symbol", e.Message);
         }
 

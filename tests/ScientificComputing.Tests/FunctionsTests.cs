@@ -82,6 +82,16 @@ namespace ScientificComputing.Tests
                 Assert.Equal(data[0][1, 0] * data[0][1, 0], data[0][1, 1], 12);
         }
 
+        // MCWindowOpFctInt offers and accepts the functions MCWindowDefFct stores (IS_NOT_ABSTRACT)
+        [Fact]
+        public void DefinedFunctionIsAnIntegrand()
+        {
+            MCFct f = new MCFct("f", "x*x") { mcFctAbstract = MCFct.MCFctAbstract.IS_NOT_ABSTRACT };
+            Assert.Equal(MCFct.MCFctAbstract.DO_SUBSTITUTE, f.mcFctAbstract);
+            Assert.Equal(MCIntegration.MCIntegrationReturnCode.NO_ERROR, integrate(f.fctStr, 0, 2, MCIntegrationParameters.MCIntegrationMethod.Simpson, 10, out _, out MCMat r));
+            Assert.Equal(8.0 / 3.0, r.m[0, 0].d_value, 7);
+        }
+
         [Fact]
         public void ComplexIntegrandHasNoRealResult()
         {

@@ -306,6 +306,20 @@ namespace ScientificComputing.Tests
             Assert.Equal(3, rank);
         }
 
+        // MCWindowOp3DVectorOps and MCWindowOp3DVectorLen store the result under the name they gave it
+        [Fact]
+        public void DotProductAndLengthKeepTheResultName()
+        {
+            MCMat a = mat("a", new double[,] { { 1 }, { 2 }, { 3 } }, true), b = mat("b", new double[,] { { 4 }, { 5 }, { 6 } }, true);
+            MCScalar ab = new MCScalar("ab", MCScalar.MCScalarType.INTERMEDIATE, MCScalar.MCScalarValueType.REAL);
+            MCScalar len = new MCScalar("len", MCScalar.MCScalarType.INTERMEDIATE, MCScalar.MCScalarValueType.REAL);
+            Assert.Equal(MCMat.MCMatError.OK, MCMat.dotProduct3D(a, b, ref ab));
+            Assert.Equal(MCMat.MCMatError.OK, MCMat.length3D(a, ref len));
+            Assert.Equal(("ab", 32.0), (ab.name, ab.d_value));
+            Assert.Equal("len", len.name);
+            Assert.Equal(Math.Sqrt(14), len.d_value, 12);
+        }
+
         [Fact]
         public void LinearCombinationOfCoplanarVectors()
         {
