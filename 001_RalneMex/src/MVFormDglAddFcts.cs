@@ -488,6 +488,9 @@ namespace RalneMex
                 if (dataGridViewAddFcts.SelectedRows?.Count > 0)
                 {
                     addFctName = (string)dataGridViewAddFcts.SelectedRows[0].Cells[Const_ColumnAddFctName].Value;
+                    // Mono raises this event from Rows.Add/Insert before the new row has its name;
+                    // the callers run it again once the row is filled.
+                    if (string.IsNullOrEmpty(addFctName)) return;
 
                     MVAddDglFct mvAddDglFct = localAddFctList.Find(x => String.Compare(addFctName, x.name) == 0);
 

@@ -806,6 +806,9 @@ namespace RalneMex
                 if (!(dataGridViewPlots.SelectedRows?.Count > 0))
                     return;
 	            string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[0].Value;
+                // Mono raises this event from Rows.Add/Insert before the new row has its name; the
+                // callers run it again once the row is filled.
+                if (string.IsNullOrEmpty(plotName)) return;
 	            MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
 	            if (selectedMVSP == null)
 	            {
@@ -848,6 +851,7 @@ namespace RalneMex
                 if (!(dataGridViewAddFcts.SelectedRows?.Count > 0))
                     return;
                     addFctName = (string)dataGridViewAddFcts.SelectedRows[0].Cells[0].Value;
+                if (string.IsNullOrEmpty(addFctName)) return;   // a row Mono has not filled yet
                 MVAddDglFct selectedMVSPAddFct = ((RalneMexGew)selectedMVSP).mvAddFctList.Find(x => string.Compare(addFctName, x.name) == 0);
                 if (selectedMVSPAddFct == null)
                 {

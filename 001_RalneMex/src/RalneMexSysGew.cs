@@ -20,7 +20,8 @@ namespace RalneMex
             public enum RalneMexSysGewCoordSys { NONE, LEFT }
 
             public string name;
-            public int nth_order;
+            // the order is the number of start values
+            public int nth_order => y0?.Length ?? 0;
             public MCScalar[] y0;
             public MVPen mvPen;
             public MVLegendData mvLegend;
@@ -29,7 +30,6 @@ namespace RalneMex
             public RalneMexSysFct(string name)
             {
                 this.name = name;
-                nth_order = 0;
                 y0 = new MCScalar[0];
                 mvPen = new MVPen();
                 mvLegend = new MVLegendData();
@@ -50,7 +50,6 @@ namespace RalneMex
                     v[i] = (i < y0.Length && y0[i] != null) ? y0[i] : new MCScalar(getDiff_N_name(i), MCScalar.MCScalarType.INTERMEDIATE, MCScalar.MCScalarValueType.REAL);
                 }
                 y0 = v;
-                nth_order = n;
             }
 
             public string getDiff_N_name(int i)
@@ -66,7 +65,6 @@ namespace RalneMex
             public void copyTo(RalneMexSysFct cp)
             {
                 cp.name = name;
-                cp.nth_order = nth_order;
                 cp.y0 = new MCScalar[y0.Length];
                 for (int i = 0; i < y0.Length; i++) cp.y0[i] = y0[i]?.getCopy();
                 cp.mvPen = mvPen?.getCopy();
@@ -112,7 +110,7 @@ namespace RalneMex
                     switch (fid)
                     {
                         case RalneMexSysFctFid.FID_NAME: name = br.ReadString(); break;
-                        case RalneMexSysFctFid.FID_ORDER: nth_order = br.ReadInt32(); break;
+                        case RalneMexSysFctFid.FID_ORDER: br.ReadInt32(); break;
                         case RalneMexSysFctFid.FID_Y0:
                             MCScalar s = new MCScalar();
                             if (!s.readFromFile(br)) return false;

@@ -554,6 +554,82 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
+        private static void cells(Form f, string grid, int column, params string[] values)
+        {
+            DataGridView g = (DataGridView)field(f, grid);
+            for (int i = 0; i < values.Length; i++) g.Rows[i].Cells[column].Value = values[i];
+        }
+
+        [Fact]
+        public void DglSystem_DefinedThroughTheMenu_GivesSineAndCosine()
+        {
+            MVFormMain main = start();
+            try
+            {
+                // x1' = x2, x2' = -x1, x1(0) = 0, x2(0) = 1 (the form starts with "x1 x2" and t)
+                Assert.Empty(menu(main, "Definitionen/gewöhnliche Dgl.'s/System n-ter Ordnung...",
+                    on<MVFormDglSystemGew>(f =>
+                    {
+                        text(f, "comboBoxName", "rotation"); cells(f, "dataGridViewOrdersN", 1, "1", "1");
+                        text(f, "textBox_xmin", "0"); text(f, "textBox_xmax", "2"); text(f, "textBox_h", "0.01"); text(f, "textBox_x0", "0");
+                        check(f, "checkBoxVisible", true);
+                        click(f, "buttonMatrixA");
+                    }),
+                    on<MVFormDglSystemGewAypr>(f =>
+                    {
+                        cells(f, "dataGridViewA", 0, "0", "-1"); cells(f, "dataGridViewA", 1, "1", "0"); cells(f, "dataGridViewRt", 0, "0", "0");
+                        click(f, "buttonOk");
+                    }),
+                    on<MVFormDglSystemGew>(f => click(f, "buttonInitialConditions")),
+                    on<MVFormDglNGewInitialConditions>(f => { cells(f, "dataGridView", 1, "0", "1"); click(f, "buttonOk"); }),
+                    on<MVFormDglSystemGew>(f => { click(f, "buttonAdd"); click(f, "buttonOk"); })));
+                string[] atOne = null;
+                Assert.Empty(menu(main, "Berechnungen/Datenauswertung und -Export...", on<MVFormPlotDataAndExportTable>(f =>
+                {
+                    select(f, "comboBoxName", "rotation"); click(f, "buttonUpdate");
+                    for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end && ((Task)field(f, "calculationActionWorker_Task"))?.IsCompleted != true;) pump(20);
+                    pump();
+                    atOne = ((DataGridView)field(f, "dataGridView")).Rows.Cast<DataGridViewRow>().Select(r => r.Cells.Cast<DataGridViewCell>().Select(c => (string)c.Value).ToArray()).First(r => r[0] == "1");
+                    click(f, "buttonCancel");
+                })));
+                IFormatProvider fp = MCAnalysis.MCOptions.getMainOptionElement().cultureProvider;
+                Assert.Equal(Math.Sin(1), double.Parse(atOne[1], fp), 6);
+                Assert.Equal(Math.Cos(1), double.Parse(atOne[2], fp), 6);
+            }
+            finally { close(main); }
+        }
+
+        // Mono's DataGridView raises SelectionChanged from Rows.Add before the row has its name
+        [Fact]
+        public void DglAddFcts_ComputedAndSet_WithoutEmptyNameBoxes()
+        {
+            MVFormMain main = start();
+            try
+            {
+                menu(main, "Definitionen/gewöhnliche Dgl.'s/1. Ordnung...", on<MVFormDgl1Gew>(f =>
+                {
+                    text(f, "comboBoxName", "abkling"); text(f, "textBoxDglFctGreek", "-y"); text(f, "textBoxFunctionYGreek", "y"); text(f, "textBoxVariableXGreek", "x");
+                    text(f, "textBox_xmin", "-2"); text(f, "textBox_xmax", "2"); text(f, "textBox_h", "0.01"); text(f, "textBox_x0", "0"); text(f, "textBox_y0", "1");
+                    click(f, "buttonAdd"); click(f, "buttonOk");
+                }));
+                int rows = 0;
+                List<string> messages = menu(main, "Definitionen/Plot-Übersicht...",
+                    on<MVFormPlotOverview>(f => click(f, "buttonAddFct")),
+                    on<MVFormDglAddFcts>(f =>
+                    {
+                        click(f, "buttonComputeSolutions");
+                        for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end && ((Task)field(f, "actionWorkerSolvingDgl_Task"))?.IsCompleted != true;) pump(20);
+                        pump();
+                        text(f, "textBoxName", "z1"); text(f, "textBoxGreekFct", "2*y"); click(f, "buttonSetFct"); click(f, "buttonOk");
+                    }),
+                    on<MVFormPlotOverview>(f => { rows = ((DataGridView)field(f, "dataGridViewAddFcts")).Rows.Count; click(f, "buttonOk"); }));
+                Assert.Equal(4, rows);
+                Assert.Single(messages);
+                Assert.StartsWith("Nullstellen des charakteristischen Polynoms", messages[0]);
+            }
+            finally { close(main); }
+        }
+
         [Fact]
         public void PlotOverview_ListsThePlots()
         {
