@@ -122,6 +122,12 @@ namespace RalneMex
             }
         }
 
+        // the variable and the names of the state values (function and derivatives)
+        public override bool isVariableInPlot(string k)
+        {
+            return string.Compare(variable, k) == 0 || Array.IndexOf(getStateNames(), k) >= 0;
+        }
+
         public override int exchangeSymbolFromTo(string oldSymbol, string newSymbol)
         {
             int cnt = base.exchangeSymbolFromTo(oldSymbol, newSymbol);

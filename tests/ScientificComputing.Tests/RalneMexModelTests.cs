@@ -212,6 +212,19 @@ namespace ScientificComputing.Tests
             Assert.Equal("kNeu*x+kNeu", ((MVFctDefinition)m.mvSinglePlotList.Single()).mcFct.fctStr);
         }
 
+        // the constants dialogs warn of a name that a plot uses as variable or function
+        [Fact]
+        public void ConstantNamedLikeAnOdeVariableOrFunctionIsReported()
+        {
+            MVModel m = modelWithOnePage();
+            m.mvSinglePlotList.Add(new RalneMex1Gew { name = "dg1" });   // y' = F(x, y)
+            string plots = string.Empty;
+            Assert.False(m.checkForUsedVariable("x", ref plots));
+            Assert.False(m.checkForUsedVariable("y", ref plots));
+            Assert.True(m.checkForUsedVariable("k", ref plots));
+            Assert.StartsWith("- dg1 [", plots);
+        }
+
         [Fact]
         public void FunctionDialogRefusesAnEmptyFormula()
         {
