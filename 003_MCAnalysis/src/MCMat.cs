@@ -423,6 +423,14 @@ namespace MCAnalysis {
         }
 
         /// <summary>
+        /// value becomes the result res and keeps the name res had (the caller's name for it).
+        /// </summary>
+        private static void keepName(ref MCScalar res, MCScalar value) {
+            value.name = res?.name ?? string.Empty;
+            res = value;
+        }
+
+        /// <summary>
         /// The sum of the diagonal of a square matrix.
         /// </summary>
         public static MCMatError spur(MCMat a, ref MCScalar res, MCExpression e = null, int level = 0) {
@@ -435,15 +443,13 @@ namespace MCAnalysis {
                 sum = sum + a.m[i, i];
                 symbolic |= a.m[i, i].isSymbolic();
             }
-            string name = res?.name ?? string.Empty;
-            res = withText(sum, symbolic, () => {
+            keepName(ref res, withText(sum, symbolic, () => {
                 string t = string.Empty;
                 for (int i = 0; i < a.rows; i++) {
                     t = op(MCExpression.MCExprSymbolicOp.MCOP_PLUS, t, elementText(a.m[i, i]));
                 }
                 return t;
-            }, e, level);
-            res.name = name;
+            }, e, level));
             return MCMatError.NOERROR;
         }
 
@@ -461,15 +467,13 @@ namespace MCAnalysis {
                 sum = sum + va[k] * vb[k];
                 symbolic |= va[k].isSymbolic() || vb[k].isSymbolic();
             }
-            string name = res?.name ?? string.Empty;
-            res = withText(sum, symbolic, () => {
+            keepName(ref res, withText(sum, symbolic, () => {
                 string t = string.Empty;
                 for (int k = 0; k < va.Count; k++) {
                     t = op(MCExpression.MCExprSymbolicOp.MCOP_PLUS, t, op(MCExpression.MCExprSymbolicOp.MCOP_MUL, elementText(va[k]), elementText(vb[k])));
                 }
                 return t;
-            }, e, level);
-            res.name = name;
+            }, e, level));
             return MCMatError.NOERROR;
         }
 
@@ -511,15 +515,13 @@ namespace MCAnalysis {
                 sum += abs * abs;
                 symbolic |= s.isSymbolic();
             }
-            string name = res?.name ?? string.Empty;
-            res = withText(new MCScalar(Math.Sqrt(sum)), symbolic, () => {
+            keepName(ref res, withText(new MCScalar(Math.Sqrt(sum)), symbolic, () => {
                 string t = string.Empty;
                 foreach (MCScalar s in v) {
                     t = op(MCExpression.MCExprSymbolicOp.MCOP_PLUS, t, op(MCExpression.MCExprSymbolicOp.MCOP_SQUARED, elementText(s), null));
                 }
                 return "sqrt(" + t + ")";
-            }, e, level);
-            res.name = name;
+            }, e, level));
             return MCMatError.NOERROR;
         }
 

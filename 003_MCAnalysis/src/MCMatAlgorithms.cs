@@ -310,8 +310,7 @@ namespace MCAnalysis {
                 default:
                     return MCMatError.ERROR_UNKNOWN_METHOD;
             }
-            d.name = res?.name ?? string.Empty;
-            res = d;
+            keepName(ref res, d);
             return MCMatError.NOERROR;
         }
 
