@@ -533,11 +533,11 @@ namespace MCAnalysis {
         }
 
         private MCScalar differentiate2(string f, string var1, string var2, int level) {
-            checkDiffVariable(var1);
-            checkDiffVariable(var2);
             if (string.CompareOrdinal(var1, var2) == 0) {
                 return differentiate(f, var1, 2, level);
             }
+            checkDiffVariable(var1);
+            checkDiffVariable(var2);
             MCScalar sym = symbolicDerivativeValue(f, d => d.deriveTwice(f, var1, var2, true, true), level);
             if (sym != null) {
                 return sym;
