@@ -218,7 +218,7 @@ namespace RalneMex
             List<double> v = new List<double>();
             foreach (RalneMexSysFct f in ralneMexSysFctList)
             {
-                if (f.y0 == null || f.y0.Length != f.nth_order)
+                if (f.y0 == null)
                 {
                     throw new Exception("Die Anfangsbedingungen von [" + f.name + "] passen nicht zu seiner Ordnung!");
                 }
