@@ -554,6 +554,13 @@ namespace ScientificComputing.Tests
             finally { close(main); }
         }
 
+        // a dialog's worker task (the field of that name) done, and the result it hands on shown
+        private static void waitForTask(Form f, string taskField)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end && ((Task)field(f, taskField))?.IsCompleted != true;) pump(20);
+            pump();
+        }
+
         private static void cells(Form f, string grid, int column, params string[] values)
         {
             DataGridView g = (DataGridView)field(f, grid);
@@ -587,8 +594,7 @@ namespace ScientificComputing.Tests
                 Assert.Empty(menu(main, "Berechnungen/Datenauswertung und -Export...", on<MVFormPlotDataAndExportTable>(f =>
                 {
                     select(f, "comboBoxName", "rotation"); click(f, "buttonUpdate");
-                    for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end && ((Task)field(f, "calculationActionWorker_Task"))?.IsCompleted != true;) pump(20);
-                    pump();
+                    waitForTask(f, "calculationActionWorker_Task");
                     atOne = ((DataGridView)field(f, "dataGridView")).Rows.Cast<DataGridViewRow>().Select(r => r.Cells.Cast<DataGridViewCell>().Select(c => (string)c.Value).ToArray()).First(r => r[0] == "1");
                     click(f, "buttonCancel");
                 })));
@@ -618,8 +624,7 @@ namespace ScientificComputing.Tests
                     on<MVFormDglAddFcts>(f =>
                     {
                         click(f, "buttonComputeSolutions");
-                        for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end && ((Task)field(f, "actionWorkerSolvingDgl_Task"))?.IsCompleted != true;) pump(20);
-                        pump();
+                        waitForTask(f, "actionWorkerSolvingDgl_Task");
                         text(f, "textBoxName", "z1"); text(f, "textBoxGreekFct", "2*y"); click(f, "buttonSetFct"); click(f, "buttonOk");
                     }),
                     on<MVFormPlotOverview>(f => { rows = ((DataGridView)field(f, "dataGridViewAddFcts")).Rows.Count; click(f, "buttonOk"); }));
