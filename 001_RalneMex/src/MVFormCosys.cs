@@ -337,6 +337,7 @@ namespace RalneMex
                     Text = "Auswahl der Grafikseiten",
                 };
                 afp.ShowDialog();
+                afp.Dispose();
 
             } // try buttonGraphics_Click
             catch (Exception exc)
@@ -391,6 +392,7 @@ namespace RalneMex
                                 , "Hinweis");
                             // The dialog stays open here. Pages earlier in the list have already
                             // received the new settings.
+                            this.DialogResult = DialogResult.None;
                             return;
 
                         }
