@@ -246,8 +246,8 @@ namespace RalneMex
       {
         string szPlotName = MVExpression.getPreparedPlotNameString(comboBoxName.Text);
         // Whatever checkedGraphicsList holds when Add is pressed is what gets stored.
-        MVFormPlotGraphics dlg = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, szPlotName, checkedGraphicsList);
-        dlg.ShowDialog();
+        using (MVFormPlotGraphics dlg = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, szPlotName, checkedGraphicsList))
+          dlg.ShowDialog();
       }
       catch (Exception exc) { showStdExceptionMessage(exc, ""); }
     }
