@@ -460,7 +460,7 @@ namespace RalneMex
                 }
 
                 // Calculator aufrufen und Plotbereich abstimmen vorbereiten
-                MVFormCalculator mvFormCalculator = new MVFormCalculator(this, pOrgModel, localConstScalarList, sPCalcPList); 
+                using MVFormCalculator mvFormCalculator = new MVFormCalculator(this, pOrgModel, localConstScalarList, sPCalcPList); 
                 mvFormCalculator.ShowDialog();
 
                 // lokale Ressourcensicherheit
@@ -711,7 +711,7 @@ namespace RalneMex
             //Die Übergabe muß (!)  der Übergabe in der Klasse calculateSolutions entsprechen.
             List<MVSinglePlot> selectedPlotList = new List<MVSinglePlot>() { mvAddDglFct, hostDglGewPlot };
 
-            MVFormConstantsLocal localConstantsDef 
+            using MVFormConstantsLocal localConstantsDef 
                     = new MVFormConstantsLocal(this, pOrgModel, selectedPlotList, mvAddDglFct.mcScalarList, localScalarList);
              
             if (localConstantsDef.ShowDialog() == DialogResult.OK)
@@ -736,7 +736,7 @@ namespace RalneMex
         private void callGlobalConstantsDefinitionsDialog()
         {
             //Die Übergabe muß (!)  der Übergabe in der Klasse calculateSolutions entsprechen.
-            MVFormConstantsGlobal constantsDef
+            using MVFormConstantsGlobal constantsDef
                     = new MVFormConstantsGlobal(this, pOrgModel, localPlotList, localScalarList);
 
             if (constantsDef.ShowDialog() == DialogResult.OK)
@@ -781,7 +781,7 @@ namespace RalneMex
             int plotPlotIndex = localPlotList.IndexOf(addFctPlot);
             
             //Die Übergabe muß (!)  der Übergabe in der Klasse calculateSolutions entsprechen.
-            MVFormAppearancePlot formAppearancePlot = new MVFormAppearancePlot(this, pOrgModel, selectedPlotList, addFctName);
+            using MVFormAppearancePlot formAppearancePlot = new MVFormAppearancePlot(this, pOrgModel, selectedPlotList, addFctName);
 
             if (formAppearancePlot.ShowDialog() == DialogResult.OK)
             {
@@ -821,7 +821,7 @@ namespace RalneMex
             int plotPlotIndex = localPlotList.IndexOf(addFctPlot);
    
             //Die Übergabe muß (!)  der Übergabe in der Klasse calculateSolutions entsprechen.
-            MVFormLegendPlot formLegendPlot = new MVFormLegendPlot(this, pOrgModel, selectedPlotList, addFctName);
+            using MVFormLegendPlot formLegendPlot = new MVFormLegendPlot(this, pOrgModel, selectedPlotList, addFctName);
 
             if (formLegendPlot.ShowDialog() == DialogResult.OK)
             {
