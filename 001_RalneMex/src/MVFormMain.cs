@@ -297,8 +297,7 @@ namespace RalneMex
             {
                 dialogIsEnabled(true);
 
-                Graphics g;
-                g = pBoxMain.CreateGraphics();
+                using Graphics g = pBoxMain.CreateGraphics();
                 g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                 g.Clear(Color.White);
 
@@ -335,7 +334,7 @@ namespace RalneMex
             {
                 if (this.tabBuildInProgress) { return; }
 
-                Graphics g = pBoxMain.CreateGraphics();
+                using Graphics g = pBoxMain.CreateGraphics();
                 g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                 g.Clear(Color.White);
 
@@ -890,6 +889,7 @@ namespace RalneMex
             }
             catch (System.Exception exc)
             {
+                rc = false;
                 MVFormMain.showStdExceptionMessage(exc, "Fehler beim Speichern!");
             }
             finally
@@ -1207,9 +1207,7 @@ namespace RalneMex
                 // Only if dialog has really returned
                 if (openFileDialog1.ShowDialog() == DialogResult.OK)
                 {
-                    fPath = openFileDialog1.FileName;
-
-                    FileStream fs = new FileStream(fPath, FileMode.OpenOrCreate, FileAccess.Read);
+                    FileStream fs = new FileStream(openFileDialog1.FileName, FileMode.OpenOrCreate, FileAccess.Read);
                     binReader = new BinaryReader(fs);
 
                     // Local model definitions and read-in
@@ -1268,6 +1266,7 @@ namespace RalneMex
                                         return;
                                     }
                                     mvModel = mvModelReadIn;
+                                    fPath = openFileDialog1.FileName;
                                     break;
 
                                 default:
@@ -1387,7 +1386,7 @@ namespace RalneMex
 
                 if (this.fPath != null)
                 {
-                    FileStream fs = new(fPath, FileMode.OpenOrCreate, FileAccess.Write);
+                    FileStream fs = new(fPath, FileMode.Create, FileAccess.Write);
                     binWriter = new BinaryWriter(fs);
                     {
                         // Write the name of this application, containing the version!
@@ -1819,29 +1818,36 @@ namespace RalneMex
 
                     // https://learn.microsoft.com/en-us/dotnet/api/system.drawing.imaging.metafile.-ctor?view=dotnet-plat-ext-7.0#system-drawing-imaging-metafile-ctor(system-intptr-system-drawing-rectanglef-system-drawing-imaging-metafileframeunit-system-drawing-imaging-emftype-system-string)
                     IntPtr hdc = g.GetHdc();
-                    // The file is written to the name chosen before the calculation started. The
-                    // screen hdc is the reference device, and the frame is the picture box client
-                    // rectangle in pixels, so the export has the same size as the visible graphic.
-                    Image metafile = new Metafile(
-                        mvObj.fileName,
-                        hdc,
-                        pBoxMain.ClientRectangle,
-                        MetafileFrameUnit.Pixel,
-                        EmfType.EmfPlusDual,
-                        "MVGraphics_2.0");
-                    Graphics gm = Graphics.FromImage(metafile);
-                    gm.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-                    gm.Clear(Color.White);
-                    this.drawingSetup(gm);
-                    this.drawCoordinateSystem(gm);
-                    drawPlots(gm, mvObj.mvPlotList);
-                    drawLegend(gm, mvObj.mvPlotList);
+                    Image? metafile = null;
+                    Graphics? gm = null;
+                    try
+                    {
+                        // The file is written to the name chosen before the calculation started. The
+                        // screen hdc is the reference device, and the frame is the picture box client
+                        // rectangle in pixels, so the export has the same size as the visible graphic.
+                        metafile = new Metafile(
+                            mvObj.fileName,
+                            hdc,
+                            pBoxMain.ClientRectangle,
+                            MetafileFrameUnit.Pixel,
+                            EmfType.EmfPlusDual,
+                            "MVGraphics_2.0");
+                        gm = Graphics.FromImage(metafile);
+                        gm.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                        gm.Clear(Color.White);
+                        this.drawingSetup(gm);
+                        this.drawCoordinateSystem(gm);
+                        drawPlots(gm, mvObj.mvPlotList);
+                        drawLegend(gm, mvObj.mvPlotList);
+                    }
+                    finally
+                    {
+                        gm?.Dispose();
+                        g.ReleaseHdc(hdc);
+                        g.Dispose();
 
-                    gm.Dispose();
-                    g.ReleaseHdc(hdc);
-                    g.Dispose();
-
-                    metafile.Dispose();
+                        metafile?.Dispose();
+                    }
                 }
                 // This must run after the metafile is drawn, because it releases the computed
                 // point data of every plot in mvPlotList. It also redraws the picture box and
