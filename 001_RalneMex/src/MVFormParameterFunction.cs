@@ -357,8 +357,9 @@ namespace RalneMex {
                 string plotName = MVExpression.getPreparedPlotNameString(this.comboBoxName.Text);
                 // Passes the working page list itself, not a copy, so anything the dialog does to
                 // it is used by the next add.
-                MVFormPlotGraphics dlg = new MVFormPlotGraphics(this.pOrgModel.mvGraphicsList, plotName, this.checkedGraphicsList);
-                dlg.ShowDialog();
+                using (MVFormPlotGraphics dlg = new MVFormPlotGraphics(this.pOrgModel.mvGraphicsList, plotName, this.checkedGraphicsList)) {
+                    dlg.ShowDialog();
+                }
             }
             catch (Exception exc) {
                 this.showStdExceptionMessage(exc);
@@ -443,8 +444,9 @@ namespace RalneMex {
             try {
                 List<MVSinglePlot> mvFctList = this.getOnlyNecessaryDataForCalculator();
 
-                MVFormCalculator dlg = new MVFormCalculator(this, this.pOrgModel, this.localScalarList, mvFctList);
-                dlg.ShowDialog();
+                using (MVFormCalculator dlg = new MVFormCalculator(this, this.pOrgModel, this.localScalarList, mvFctList)) {
+                    dlg.ShowDialog();
+                }
 
                 mvFctList.Clear();
                 mvFctList = null;
