@@ -410,6 +410,7 @@ namespace RalneMex
                 // update dataGridViewAddFcts only
                 this.updateDataGridViewAddFcts(this.currentPlot);
             }
+            mvFormDglAddFcts.Dispose();
         }
 
         // ----------------------------
@@ -1027,6 +1028,7 @@ namespace RalneMex
                             this.fillData(this.currentPlot);
                         }
                     }
+                    newForm?.Dispose();
                 }
             }
             catch (Exception ex)
