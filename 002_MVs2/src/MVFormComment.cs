@@ -134,7 +134,7 @@ namespace MVs2
             if (e.KeyCode == Keys.F1)
             {
                 System.Windows.Forms.Help.ShowHelp(this, "MVs2Help.chm",
-                                System.Windows.Forms.HelpNavigator.TopicId, "Kommentare und Notizen");
+                                System.Windows.Forms.HelpNavigator.KeywordIndex, "Kommentare und Notizen");
             }
             else if (e.KeyCode == Keys.Escape)
             {
