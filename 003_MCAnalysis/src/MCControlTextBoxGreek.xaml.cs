@@ -95,6 +95,7 @@ namespace MCAnalysis
                     string insertText = MCExpression.MCGreekSymbolLetter.getSymbolFromEntryString(comboBoxGreekSymbol.SelectedItem.ToString());
 
                     textBox.SelectedText = insertText;
+                    textBox.Select(textBox.SelectionStart + textBox.SelectionLength, 0);
                 }
             }
         } // void transferGreekSymbol()
