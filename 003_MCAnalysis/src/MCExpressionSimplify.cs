@@ -1275,7 +1275,7 @@ namespace MCAnalysis {
                 if (sden[0] == '-') {
                     ssa = ssa + "*" + sden.Substring(1);
                     if (rm) {
-                        ssa = str1.Substring(1);
+                        ssa = ssa.Substring(1);
                     } else
                         ssa = '-' + ssa;
                 } else
