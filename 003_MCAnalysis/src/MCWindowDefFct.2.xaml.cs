@@ -607,7 +607,7 @@ namespace MCAnalysis
                 var fct = mcObjPassed.pt;
                 // The id comes from resultOfSimplify only when result is null; a direct evaluation
                 // result always takes precedence.
-                var tst = resultOfSimplify != null && result == null ? resultOfSimplify.id : result.id;
+                MCSymTab.MCExprId? tst = result != null ? result.id : resultOfSimplify?.id;
 
                 switch (tst)
                     {
