@@ -566,7 +566,7 @@ namespace MCAnalysis
 
                 // When evaluation gave no value, the simplified result decides the branch.
                 // Otherwise the evaluated result decides, even if a simplified result also exists.
-                switch (resultOfSimplify != null && result == null ? resultOfSimplify.id : result.id)
+                switch ((resultOfSimplify != null && result == null ? resultOfSimplify : result)?.id)
                 {
                     //------------------------------
                     case MCSymTab.MCExprId.MCScalar:
