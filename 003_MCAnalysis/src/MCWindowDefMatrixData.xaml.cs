@@ -570,6 +570,8 @@ namespace MCAnalysis
             {
                 /* access global variables passed in mcObjPassed or macro var_list */
                 MCMat matTmp = objPara.mcMat_Passed;
+                // Results are collected here and written to the matrix only after every cell succeeded.
+                MCScalar[,] newCells = new MCScalar[matTmp.rows, matTmp.columns];
 
                 /* init local variables */
                 objPara.rc = MCMat.MCMatError.NOERROR;
@@ -601,10 +603,10 @@ namespace MCAnalysis
                                 case MCSymTab.MCExprId.MCScalar:
                                     // The evaluated scalar is copied, its name cleared and the
                                     // source expression kept in str_value.
-                                    matTmp.m[r, c] = symTab.mcScalar.getCopy();
-                                    matTmp.m[r, c].name = String.Empty;
-                                    matTmp.m[r, c].str_value = str_value;
-                                    matTmp.m[r, c].scalarType = MCScalar.MCScalarType.INTERMEDIATE;
+                                    newCells[r, c] = symTab.mcScalar.getCopy();
+                                    newCells[r, c].name = String.Empty;
+                                    newCells[r, c].str_value = str_value;
+                                    newCells[r, c].scalarType = MCScalar.MCScalarType.INTERMEDIATE;
                                     break;
                                 case MCSymTab.MCExprId.MCMatrix:
                                 default:
@@ -614,12 +616,21 @@ namespace MCAnalysis
                         else
                         {
                             /* no evaluation */
-                            matTmp.m[r, c] = new MCScalar();
-                            matTmp.m[r, c].str_value = str_value;
-                            matTmp.m[r, c].scalarType = MCScalar.MCScalarType.DRAFT;
+                            newCells[r, c] = new MCScalar();
+                            newCells[r, c].str_value = str_value;
+                            newCells[r, c].scalarType = MCScalar.MCScalarType.DRAFT;
                         }
                     }
                 } // for
+
+                /* store all results in the matrix */
+                for (int i = 0; i < matTmp.rows; i++)
+                {
+                    for (int j = 0; j < matTmp.columns; j++)
+                    {
+                        matTmp.m[i, j] = newCells[i, j];
+                    }
+                }
 
             }
             catch (Exception exc)
