@@ -299,6 +299,7 @@ namespace MCAnalysis
       if (mcDataset.steps < 1) rc_str += "- Die Anzahl der Schritte ist zu klein! - das Minimum ist [" + 1 + "].\r\n";
       if (mcDataset.steps > MCWindowEditDatasetExport.Const_maxSteps) rc_str += "- Die Anzahl der Schritte ist zu groß !- das Maximum ist [" + MCWindowEditDatasetExport.Const_maxSteps + "].\r\n";
       if (mcDataset.scaleType != MCDataset.MCDatasetScaleType.LINEAR && mcDataset.scaleType != MCDataset.MCDatasetScaleType.LOG) rc_str += "- Die Skala ist weder linear noch logarithmisch ausgewählt!\r\n";
+      if (mcDataset.scaleType == MCDataset.MCDatasetScaleType.LOG && (mcDataset.x_min <= 0.0 || mcDataset.x_max <= 0.0)) rc_str += "- Bei logarithmischer Skala müssen beide Laufgrenzen der Spalte 1 größer als 0 sein!\r\n";
 
       // Die 4 Spalten
       for (int i = 1; i < MCWindowEditDatasetExport.Const_nrOfColumns; i++)
@@ -569,7 +570,7 @@ namespace MCAnalysis
       string _exprString;
 
       MCDataset dSet = this.localDatasetList.Find(x => string.Compare(x.name, mcObjPassed.name) == 0);
-      if (dSet?.column == null || dSet.column.Length != MCWindowEditDatasetExport.Const_nrOfColumns)
+      if (dSet?.column == null || dSet.column.Length != MCWindowEditDatasetExport.Const_nrOfColumns || (dSet.scaleType == MCDataset.MCDatasetScaleType.LOG && !(dSet.x_min > 0)))
       {
         //das darf nicht sein
         mcObjPassed.rc = MCCalculationTaskEndReason.ERROR_IN_DATA;
@@ -876,7 +877,8 @@ namespace MCAnalysis
 
         if (this.saveFileDialog1.ShowDialog() == true)
         {
-          StreamWriter outputFile = File.CreateText(this.saveFileDialog1.FileName);
+          using (StreamWriter outputFile = File.CreateText(this.saveFileDialog1.FileName))
+          {
           for (int i = 0; i < tmpMCDataset.column[0].d_value.Length; i++)
           {
             s = string.Empty;
@@ -888,6 +890,7 @@ namespace MCAnalysis
             outputFile.WriteLine(s);
           }
           outputFile.Close();
+          }
         }
       }
       catch (Exception exc)
