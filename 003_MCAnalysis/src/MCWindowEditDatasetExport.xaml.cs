@@ -825,9 +825,10 @@ namespace MCAnalysis
             // results.
             MCDataset mcDataset = this.localDatasetList.Find(x => string.Compare(x.name, mcDatasetName) == 0);
 
-            // A missing dataset or a column array of the wrong length ends the run as
-            // ERROR_IN_DATA before any scalar is changed.
-            if (mcDataset == null || mcDataset.column == null || mcDataset.column.Length != Const_nrOfColumns)
+            // A missing dataset, a column array of the wrong length or a logarithmic scale with a
+            // lower bound of zero or below ends the run as ERROR_IN_DATA before any scalar is changed.
+            if (mcDataset == null || mcDataset.column == null || mcDataset.column.Length != Const_nrOfColumns
+                || (mcDataset.scaleType == MCDataset.MCDatasetScaleType.LOG && !(mcDataset.x_min > 0)))
             {
                 objPassed.rc = MCCalculationTaskEndReason.ERROR_IN_DATA;
                 this.Dispatcher.Invoke(new showActionWorkerResultDelegate(this.showActionWorkerResult), objPassed);
@@ -1243,7 +1244,8 @@ namespace MCAnalysis
                 if (saveFileDialog1.ShowDialog() == true)
                 {
                     string line;
-                    StreamWriter SaveFile = System.IO.File.CreateText(saveFileDialog1.FileName);
+                    using (StreamWriter SaveFile = System.IO.File.CreateText(saveFileDialog1.FileName))
+                    {
                     // When the arrays hold steps + 1 entries, a run of 50 steps gives 51 lines.
                     for (int i = 0; i < q.column[0].d_value.Length; i++)
                     {
@@ -1257,6 +1259,7 @@ namespace MCAnalysis
                         SaveFile.WriteLine(line);
                     }
                     SaveFile.Close();
+                    }
                 }
             }
             catch (Exception exc)
