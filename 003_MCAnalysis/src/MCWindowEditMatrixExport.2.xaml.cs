@@ -144,7 +144,7 @@ namespace MCAnalysis
             {
                 if (mcMatA != null)
                 {
-                    MCWindowDefMatrixData mcViewMatrix = new MCWindowDefMatrixData(this.pOrgScalarList, this.localMatList, this.pOrgFctList, mcMatA);
+                    MCWindowDefMatrixData mcViewMatrix = new MCWindowDefMatrixData(this.localScalarList, this.localMatList, this.localFctList, mcMatA);
                     mcViewMatrix.ShowDialog();
                     mcViewMatrix.Dispose();
                 }
@@ -178,7 +178,7 @@ namespace MCAnalysis
                 try
                 {
                     name = dlg.FileName;
-                    var fs = File.CreateText(name);
+                    using var fs = File.CreateText(name);
 
                     //Datei beginnt!
                     string sZeile;
