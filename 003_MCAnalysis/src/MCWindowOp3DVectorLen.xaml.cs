@@ -191,6 +191,9 @@ namespace MCAnalysis
 
                     // Ergebnis noch nicht da
                     buttonViewResult.Visibility = Visibility.Hidden;
+                    labelEqual.Visibility = Visibility.Hidden;
+                    labelLenValue.Visibility = Visibility.Hidden;
+                    labelLenValue.Content = string.Empty;
                 }
             }
             catch (Exception exc)
