@@ -694,6 +694,7 @@ namespace MCAnalysis
                 if (getDataItem(out this.mcLocalIntPara) == false || validationCheck(this.mcLocalIntPara) == false)
                 {
                     this.Cursor = this.orgCursor;
+                    this.numDataResultArray = null;
                     transferBackAbstractFct(this.mcLocalIntPara);
                     return;
                 }
@@ -878,7 +879,7 @@ namespace MCAnalysis
                     // creates the function but stores nothing.
                     if (retval == MCIntegration.MCIntegrationReturnCode.SOLUTION_NO_REAL_SCALAR || retval == MCIntegration.MCIntegrationReturnCode.VALUE_NOT_VALID)     /* result string was generated but does not contain pure real scalar value */
                     {
-                        MCFct f = new MCFct(this.textBoxTarget.Text, resultStr);
+                        MCFct f = new MCFct(this.textBoxTarget.Text, mcIntegrationScalarResult?.integralResultStr);
                         if (this.textBoxTarget.Text.Length > 0 && MCVarious.validationCheck(this.localScalarList, this.localMatList, this.localFctList, f) == true)
                         {
                             MCVarious.placeMCFctInList(this.localScalarList, this.localMatList, this.localFctList, f);
