@@ -485,6 +485,7 @@ namespace MCAnalysis
                     }
 
                     // The new matrix may now be a valid B for the current A and operation.
+                    if (mcMatA != null) mcMatA = localMatList.Find(x => string.Compare(x.name, mcMatA.name) == 0) ?? mcMatA;
                     updateData();
                     buttonViewOpResult.Visibility = Visibility.Visible;
                 }
