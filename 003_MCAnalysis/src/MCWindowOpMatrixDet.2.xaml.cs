@@ -217,7 +217,7 @@ namespace MCAnalysis
             // comboBoxDetMethod_SelectionChanged, which sets IsChecked again. The loop stops
             // because WPF raises no event when the value does not change.
             if (this.checkBoxSymbolic.IsChecked == true) this.comboBoxDetMethod.SelectedIndex = 3;
-            else this.comboBoxDetMethod.SelectedIndex = 0;
+            else if (this.comboBoxDetMethod.SelectedIndex == 3) this.comboBoxDetMethod.SelectedIndex = 0;
         }
 
         private void checkBoxSymbolic_Unchecked(object sender, RoutedEventArgs e)
