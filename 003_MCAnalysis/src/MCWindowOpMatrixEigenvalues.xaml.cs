@@ -357,6 +357,7 @@ namespace MCAnalysis
                     // worker runs. The eigenvector step compares the selected matrix name against
                     // it.
                     mcA = ma!;
+                    mcEvs = null!;
                 }
                 else
                 {
@@ -618,7 +619,7 @@ namespace MCAnalysis
                 {
                     // This is a placeholder sized like A. The worker replaces it with a matrix of
                     // the kept eigenvectors under the same name.
-                    mevs = new MCMat(name, ma!.rows, ma!.columns, false);
+                    mevs = ma != null ? new MCMat(name, ma.rows, ma.columns, false) : null;
                 }
                 else
                 {
