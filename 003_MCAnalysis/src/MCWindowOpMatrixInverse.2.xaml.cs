@@ -145,6 +145,7 @@ namespace MCAnalysis
             {
                 if (comboBoxMatrix.SelectedItem == null)
                 {
+                    mcMat = null;
                     return;
                 }
 
