@@ -332,12 +332,12 @@ namespace MCAnalysis {
 
         /// <summary>
         /// Fired for both Checked and Unchecked: ticking selects the symbolic Cramer method,
-        /// unticking falls back to GJP.
+        /// unticking while the symbolic method is selected falls back to GJP.
         /// </summary>
         private void checkBoxSymbolic_Checked(object sender, RoutedEventArgs e) {
           if(checkBoxSymbolic.IsChecked == true) {
             comboBoxSolvingMethod.SelectedIndex = (int)MCMat.MCMatSolveAlg.SOLVE_TYPE_SYMBOLIC_DET;
-          } else {
+          } else if (comboBoxSolvingMethod.SelectedIndex == (int)MCMat.MCMatSolveAlg.SOLVE_TYPE_SYMBOLIC_DET) {
             comboBoxSolvingMethod.SelectedIndex = (int)MCMat.MCMatSolveAlg.SOLVE_TYPE_GJP;
           }
         }
