@@ -360,9 +360,9 @@ namespace MCAnalysis
             textBox_rv.IsEnabled = isEn;
             textBox_rw.IsEnabled = isEn;
 
-            button_eu.IsEnabled = isEn;
-            button_ev.IsEnabled = isEn;
-            button_ew.IsEnabled = isEn;
+            button_eu.IsEnabled = isEn && vaCoordSys?.e_uvw?[0] != null;
+            button_ev.IsEnabled = isEn && vaCoordSys?.e_uvw?[1] != null;
+            button_ew.IsEnabled = isEn && vaCoordSys?.e_uvw?[2] != null;
 
             checkBoxDraft.IsEnabled = isEn;
 
