@@ -263,9 +263,9 @@ namespace MCAnalysis
 
                 if (openFileDialog1.ShowDialog() == true)
                 {
-                    fPath = openFileDialog1.FileName;
+                    string openedPath = openFileDialog1.FileName;
 
-                    FileStream fStream = new FileStream(fPath, FileMode.OpenOrCreate, FileAccess.Read);
+                    FileStream fStream = new FileStream(openedPath, FileMode.OpenOrCreate, FileAccess.Read);
                     binReader = new BinaryReader(fStream);
 
                     MCAnaModel mcAnaModelReadIn = new MCAnaModel();
@@ -326,6 +326,7 @@ namespace MCAnalysis
 
                                     // bisherige Daten verwerfen und acnaMod neu instantiieren!
                                     mcAnaModel = mcAnaModelReadIn;
+                                    fPath = openedPath;
 
                                     // Konsistenzcheck:
                                     if (!this.mcAnaModel.resolveConsistency(out string[] _, out string excStr_cnst))
@@ -464,7 +465,7 @@ namespace MCAnalysis
                     if (this.questionForCancellation())
                         return;
 
-                    FileStream binFile = new FileStream(fPath, FileMode.OpenOrCreate, FileAccess.Write);
+                    FileStream binFile = new FileStream(fPath, FileMode.Create, FileAccess.Write);
                     binWriter = new BinaryWriter(binFile);
 
                     // VersionFileFormat
@@ -598,7 +599,8 @@ namespace MCAnalysis
                                     if (inList.ListItems.Count > 0)
                                     {
                                         ListItem lItem = inList.ListItems.LastListItem;
-                                        inList.ListItems.Remove(lItem);
+                                        if (string.IsNullOrWhiteSpace(new TextRange(lItem.ContentStart, lItem.ContentEnd).Text))
+                                            inList.ListItems.Remove(lItem);
                                     }
                                     if (!rtbIn_readFromFile(binReader))
                                     {
@@ -2011,7 +2013,7 @@ namespace MCAnalysis
                 binReader = null;
             }
             
-            return mcModelReadIn.hasDragAndDropData();
+            return ret_flagOk && mcModelReadIn.hasDragAndDropData();
         }
 
         private static bool dragAndDrop_RalneMexFileLoad(BinaryReader binReader, out RalneMex.MVModel mvModelReadIn)
@@ -3224,9 +3226,10 @@ namespace MCAnalysis
                     {
                         range = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
                     }
-                    FileStream fStream = new FileStream(dialog.FileName, FileMode.Create, FileAccess.ReadWrite);
-                    range.Save(fStream, dataFormat);
-                    fStream.Close();
+                    using (FileStream fStream = new FileStream(dialog.FileName, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        range.Save(fStream, dataFormat);
+                    }
                 }
                 catch (Exception exception)
                 {
@@ -3264,9 +3267,10 @@ namespace MCAnalysis
 
                     TextRange range = new TextRange(mcFlowDoc.ContentStart, mcFlowDoc.ContentEnd);
 
-                    FileStream fStream = new FileStream(dialog.FileName, FileMode.Open, FileAccess.ReadWrite);
-                    range.Load(fStream, dataFormat);
-                    fStream.Close();
+                    using (FileStream fStream = new FileStream(dialog.FileName, FileMode.Open, FileAccess.ReadWrite))
+                    {
+                        range.Load(fStream, dataFormat);
+                    }
                 }
                 catch (Exception exception)
                 {
