@@ -161,8 +161,8 @@ namespace MCAnalysis
             try
             {
                 // Clearing the items raises this event with no selection, and returning early
-                // keeps the previous mcMatA.
-                if (this.comboBoxMatrix.SelectedItem == null) { return; }
+                // leaves mcMatA null.
+                if (this.comboBoxMatrix.SelectedItem == null) { this.mcMatA = null; return; }
 
                 string name = this.comboBoxMatrix.SelectedItem.ToString();
                 // Looks up the matrix by exact name in the local list; if nothing matches, mcMatA
@@ -181,7 +181,7 @@ namespace MCAnalysis
             {
                 if (this.mcMatA != null)
                 {
-                    MCWindowDefMatrixData widmd = new MCWindowDefMatrixData(this.pOrgScalarList, this.localMatList, this.pOrgFctList, this.mcMatA);
+                    MCWindowDefMatrixData widmd = new MCWindowDefMatrixData(this.localScalarList, this.localMatList, this.localFctList, this.mcMatA);
                     _ = widmd.ShowDialog();
 
                     widmd.Dispose();
@@ -219,7 +219,8 @@ namespace MCAnalysis
                 try
                 {
                     // export matrix to selected file...:
-                    StreamWriter sw = File.CreateText(saveFileDialog1.FileName);
+                    using (StreamWriter sw = File.CreateText(saveFileDialog1.FileName))
+                    {
 
                     string streamLine;
 
@@ -257,6 +258,7 @@ namespace MCAnalysis
 
                     // Closing flushes the written lines to the file.
                     sw.Close();
+                    }//using
 
                 }
                 catch (Exception exc)
