@@ -684,6 +684,7 @@ namespace MCAnalysis
                 {
                     this.Cursor = orgCursor;
                     this.transferBackAbstractFct(mcLocalIntPara);
+                    numDataResultArray = null;
                     return;
                 }
 
