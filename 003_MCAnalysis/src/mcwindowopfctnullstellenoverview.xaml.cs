@@ -108,7 +108,7 @@ namespace MCAnalysis
                 if (localDataField != null && localDataField.Length > 0)
                 {
                     ds = getDataSet();
-                    dataGridMatrix.DataContext = ds.Tables[0];
+                    dataGridMatrix.DataContext = ds?.Tables[0];
                 }
             }
             catch (Exception exc)
