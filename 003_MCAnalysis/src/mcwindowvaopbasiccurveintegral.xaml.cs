@@ -1348,7 +1348,7 @@ public partial class MCWindowVAOpBasicCurveIntegral : Window
 
     private void Window_KeyDown(object sender, KeyEventArgs e)
     {
-        if (e.Key == Key.Z)
+        if (e.Key == Key.F1)
         {
             System.Windows.Forms.Help.ShowHelp(null, "MCAnaHelp.chm",
                                                System.Windows.Forms.HelpNavigator.KeywordIndex, "Kurvenintegrale");
