@@ -814,16 +814,16 @@ namespace MVc2
 
                     case MVMapDefFid.FID_VARIABLE: variable = binReader.ReadString(); break;
                     case MVMapDefFid.FID_NOTATION: notation = (mvMapNotation)binReader.ReadInt32(); break;
-                    case MVMapDefFid.FID_RE_MAPVAR: re.readFromFile(binReader); break;
-                    case MVMapDefFid.FID_IM_MAPVAR: im.readFromFile(binReader); break;
-                    case MVMapDefFid.FID_U_PEN: mvPenUConst.readFromFile(binReader); break;
-                    case MVMapDefFid.FID_V_PEN: mvPenVConst.readFromFile(binReader); break;
+                    case MVMapDefFid.FID_RE_MAPVAR: retVal = re.readFromFile(binReader); break;
+                    case MVMapDefFid.FID_IM_MAPVAR: retVal = im.readFromFile(binReader); break;
+                    case MVMapDefFid.FID_U_PEN: retVal = mvPenUConst.readFromFile(binReader); break;
+                    case MVMapDefFid.FID_V_PEN: retVal = mvPenVConst.readFromFile(binReader); break;
 
                     default:
                         return false;
                 }
             }
-            return true;
+            return retVal;
         }
 
         public override MVSinglePlot.MVSinglePlotType getSinglePlotType()
