@@ -489,7 +489,7 @@ namespace RalneMex
 
                 // The calculator gets localScalarList and a throwaway plot carrying only name,
                 // variable and xmin.
-                MVFormCalculator dlg = new MVFormCalculator(this, pOrgModel, localScalarList, tmpPlotList);
+                using MVFormCalculator dlg = new MVFormCalculator(this, pOrgModel, localScalarList, tmpPlotList);
 
                 dlg.ShowDialog();
 
@@ -510,7 +510,7 @@ namespace RalneMex
 
                 // checkedGraphicsList is handed over as the list object itself, and the dialog
                 // result is not checked, so any in-place change the dialog makes is kept.
-                MVFormPlotGraphics dlg = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, plotItemName, checkedGraphicsList);
+                using MVFormPlotGraphics dlg = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, plotItemName, checkedGraphicsList);
 
                 dlg.ShowDialog();
             }

@@ -289,7 +289,8 @@ namespace RalneMex
                 myFctDef.mcFct.fctStr = String.Empty;
                 myFctDef.variable = names.variable;
                 MVExpression.getDoubleFromStringWithErrorCode(textBox_xmin.Text, out myFctDef.xmin, mcExpressionEval);
-                new MVFormCalculator(this, pOrgModel, localScalarList, new List<MVSinglePlot>() { myFctDef }).ShowDialog();
+                using (MVFormCalculator dlg = new MVFormCalculator(this, pOrgModel, localScalarList, new List<MVSinglePlot>() { myFctDef }))
+                    dlg.ShowDialog();
             }
             catch (Exception exc)
             {
@@ -301,7 +302,8 @@ namespace RalneMex
         {
             try
             {
-                new MVFormPlotGraphics(pOrgModel.mvGraphicsList, MVExpression.getPreparedPlotNameString(comboBoxName.Text), checkedGraphicsList).ShowDialog();
+                using (MVFormPlotGraphics dlg = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, MVExpression.getPreparedPlotNameString(comboBoxName.Text), checkedGraphicsList))
+                    dlg.ShowDialog();
             }
             catch (Exception exc)
             {

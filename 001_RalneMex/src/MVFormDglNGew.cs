@@ -404,7 +404,7 @@ namespace RalneMex {
                 List<MVSinglePlot> tmpPlotList = [cp];
                 // The calculator gets the local constants and a one-element plot list built only
                 // for this call.
-                MVFormCalculator mvDlg = new MVFormCalculator(this, pOrgModel, localScalarList, tmpPlotList);
+                using MVFormCalculator mvDlg = new MVFormCalculator(this, pOrgModel, localScalarList, tmpPlotList);
                 mvDlg.ShowDialog();
                 tmpPlotList.Clear();
                 tmpPlotList = null;
@@ -416,7 +416,7 @@ namespace RalneMex {
         private void buttonGraphics_Click(object sender, EventArgs e) {
             try {
                 string plotName = MVExpression.getPreparedPlotNameString(comboBoxName.Text);
-                MVFormPlotGraphics mvDlg = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, plotName, checkedGraphicsList);
+                using MVFormPlotGraphics mvDlg = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, plotName, checkedGraphicsList);
                 mvDlg.ShowDialog();
             }
             catch (Exception e1) {

@@ -621,7 +621,7 @@ namespace RalneMex
 
                 List<MVSinglePlot> spl = new List<MVSinglePlot>();
                 spl.Add(mvFctDef);
-                MVFormCalculator form_frmCalc = new MVFormCalculator(this, this.pOrgModel, this.localScalarList, spl);
+                using MVFormCalculator form_frmCalc = new MVFormCalculator(this, this.pOrgModel, this.localScalarList, spl);
                 form_frmCalc.ShowDialog();
                 spl.Clear();
                 spl = null;
@@ -636,7 +636,7 @@ namespace RalneMex
             try
             {
                 string plotName = MVExpression.getPreparedPlotNameString(this.comboBoxName.Text);
-                MVFormPlotGraphics formGlob = new MVFormPlotGraphics(this.pOrgModel.mvGraphicsList, plotName, this.checkedGraphicsList);
+                using MVFormPlotGraphics formGlob = new MVFormPlotGraphics(this.pOrgModel.mvGraphicsList, plotName, this.checkedGraphicsList);
                 formGlob.ShowDialog();
             }
             catch (Exception exc)

@@ -349,7 +349,7 @@ namespace RalneMex
 
                 // checkedGraphicsList is passed as is. Page choices reach a plot only when
                 // getDataItem copies this list at the next "setzen".
-                MVFormPlotGraphics myDialog = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, objName, checkedGraphicsList);
+                using MVFormPlotGraphics myDialog = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, objName, checkedGraphicsList);
                 myDialog.ShowDialog();
             }
             catch (Exception exc)
@@ -367,7 +367,7 @@ namespace RalneMex
                 List<MVSinglePlot> plotList = new List<MVSinglePlot> { mvFctDef };
                 // The calculator sees the local scalars and a one-item list holding the unsaved
                 // definition. Nothing it does is written back to localPlotList.
-                MVFormCalculator myDialog = new MVFormCalculator(this, pOrgModel, localScalarList, plotList);
+                using MVFormCalculator myDialog = new MVFormCalculator(this, pOrgModel, localScalarList, plotList);
                 myDialog.ShowDialog();
 
                 plotList.Clear();

@@ -304,7 +304,8 @@ namespace RalneMex
             {
                 string singleGraphicPlotTypeStr = string.Empty;
 
-                new MVFormPlotGraphics(pOrgModel.mvGraphicsList, singleGraphicPlotTypeStr, checkedGraphicsList) { Text = "Auswahl der Grafikseiten" }.ShowDialog();
+                using (MVFormPlotGraphics dlg = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, singleGraphicPlotTypeStr, checkedGraphicsList) { Text = "Auswahl der Grafikseiten" })
+                    dlg.ShowDialog();
             }
             catch (Exception ex)  /* bei  Abbrechen falsche Exception -> abfangen sonst störend! */
             {

@@ -399,7 +399,7 @@ namespace RalneMex
 		            return;
 	            }
 
-	            MVFormPlotGraphics fDialog = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, plotName, selectedMVSP.mvGraphicNamesList);
+	            using MVFormPlotGraphics fDialog = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, plotName, selectedMVSP.mvGraphicNamesList);
 	            if (fDialog?.ShowDialog() == DialogResult.OK)
 	            {
 		            dialogDataChanged = true;
@@ -949,7 +949,7 @@ namespace RalneMex
             // With no add function selected, the dialog is opened with an empty name.
             string addFctName = mvAddFct?.name  ?? string.Empty;
 
-            MVFormDglAddFcts fDialog = new MVFormDglAddFcts(this, pOrgModel, localPlotList, pt, addFctName);
+            using MVFormDglAddFcts fDialog = new MVFormDglAddFcts(this, pOrgModel, localPlotList, pt, addFctName);
             if (fDialog.ShowDialog() == DialogResult.OK)
             {
                 dialogDataChanged = true;
@@ -994,7 +994,7 @@ namespace RalneMex
             // The add function comes first and its DGL second. The result is read back from index
             // 0.
             List<MVSinglePlot> allPlots = new List<MVSinglePlot>() { mvAddFct, pt };
-            MVFormConstantsLocal fDialog = new MVFormConstantsLocal(this, pOrgModel, allPlots, mvAddFct.mcScalarList, localScalarList);
+            using MVFormConstantsLocal fDialog = new MVFormConstantsLocal(this, pOrgModel, allPlots, mvAddFct.mcScalarList, localScalarList);
             if (fDialog.ShowDialog() == DialogResult.OK)
             {
                 // The add function keeps the scalar list object it had before copyTo, while the
