@@ -872,7 +872,7 @@ namespace RalneMex
             // Save file
             try
             {
-                FileStream fs = new FileStream(fPath_writeTo, FileMode.OpenOrCreate, FileAccess.Write);
+                FileStream fs = new FileStream(fPath_writeTo, FileMode.Create, FileAccess.Write);
                 binWriter = new BinaryWriter(fs);
 
                 // Write the name of this application, containing the version!

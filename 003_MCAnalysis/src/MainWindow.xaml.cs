@@ -1832,7 +1832,7 @@ namespace MCAnalysis
             bool flagOk = true;
             try
             {
-                FileStream binFile = new FileStream(fPath_writeTo, FileMode.OpenOrCreate, FileAccess.Write);
+                FileStream binFile = new FileStream(fPath_writeTo, FileMode.Create, FileAccess.Write);
                 binWriter = new BinaryWriter(binFile);
 
                 // Drag&Drop-Dateifomat-Version
