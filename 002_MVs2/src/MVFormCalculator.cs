@@ -330,7 +330,7 @@ namespace MVs2
             if (e.KeyCode == Keys.F1)
             {
                 System.Windows.Forms.Help.ShowHelp(this, "MVs2Help.chm",
-                               System.Windows.Forms.HelpNavigator.TopicId, "Online-Rechner");
+                               System.Windows.Forms.HelpNavigator.KeywordIndex, "Online-Rechner");
             }
             else if (e.KeyCode == Keys.Escape)
             {

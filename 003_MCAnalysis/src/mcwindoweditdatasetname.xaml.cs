@@ -105,7 +105,7 @@ namespace MCAnalysis
         {
             if (e.Key == Key.F1)
             {
-                System.Windows.Forms.Help.ShowHelp(null, "MCAnaHelp.chm", System.Windows.Forms.HelpNavigator.TopicId, "Datenreihen exportieren");
+                System.Windows.Forms.Help.ShowHelp(null, "MCAnaHelp.chm", System.Windows.Forms.HelpNavigator.KeywordIndex, "Datenreihen exportieren");
             }
             else if (e.Key == Key.Escape)
             {

@@ -215,7 +215,7 @@ namespace MCAnalysis
         {
             if (e.Key == Key.F1)
             {
-                System.Windows.Forms.Help.ShowHelp(null, "MCAnaHelp.chm", System.Windows.Forms.HelpNavigator.TopicId, "Datenreihen-Ansicht");
+                System.Windows.Forms.Help.ShowHelp(null, "MCAnaHelp.chm", System.Windows.Forms.HelpNavigator.KeywordIndex, "Datenreihen-Ansicht");
             }
             else if (e.Key == Key.Escape)
             {

@@ -350,7 +350,7 @@ namespace MCAnalysis
         {
             if (e.Key == Key.F1)
             {
-                System.Windows.Forms.Help.ShowHelp(null, "MCAnaHelp.chm", System.Windows.Forms.HelpNavigator.TopicId, "Export Matrizen");
+                System.Windows.Forms.Help.ShowHelp(null, "MCAnaHelp.chm", System.Windows.Forms.HelpNavigator.KeywordIndex, "Export Matrizen");
             }
             else if (e.Key == Key.Escape)
             {
