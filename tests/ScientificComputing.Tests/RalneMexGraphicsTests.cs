@@ -782,13 +782,22 @@ namespace ScientificComputing.Tests
         [Fact]
         public void SaveThenOpen_RestoresTheDrawing()
         {
-            string file = Path.Combine(Path.GetTempPath(), "ralnemex_" + Guid.NewGuid().ToString("N") + ".ralnemex");
+            string file = Path.Combine(Path.GetTempPath(), "ralnemex_" + Guid.NewGuid().ToString("N") + ".ralnemex"), foreign = file + ".foreign.ralnemex";
             MVFormMain main = start();
             try
             {
                 menu(main, "Definitionen/Funktionen...", sinFunction());
                 Frame fr = pageFrame(main);
                 Assert.Empty(menu(main, "Datei/Speichern", fileDialog(file)));
+                byte[] saved = File.ReadAllBytes(file);
+                // saved over a larger file, then kept apart from a file that was refused
+                File.AppendAllText(file, new string('#', 1000));
+                Assert.Empty(menu(main, "Datei/Speichern"));
+                Assert.Equal(saved, File.ReadAllBytes(file));
+                File.WriteAllBytes(foreign, BitConverter.GetBytes(12345));
+                Assert.Contains("Unbekanntes Datenelement", Assert.Single(menu(main, "Datei/Öffnen...", fileDialog(foreign))));
+                Assert.Empty(menu(main, "Datei/Speichern"));
+                Assert.Equal(4, new FileInfo(foreign).Length);
                 Assert.Empty(menu(main, "Datei/Neu"));
                 Assert.Equal(0, count(plotsOnClick(main)));
                 Assert.Empty(menu(main, "Datei/Öffnen...", fileDialog(file)));
@@ -796,7 +805,7 @@ namespace ScientificComputing.Tests
 
                 foreach (double x in new[] { 0.5, Math.PI / 2, 4.5 }) Assert.True(count(drawn, fr.pix(x, Math.Sin(x)), 2) > 0, "x = " + x);
             }
-            finally { close(main); File.Delete(file); }
+            finally { close(main); File.Delete(file); File.Delete(foreign); }
         }
 
         // Under Mono the metafile is recorded empty and user32 has no clipboard: the jobs end and
