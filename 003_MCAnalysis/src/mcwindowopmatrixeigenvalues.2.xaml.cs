@@ -441,6 +441,7 @@ namespace MCAnalysis
                     // mcA is recorded before the run, so it names the matrix of the last attempt
                     // even if that run fails.
                     this.mcA = mcMatA;
+                    this.mcEvs = null;
                 }
                 else
                     fehler_str += "\r\nIn der Matrix-Auswahl: " + rc_str;

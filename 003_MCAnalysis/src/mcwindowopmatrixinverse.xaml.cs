@@ -127,7 +127,7 @@ namespace MCAnalysis
         {
             try
             {
-                if (comboBoxMatrix.SelectedItem == null) { return; }
+                if (comboBoxMatrix.SelectedItem == null) { this.mcMat = null; return; }
                 string matName = comboBoxMatrix.SelectedItem.ToString();
                 this.mcMat     = localMatList.Find(x => string.Compare(x.name, matName) == 0);
                 if (this.mcMat != null)
