@@ -1,2 +1,2 @@
-// MVSettings, MVCoordSys and MVGraphics of 004_MVc2 serve RalneMex and MVs2 under those names.
+// MVSettings, MVCoordSys and MVGraphics of MVc2 (MVc2/MVPlot.cs) serve RalneMex and MVs2 under those names.
 global using MVc2;
