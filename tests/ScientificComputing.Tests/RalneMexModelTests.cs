@@ -13,7 +13,7 @@ namespace ScientificComputing.Tests
 {
     /// <summary>
     /// RalneMex's model, .ralnemex files, the .mvs2 import and the exchange with MCAnalysis, driven
-    /// through the forms' own handlers (issues 9 and 11).
+    /// through the forms' own handlers.
     /// </summary>
     public class RalneMexModelTests : IDisposable
     {
@@ -248,7 +248,7 @@ namespace ScientificComputing.Tests
             Assert.Equal(new[] { "Grafik_1" }, f.mvGraphicNamesList);
         }
 
-        // --- .mvs2 import (issue 11) ---
+        // --- .mvs2 import ---
 
         private static void writeVersion(BinaryWriter bw, int appId, int main)
         {
@@ -344,7 +344,7 @@ namespace ScientificComputing.Tests
             Assert.Single(modelOf(form).mvGraphicsList);
         }
 
-        // --- drag and drop with MCAnalysis (issue 11) ---
+        // --- drag and drop with MCAnalysis ---
 
         [Fact]
         public void FunctionAndConstantDraggedFromMCAnalysisArriveInRalneMex()
