@@ -243,15 +243,15 @@ namespace MVs2
 
             try
             {
-	            mvDatasetDef = getDataItem(out var leftString);
-	            if (leftString.Length > 0)
+	            mvDatasetDef = getDataItem(out var rc_Str);
+	            if (rc_Str.Length > 0)
 	            {
 			        MessageBox.Show("Bitte prüfen Sie Ihre Eingaben!" +
 			                        " Daten konnten nicht gelesen werden!\r\n\r\n"
-			                        +leftString, @"Fehler");
+			                        +rc_Str, @"Fehler");
 		                return;
 	            }
-	            if (validationCheck(mvDatasetDef, out leftString))
+	            if (validationCheck(mvDatasetDef, out rc_Str))
 				{
 					var yPlot = localPlotList.Find(x =>
 						string.Compare(x.name, mvDatasetDef.name)==0);

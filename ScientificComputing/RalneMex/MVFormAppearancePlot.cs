@@ -161,8 +161,8 @@ namespace RalneMex
             mvPen.curveStyle = plotCurve[this.comboBoxCurve.SelectedIndex].curveStyle;
 
             // The parse result is ignored here because validationCheck has already checked it.
-            MVExpression.getDoubleFromStringWithErrorCode(this.textBoxWidth.Text, out double err_Width, this.mcExpressionEval);
-            mvPen.width = (float)err_Width;
+            MVExpression.getDoubleFromStringWithErrorCode(this.textBoxWidth.Text, out double widthValue, this.mcExpressionEval);
+            mvPen.width = (float)widthValue;
 
             if (rc_Str.Length > 0) rc_Str = errMsg + rc_Str;
             return mvPen;
@@ -190,11 +190,11 @@ namespace RalneMex
             {
                 rc_Str += "- Kein gültiger Kurventyp!\r\n";
             }
-            if ((parseError = MVExpression.getDoubleFromStringWithErrorCode(this.textBoxWidth.Text, out double err_Width, this.mcExpressionEval)) != MVExpression.RCDouble.RC_OK)
+            if ((parseError = MVExpression.getDoubleFromStringWithErrorCode(this.textBoxWidth.Text, out double widthValue, this.mcExpressionEval)) != MVExpression.RCDouble.RC_OK)
             {
                 rc_Str += "- Formatfehler bei der Breite! \t- ErrorCode [" + parseError.ToString() + "]\r\n";
             }
-            float width = (float)err_Width;
+            float width = (float)widthValue;
             // Both bounds are inclusive after the cast to float: 0 and 25 pass, 25.5 fails.
             if (width < MIN_LINEWIDTH || width > MAX_LINEWIDTH)
             {

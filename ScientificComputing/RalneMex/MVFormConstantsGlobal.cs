@@ -184,10 +184,10 @@ namespace RalneMex
                 // The first cached entry with this name wins. A state is computed only for names
                 // not yet cached, so existing names keep their colour until a rename clears their
                 // entry.
-                var fitslot = mvDataColorList.Find(x => String.Compare(x.scalarName, it.name) == 0);
-                if (fitslot != null)                                                // if is in list
+                var foundMVDataColor = mvDataColorList.Find(x => String.Compare(x.scalarName, it.name) == 0);
+                if (foundMVDataColor != null)                                                // if is in list
                 {
-                    inUse = fitslot.isInUse;                                        // set unsed color
+                    inUse = foundMVDataColor.isInUse;                                        // set unsed color
                 }
                 else                                                                // if not
                 {

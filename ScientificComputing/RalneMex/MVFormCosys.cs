@@ -330,14 +330,12 @@ namespace RalneMex
         {
             try
             {
-                string rc_str = string.Empty;
-
-                MVFormPlotGraphics afp = new MVFormPlotGraphics(this.pOrgModel.mvGraphicsList, rc_str, this.checkedGraphicsList)
+                MVFormPlotGraphics formPlotGraphics = new MVFormPlotGraphics(this.pOrgModel.mvGraphicsList, string.Empty, this.checkedGraphicsList)
                 {
                     Text = "Auswahl der Grafikseiten",
                 };
-                afp.ShowDialog();
-                afp.Dispose();
+                formPlotGraphics.ShowDialog();
+                formPlotGraphics.Dispose();
 
             } // try buttonGraphics_Click
             catch (Exception exc)

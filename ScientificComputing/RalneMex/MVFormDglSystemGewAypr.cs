@@ -182,11 +182,11 @@ namespace RalneMex
             Int32 j = 0;
             // There is one column for each derivative 0..nth_order-1 of each function. Orders 2
             // and 1 give three columns: two for the first function and one for the second.
-            foreach (RalneMexSysGew.RalneMexSysFct pOfgF in sysFctList)
+            foreach (RalneMexSysGew.RalneMexSysFct sysFct in sysFctList)
             {
-                for (Int32 i = 0; i < pOfgF.nth_order; i++)
+                for (Int32 i = 0; i < sysFct.nth_order; i++)
                 {
-                    dataGridViewA.Columns.Add("Col_" + j.ToString(), pOfgF.getDiff_N_name(i));
+                    dataGridViewA.Columns.Add("Col_" + j.ToString(), sysFct.getDiff_N_name(i));
                     j += 1;
                 }
             }
@@ -207,9 +207,9 @@ namespace RalneMex
                 for (Int32 k = 0; k < columnwerte.Length; k++) columnwerte[k] = String.Empty;
 
                 j = 0;
-                foreach (RalneMexSysGew.RalneMexSysFct pOfgF in sysFctList)
+                foreach (RalneMexSysGew.RalneMexSysFct sysFct in sysFctList)
                 {
-                    for (Int32 k = 0; k < pOfgF.nth_order; k++)
+                    for (Int32 k = 0; k < sysFct.nth_order; k++)
                     {
                         columnwerte[j] = A.m[i, j].getStringValue(MCOptions.MCPrecision.HIGH);
                         j += 1;
@@ -221,11 +221,11 @@ namespace RalneMex
             j = 0;
             // Rows are labelled with derivatives 1..nth_order, which is the left side y'. Columns
             // show 0..nth_order-1, which is the y being multiplied by A.
-            foreach (RalneMexSysGew.RalneMexSysFct pOfgF in sysFctList)
+            foreach (RalneMexSysGew.RalneMexSysFct sysFct in sysFctList)
             {
-                for (Int32 k = 0; k < pOfgF.nth_order; k++)
+                for (Int32 k = 0; k < sysFct.nth_order; k++)
                 {
-                    dataGridViewA.Rows[j].HeaderCell.Value = pOfgF.getDiff_N_name(k + 1);
+                    dataGridViewA.Rows[j].HeaderCell.Value = sysFct.getDiff_N_name(k + 1);
                     j += 1;
                 }
             }
@@ -251,14 +251,14 @@ namespace RalneMex
 
             //- Jetzt die Zeile mit Werten
             Int32 j = 0;
-            foreach (RalneMexSysGew.RalneMexSysFct pOfgF in sysFctList)
+            foreach (RalneMexSysGew.RalneMexSysFct sysFct in sysFctList)
             {
-                for (Int32 k = 0; k < pOfgF.nth_order; k++)
+                for (Int32 k = 0; k < sysFct.nth_order; k++)
                 {
                     dataGridViewRt.Rows.Add(new Object[] {
                         rt.m[j,0].getStringValue(MCOptions.MCPrecision.HIGH)});
                     //- Headercell manipulieren:
-                    dataGridViewRt.Rows[j].HeaderCell.Value = pOfgF.getDiff_N_name(k + 1);
+                    dataGridViewRt.Rows[j].HeaderCell.Value = sysFct.getDiff_N_name(k + 1);
                     j += 1;
                 }
             }
