@@ -290,8 +290,8 @@ namespace RalneMex
         if (pSDT != null && pSDT.isDataset())
         {
           // copy graphic attributes from existing SinglePlotDataTable object
-          ((MVSinglePlot)pSDT).mvPen.copyTo(mvDatasetDef.mvPen);
-          ((MVSinglePlot)pSDT).mvLegend.copyTo(mvDatasetDef.mvLegend);
+          pSDT.mvPen.copyTo(mvDatasetDef.mvPen);
+          pSDT.mvLegend.copyTo(mvDatasetDef.mvLegend);
           // copy data to existing object
           mvDatasetDef.copyTo((MVDatasetDefinition)pSDT);
         }
@@ -314,7 +314,7 @@ namespace RalneMex
           // data to new object
           mvDatasetDef.mvGraphicNamesList = new List<System.String>(checkedGraphicsList);
           // add new SinglePlotDataTable object
-          localPlotList.Add((MVSinglePlot)mvDatasetDef);
+          localPlotList.Add(mvDatasetDef);
         }
         updateComboBoxName();
         dialogDataChanged = true;

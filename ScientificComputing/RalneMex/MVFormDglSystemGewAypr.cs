@@ -201,7 +201,7 @@ namespace RalneMex
             }
 
             //- Jetzt die Zeile mit Werten
-            for (int i = 0; i < (Int32)A.rows; i++)
+            for (int i = 0; i < A.rows; i++)
             {
                 String[] columnwerte = new String[(dataGridViewA.Columns).Count];
                 for (Int32 k = 0; k < columnwerte.Length; k++) columnwerte[k] = String.Empty;

@@ -1892,8 +1892,6 @@ namespace RalneMex
                 {
                     // http://stackoverflow.com/questions/1108117/cant-add-vector-graphic-metafile-to-clipboard-through-net-c-sharp-clipboard
                     // http://stackoverflow.com/questions/1108117/cant-add-vector-graphic-metafile-to-clipboard-through-net-c-sharp-clipboard/1118282#1118282
-                    var DefUnit = pBoxMain;
-
                     // The clipboard owner handle is passed on as a 32-bit value. The form's own
                     // handle is tried first, then the picture box, the tab page and finally the
                     // tab control, each only if the one before fails
@@ -1902,7 +1900,7 @@ namespace RalneMex
                     uint newHandleForClipboard = (uint)this.Handle.ToInt32();
                     if (!NativeMethods.isCompatible32BitClipboardHandle(newHandleForClipboard))
                     {
-                        newHandleForClipboard = (uint)DefUnit.Handle.ToInt32();
+                        newHandleForClipboard = (uint)pBoxMain.Handle.ToInt32();
                         if (!NativeMethods.isCompatible32BitClipboardHandle(newHandleForClipboard))
                         {
                             newHandleForClipboard = (uint)tabPageMain.Handle.ToInt32();
@@ -1923,7 +1921,7 @@ namespace RalneMex
                     {
                         if (metafile != null) { metafile.Dispose(); }
 
-                        Graphics g = DefUnit.CreateGraphics();
+                        Graphics g = pBoxMain.CreateGraphics();
                         IntPtr hdc = g.GetHdc();
                         metafile = new Metafile(hdc, EmfType.EmfPlusDual);
 
@@ -1941,9 +1939,9 @@ namespace RalneMex
                         g.Dispose();
 
                         enhMetafileHdl = (uint)metafile.GetHenhmetafile().ToInt32();
-                    } while (!NativeMethods.isCompatible32BitClipboardHandle(enhMetafileHdl) && ++counter < 10);
+                    } while (!NativeMethods.isCompatible32BitClipboardHandle(enhMetafileHdl) && ++counter < NativeMethods.Const_MaxHandleAttempts);
 
-                    if (counter < 10)
+                    if (counter < NativeMethods.Const_MaxHandleAttempts)
                     {
                         // The clipboard is opened, emptied, filled with one enhanced-metafile
                         // entry and closed, in that order. The format id comes from DataFormats so

@@ -1347,8 +1347,8 @@ namespace RalneMex
                             {
                                 // wir sind auf der Ebene der Plots, also ignorieren wir hier die zusätzlichen Zusatzfunktionen; 
                                 // daher den Namen der den DGL-Zusatzfunktions-Funktionen zuweisen
-                                MVSinglePlot mvZF = (MVSinglePlot)mvMod.mvSinglePlotList.Find(x => x.getSinglePlotType() == MVSinglePlot.MVSinglePlotType.DGLADDFCT);
-                                MVSinglePlot mvFct = (MVSinglePlot)mvMod.mvSinglePlotList.Find(x => x.getSinglePlotType() == MVSinglePlot.MVSinglePlotType.FUNCTION);
+                                MVSinglePlot mvZF = mvMod.mvSinglePlotList.Find(x => x.getSinglePlotType() == MVSinglePlot.MVSinglePlotType.DGLADDFCT);
+                                MVSinglePlot mvFct = mvMod.mvSinglePlotList.Find(x => x.getSinglePlotType() == MVSinglePlot.MVSinglePlotType.FUNCTION);
                                 if (mvZF != null && mvFct != null)
                                     mvFct.name = mvZF.name;
                                 else
@@ -1443,7 +1443,7 @@ namespace RalneMex
 
                             // A dragged add function is used directly. Otherwise a plain function
                             // is wrapped into an add function under its own name.
-                            MVSinglePlot mvSP = (MVSinglePlot)mvMod.mvSinglePlotList.Find(x => x.getSinglePlotType() == MVSinglePlot.MVSinglePlotType.DGLADDFCT);
+                            MVSinglePlot mvSP = mvMod.mvSinglePlotList.Find(x => x.getSinglePlotType() == MVSinglePlot.MVSinglePlotType.DGLADDFCT);
 
                                 if (mvSP == null)
                                 {

@@ -180,19 +180,19 @@ namespace RalneMex
         {
             // Anwendungs Id
             binWriter.Write((int)MVVersionNumberFid.FID_APP_ID);
-            binWriter.Write((int)mvAppId);
+            binWriter.Write(mvAppId);
             // MainVersion
             binWriter.Write((int)MVVersionNumberFid.FID_MAINVERSION);
-            binWriter.Write((int)mvMainVersion);
+            binWriter.Write(mvMainVersion);
             // SubVersion
             binWriter.Write((int)MVVersionNumberFid.FID_SUBVERSION);
-            binWriter.Write((int)mvSubVersion);
+            binWriter.Write(mvSubVersion);
             // Build
             binWriter.Write((int)MVVersionNumberFid.FID_BUILD);
-            binWriter.Write((int)mvBuild);
+            binWriter.Write(mvBuild);
             // Revision
             binWriter.Write((int)MVVersionNumberFid.FID_REVISION);
-            binWriter.Write((int)mvRevision);
+            binWriter.Write(mvRevision);
             binWriter.Write((int)MVVersionNumberFid.FID_END);
         }
 
@@ -330,8 +330,7 @@ namespace RalneMex
             {
                 if (i != 0)
                 {
-                    string s = "yd" + i.ToString("D1");
-                    return s;
+                    return "yd" + i.ToString("D1");
                 }
                 else
                 {
@@ -342,8 +341,7 @@ namespace RalneMex
             {
                 if (i != 0)
                 {
-                    string s = yName + "d" + i.ToString("D1");
-                    return s;
+                    return yName + "d" + i.ToString("D1");
                 }
                 else
                 {
