@@ -16,7 +16,7 @@ namespace RalneMex
         {
             OK = 0, EMPTY_STRING, NOT_A_REAL_SCALAR, NOT_A_NUMBER, EVAL_ERROR,
             // OK: AddConst, Appearance, DglNGewInitialConditions, DglSystemGew, ParameterFunction, DglGewVerfahren. OKAY: Dgl1Gew. FCT_TRUE: DglNGew.
-            // RC_OK: AppearancePlot, Dataset. INoError: Legend. Ok: LegendPlot. ok: Cosys. rcOK: Function (all MVForm*.cs in 001)
+            // RC_OK: AppearancePlot, Dataset. INoError: Legend. Ok: LegendPlot. ok: Cosys. rcOK: Function
             OKAY = OK, FCT_TRUE = OK, RC_OK = OK, INoError = OK, Ok = OK, ok = OK, rcOK = OK,
         }
 

@@ -174,9 +174,9 @@ namespace RalneMex
                         // The cap of 200 applies only to additions; overwriting an existing name
                         // still works with a full list. Either button of the message leaves the
                         // dialog open with nothing stored.
-                        if (pOrgScalarList.Count >= 200)
+                        if (pOrgScalarList.Count >= MVModel.Const_MaxConstants)
                         {
-                            MessageBox.Show("Die maximale Anzahl [" + 200.ToString() + "] von Konstanten" +
+                            MessageBox.Show("Die maximale Anzahl [" + MVModel.Const_MaxConstants.ToString() + "] von Konstanten" +
                                             " ist bereits erreicht! Die Konstante kann nicht in die Liste aufgenommen werden!", "Hinweis",
                                             MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
 

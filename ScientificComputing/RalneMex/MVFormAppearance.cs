@@ -58,7 +58,7 @@ namespace RalneMex
 
             this.Icon = new Icon(GetType(), "RalneMex_Icon18.ico");
 
-            comboBoxName.MaxLength = 48;
+            comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
             pOrgModel = pOM;
             pOrgPlotList = pOrgModel.mvSinglePlotList;
             localPlotList = new List<MVSinglePlot>();
@@ -235,7 +235,7 @@ namespace RalneMex
             float pWid = (float)widthValue;
             // Both bounds are inclusive: 0 and 25 pass, 25.5 fails. All errors are collected so
             // the user sees them in one message.
-            if (pWid < 0 || pWid > MAX_LINEWIDTH)
+            if (pWid < MIN_LINEWIDTH || pWid > MAX_LINEWIDTH)
                 rc_Str += "- Breite nicht im gültigen Bereich ["+ MIN_LINEWIDTH.ToString() + ", "+ MAX_LINEWIDTH.ToString()+"]!\r\n";
 
             return (rc_Str.Length == 0);

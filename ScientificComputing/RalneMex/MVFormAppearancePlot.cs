@@ -60,7 +60,7 @@ namespace RalneMex
         {
             InitializeComponent();
             this.Icon = new System.Drawing.Icon(GetType(), "RalneMex_Icon18.ico");
-            this.comboBoxName.MaxLength = 48;
+            this.comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
 
             this.pOrgModel = pOM;
             if (pOSP_Array == null || pOSP_Array.Length != 1)

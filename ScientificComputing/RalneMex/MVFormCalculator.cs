@@ -65,7 +65,7 @@ public class MVFormCalculator : Form
     {
         InitializeComponent();
         Icon = new System.Drawing.Icon(GetType(), "RalneMex_Icon18.ico");
-        comboBoxName.MaxLength = 48;
+        comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
 
         actionWorker_Task = null;
         orgCursor = Cursor;
@@ -86,7 +86,7 @@ public class MVFormCalculator : Form
                 localPlotList.Add(mvOr.getCopy());
 
         textBoxFctGreek.setStyleToFormulaBox();
-        textBoxFctGreek.MaxLength = 32767;
+        textBoxFctGreek.MaxLength = MVFormMain.Const_greekFormula_maxLength;
         // Height 21 keeps the variable box to a single line.
         textBoxVariableGreek.Height = 21;       // == single Line (21 pixel)
         textBoxVariableGreek.MaxLength = 16;

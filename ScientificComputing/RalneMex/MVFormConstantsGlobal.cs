@@ -538,9 +538,9 @@ namespace RalneMex
                             {
                                 // Only new names count toward the limit of 200. The break stops at
                                 // the first overflow and keeps the constants already taken.
-                                if (localScalarList.Count >= 200)                                                       // already full?
+                                if (localScalarList.Count >= MVModel.Const_MaxConstants)                                                       // already full?
                                 {
-                                    MessageBox.Show("Die maximale Anzahl [" + 200.ToString() +
+                                    MessageBox.Show("Die maximale Anzahl [" + MVModel.Const_MaxConstants.ToString() +
                                                     "] von Konstanten ist bereits erreicht! Die Konstante kann nicht in die Liste aufgenommen werden!", "Hinweis",
                                         MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
                                     break;                                                                                  // break out fomr foreach with all previous copied elements

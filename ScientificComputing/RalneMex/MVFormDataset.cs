@@ -48,7 +48,7 @@ namespace RalneMex
       //
       this.Icon = new Icon(GetType(), "RalneMex_Icon18.ico");
       //
-      this.comboBoxName.MaxLength = 48;
+      this.comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
       //
       pOrgModel = pOM;
       // Kept by reference because Ok clears and refills this same list, so the caller sees the
@@ -300,7 +300,7 @@ namespace RalneMex
           // remove existing dataset or dgl-plot
           if (pSDT != null)
             localPlotList.Remove(pSDT);
-          else if (localPlotList.Count >= 300)
+          else if (localPlotList.Count >= MVModel.Const_MaxPlots)
           {
             MessageBox.Show("Die maximale Anzahl [300] von Plots ist bereits erreicht! Die Datenreihe kann nicht in die Liste aufgenommen werden!", "Hinweis",
                             MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);

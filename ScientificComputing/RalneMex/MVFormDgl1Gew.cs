@@ -40,7 +40,7 @@ namespace RalneMex
 
             this.Icon = new System.Drawing.Icon(this.GetType(), "RalneMex_Icon18.ico");
 
-            comboBoxName.MaxLength = 48;
+            comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
 
             pOrgModel = pOM;
             pOrgPlotList = pOSPL;
@@ -72,7 +72,7 @@ namespace RalneMex
             textBoxDglFctGreek.setStyleToFormulaBox();
             // These limits run after InitializeComponent and so override the designer's 32767 for
             // the name boxes.
-            textBoxDglFctGreek.MaxLength = 32767;
+            textBoxDglFctGreek.MaxLength = MVFormMain.Const_greekFormula_maxLength;
             
             // Name von Variable
             textBoxVariableXGreek.Height = 21;
@@ -609,9 +609,9 @@ else
                             //  bestehende Funktion mit gleichem Namen, aber bisher ohne Gleichungs-Funktion, ersetzen/löschen
                             localPlotList.Remove(modifiedPlotItem);
                         }
-                        else if (localPlotList.Count >= 300)
+                        else if (localPlotList.Count >= MVModel.Const_MaxPlots)
                         {
-                            MessageBox.Show("Die maximale Anzahl [" + 300.ToString() + "] von Plots ist bereits erreicht! " +
+                            MessageBox.Show("Die maximale Anzahl [" + MVModel.Const_MaxPlots.ToString() + "] von Plots ist bereits erreicht! " +
                                 "Die Differentialgleichung kann nicht in die Liste aufgenommen werden!", "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
                             // The add is refused whichever button the user presses.
                             return;

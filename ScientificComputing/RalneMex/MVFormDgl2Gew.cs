@@ -46,7 +46,7 @@ namespace RalneMex
             }
 
             textBoxDglFctGreek.setStyleToFormulaBox();
-            textBoxDglFctGreek.MaxLength = 32767;
+            textBoxDglFctGreek.MaxLength = MVFormMain.Const_greekFormula_maxLength;
             textBoxVariableXGreek.Height = 21;
             textBoxVariableXGreek.MaxLength = 16;
             textBoxFunctionYGreek.Height = 21;
@@ -368,9 +368,9 @@ namespace RalneMex
                     {
                         localPlotList.Remove(modifiedPlotItem);
                     }
-                    else if (localPlotList.Count >= 300)
+                    else if (localPlotList.Count >= MVModel.Const_MaxPlots)
                     {
-                        MessageBox.Show("Die maximale Anzahl [" + 300.ToString() + "] von Plots ist bereits erreicht! " +
+                        MessageBox.Show("Die maximale Anzahl [" + MVModel.Const_MaxPlots.ToString() + "] von Plots ist bereits erreicht! " +
                             "Die Differentialgleichung kann nicht in die Liste aufgenommen werden!", "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
                         return;
                     }

@@ -149,7 +149,7 @@ namespace RalneMex
             }
 
             textBoxGreekFct.setStyleToFormulaBox();
-            textBoxGreekFct.MaxLength = 32767;
+            textBoxGreekFct.MaxLength = MVFormMain.Const_greekFormula_maxLength;
 
             // Items are added in array order, so combo index i means mvFctTypeArray[i].
             for (int i = 0; i < mvFctTypeArray.Length; i++) comboBoxFctType.Items.Add(mvFctTypeArray[i]);

@@ -34,7 +34,7 @@ namespace RalneMex {
         {
             InitializeComponent();
             Icon = new System.Drawing.Icon(GetType(), "RalneMex_Icon18.ico");
-            comboBoxName.MaxLength = 48;
+            comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
 
             pOrgModel = pOM;
             pOrgPlotList = pOSPL;
@@ -65,7 +65,7 @@ namespace RalneMex {
             textBoxVariableXGreek.MaxLength = 16;
             textBoxVariableXGreek.textBox.TextChanged += textBoxXorYGreek_TextChanged;
             textBox_DglFctGreek.setStyleToFormulaBox();
-            textBox_DglFctGreek.MaxLength = 32767;
+            textBox_DglFctGreek.MaxLength = MVFormMain.Const_greekFormula_maxLength;
 
             checkedAddFctList = [];
             checkedGraphicsList = [pOrgModel.mvGraphics.name];
@@ -540,8 +540,8 @@ namespace RalneMex {
                             else {
                                 // The limit of 300 is checked only for genuinely new names,
                                 // because replacing an entry does not change the count.
-                                if (localPlotList.Count >= 300) {  // Test auf Maximal-Anzahl der Plots
-                                    MessageBox.Show("Die maximale Anzahl [" + 300.ToString() + "] von Plots ist bereits erreicht! Die Differentialgleichung kann nicht in die Liste aufgenommen werden!", "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
+                                if (localPlotList.Count >= MVModel.Const_MaxPlots) {  // Test auf Maximal-Anzahl der Plots
+                                    MessageBox.Show("Die maximale Anzahl [" + MVModel.Const_MaxPlots.ToString() + "] von Plots ist bereits erreicht! Die Differentialgleichung kann nicht in die Liste aufgenommen werden!", "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
                                     return;
                                 }
                             }

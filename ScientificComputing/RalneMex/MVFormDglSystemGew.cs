@@ -65,7 +65,7 @@ namespace RalneMex
             this.InitializeComponent();
             this.Icon = new Icon(this.GetType(), "RalneMex_Icon18.ico");
 
-            this.comboBoxName.MaxLength = 48;
+            this.comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
             this.pOrgModel = pOM;
             this.pOrgPlotList = pOSPL;
             this.pOrgScalarList = this.pOrgModel.mcScalarList;
@@ -315,7 +315,7 @@ namespace RalneMex
                 {
                     warningMessages += "- Die Ordnung der Dgl.-Funktion [" + sysFctName + "] [" + cellNValue + "] ist nicht lesbar! \t- ErrorCode [" + rCode.ToString() + "]\r\n";
                 }
-                else if (doubleN < 1.0 || doubleN > Const_MaxSingleDglOrderN)
+                else if (doubleN < Const_MinSingleDglOrderN || doubleN > Const_MaxSingleDglOrderN)
                 {
                     warningMessages += "- Die Ordnung der Dgl.-Funktion [" + sysFctName + "] ist nicht im gültigen Bereich [" + Const_MinSingleDglOrderN.ToString() + ", " + Const_MaxSingleDglOrderN.ToString() + "]!\r\n";
                 }
@@ -897,7 +897,7 @@ namespace RalneMex
                 {
                     rc_Str += "- Fehlende Anfangsbedingungen bei [" + sysFct.name + "]!\r\n";
                 }
-                if (sysFct.nth_order < 1 || sysFct.nth_order > Const_MaxSingleDglOrderN)
+                if (sysFct.nth_order < Const_MinSingleDglOrderN || sysFct.nth_order > Const_MaxSingleDglOrderN)
                 {
                     rc_Str += "- Die Ordnung n=[" + sysFct.nth_order.ToString() + "] der Dgl.-Funktion [" + sysFct.name + "] ist nicht im gültigen Bereich [" + Const_MinSingleDglOrderN.ToString() + ", " + Const_MaxSingleDglOrderN.ToString() + "]!\r\n";
                 }
@@ -1044,9 +1044,9 @@ namespace RalneMex
                         {
                             this.localPlotList.Remove(orgMVSPL);
                         }
-                        else if (this.localPlotList.Count >= 300)
+                        else if (this.localPlotList.Count >= MVModel.Const_MaxPlots)
                         {
-                            MessageBox.Show("Die maximale Anzahl [" + 300.ToString() + "] von Plots ist bereits erreicht! Die Differentialgleichung kann nicht in die Liste aufgenommen werden!", "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
+                            MessageBox.Show("Die maximale Anzahl [" + MVModel.Const_MaxPlots.ToString() + "] von Plots ist bereits erreicht! Die Differentialgleichung kann nicht in die Liste aufgenommen werden!", "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
                             return;
                         }
                         // A new system starts with no additional functions and only on the current

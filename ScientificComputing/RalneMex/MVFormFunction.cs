@@ -29,7 +29,7 @@ namespace RalneMex
             InitializeComponent();
             Icon = new Icon(GetType(), "RalneMex_Icon18.ico");
 
-            comboBoxName.MaxLength = 48;
+            comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
             
             pOrgModel = pOM;
             pOrgPlotList = pOSPL;
@@ -50,7 +50,7 @@ namespace RalneMex
                     localPlotList.Add(plot.getCopy());
 
             textBoxFctGreek.setStyleToFormulaBox();
-            textBoxFctGreek.MaxLength = 32767;
+            textBoxFctGreek.MaxLength = MVFormMain.Const_greekFormula_maxLength;
             textBoxVariableGreek.Height = 21;
             textBoxVariableGreek.MaxLength = 16;
 
@@ -316,9 +316,9 @@ namespace RalneMex
                         // checked only when the list would grow.
                         if (mvPlot != null)
                             localPlotList.Remove(mvPlot);
-                        else if (localPlotList.Count >= 300)
+                        else if (localPlotList.Count >= MVModel.Const_MaxPlots)
                         {
-                            MessageBox.Show("Die maximale Anzahl [" + 300.ToString() + "] von Plots ist bereits erreicht! " +
+                            MessageBox.Show("Die maximale Anzahl [" + MVModel.Const_MaxPlots.ToString() + "] von Plots ist bereits erreicht! " +
                                 "Die Funktion kann nicht in die Liste aufgenommen werden!", "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
                             return;
                         }

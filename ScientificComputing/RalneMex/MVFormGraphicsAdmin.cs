@@ -348,9 +348,9 @@ namespace RalneMex
       mvGrName = string.Empty;
 
       // At most 200 pages; returns false without a name.
-      if (localGraphicsList.Count >= 200)
+      if (localGraphicsList.Count >= MVModel.Const_MaxGraphics)
       {
-        MessageBox.Show("Die maximale Anzahl von [" + 200.ToString() + "] Grafikseiten ist bereits erreicht! "
+        MessageBox.Show("Die maximale Anzahl von [" + MVModel.Const_MaxGraphics.ToString() + "] Grafikseiten ist bereits erreicht! "
           + "Eine weitere kann nicht hinzugefügt werden!", "Hinweis", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
         return !bResult;

@@ -54,7 +54,7 @@ namespace RalneMex
     	{
             InitializeComponent();
             Icon = new Icon(GetType(), "RalneMex_Icon18.ico");
-            this.comboBoxName.MaxLength = 48;
+            this.comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
 
             pOrgModel = pOM;
             pOrgPlotList = pOrgModel.mvSinglePlotList;

@@ -20,7 +20,7 @@ public partial class MVFormLegendPlot : Form
     {
         this.InitializeComponent();
         base.Icon = new System.Drawing.Icon(base.GetType(), "RalneMex_Icon18.ico");
-        this.comboBoxName.MaxLength = 48;
+        this.comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
         this.pOrgModel = pOM;
         // The dialog edits exactly one plot, and any other array length is rejected.
         if (pOSP_Array == null || pOSP_Array.Length != 1)

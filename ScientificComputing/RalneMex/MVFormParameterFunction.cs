@@ -69,7 +69,7 @@ namespace RalneMex {
 
             base.Icon = new System.Drawing.Icon(base.GetType(), "RalneMex_Icon18.ico");
 
-            comboBoxName.MaxLength = 48;
+            comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
 
             this.pOrgModel = pOM;
             this.pOrgPlotList = pOSPL;
@@ -100,10 +100,10 @@ namespace RalneMex {
 
             //formula box...
             textBoxFctXtGreek.setStyleToFormulaBox();
-            textBoxFctXtGreek.MaxLength = 32767;
+            textBoxFctXtGreek.MaxLength = MVFormMain.Const_greekFormula_maxLength;
 
             textBoxFctYtGreek.setStyleToFormulaBox();
-            textBoxFctYtGreek.MaxLength = 32767;
+            textBoxFctYtGreek.MaxLength = MVFormMain.Const_greekFormula_maxLength;
 
             textBoxVariableGreek.Height = 21;
             // This overrides the designer's 32767 for the variable name.
@@ -419,8 +419,8 @@ namespace RalneMex {
                         if (findMvPlot != null) {
                             this.localPlotList.Remove(findMvPlot);
                         }
-                        else if (this.localPlotList.Count >= 300) {
-                            MessageBox.Show("Die maximale Anzahl [" + 300.ToString() + "] von Plots ist bereits erreicht! Die Parameterfunktion kann nicht in die Liste aufgenommen werden!", "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
+                        else if (this.localPlotList.Count >= MVModel.Const_MaxPlots) {
+                            MessageBox.Show("Die maximale Anzahl [" + MVModel.Const_MaxPlots.ToString() + "] von Plots ist bereits erreicht! Die Parameterfunktion kann nicht in die Liste aufgenommen werden!", "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
                             return;
                         }
 

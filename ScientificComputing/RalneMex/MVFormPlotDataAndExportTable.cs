@@ -90,7 +90,7 @@ namespace RalneMex
             this.InitializeComponent();
             base.Icon = new Icon(base.GetType(), "RalneMex_Icon18.ico");
 
-            this.comboBoxName.MaxLength = 48;
+            this.comboBoxName.MaxLength = MVFormMain.Const_ComboBoxName_MaxLength;
 
             this.pOrgModel = pOM;
             this.pOrgPlotList = pOSPL;

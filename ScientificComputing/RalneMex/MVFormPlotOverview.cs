@@ -1372,7 +1372,7 @@ namespace RalneMex
                                 }
                                 else
                                 {
-                                    if (localPlotList.Count >= 300)
+                                    if (localPlotList.Count >= MVModel.Const_MaxPlots)
                                     { 
                                         MessageBox.Show("Die maximale Anzahl [300] von Plots ist bereits erreicht! Die Funktion kann nicht in die Liste aufgenommen werden!",
                                                         "Hinweis", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
