@@ -156,7 +156,7 @@ namespace RalneMex
         {
             // save actual menu
 
-            string dataValue = dataGridView.CurrentRow?.Cells[0]?.Value as string ?? String.Empty;  // set to append by default
+            string dataValue = dataGridView.CurrentRow?.Cells[Const_ColumnScalarName]?.Value as string ?? String.Empty;  // set to append by default
             int rowIndex = dataGridView.CurrentRow?.Index ?? -1;                // and less than zero
 
             dataGridView.Rows.Clear();
@@ -171,7 +171,7 @@ namespace RalneMex
                 int index = dataGridView.Rows.Add(scalarInternalSystemArray[i].name, MVExpression.getValueString(scalarInternalSystemArray[i]));
                 if (string.Compare(scalarInternalSystemArray[i].name, dataValue) == 0)
                 {
-                    dataGridView.CurrentCell = dataGridView.Rows[index].Cells[0];
+                    dataGridView.CurrentCell = dataGridView.Rows[index].Cells[Const_ColumnScalarName];
                     isMenu = true;
                 }
                 // Read-only rows keep pi and e from being edited in place.
@@ -199,7 +199,7 @@ namespace RalneMex
                 int index = dataGridView.Rows.Add(it.name, MVExpression.getValueString(it));
                 if (string.Compare(it.name, dataValue) == 0)
                 {
-                    dataGridView.CurrentCell = dataGridView.Rows[index].Cells[0];
+                    dataGridView.CurrentCell = dataGridView.Rows[index].Cells[Const_ColumnScalarName];
                     isMenu = true;
                 }
             }   // foreach
@@ -207,7 +207,7 @@ namespace RalneMex
             // The previous selection is found by name first. If that name is gone, for example
             // after a rename, the same row position is selected, provided it still exists.
             if (!isMenu && rowIndex >= 0 && rowIndex < dataGridView.Rows.Count)                                          // if the menu is not found in updated list
-                dataGridView.CurrentCell = dataGridView.Rows[rowIndex].Cells[0];    // set by index to new row at same position
+                dataGridView.CurrentCell = dataGridView.Rows[rowIndex].Cells[Const_ColumnScalarName];    // set by index to new row at same position
 
         }
 
@@ -223,7 +223,7 @@ namespace RalneMex
             }
             else if (rowIndex < dataGridView.Rows.Count)                                                                // the list contains data
             {
-                itemToBeEdited = (dataGridView.Rows[rowIndex].Cells[0].Value) as string ?? string.Empty;
+                itemToBeEdited = (dataGridView.Rows[rowIndex].Cells[Const_ColumnScalarName].Value) as string ?? string.Empty;
             }
             else                                                                                                        // not found
             {
@@ -407,7 +407,7 @@ namespace RalneMex
                     return;
                 }
 
-                string scalarName = (String)dataGridView.Rows[e.RowIndex].Cells[0].Value;
+                string scalarName = (String)dataGridView.Rows[e.RowIndex].Cells[Const_ColumnScalarName].Value;
 
                 var it = localScalarList.Find(x => String.Compare(scalarName, x.name) == 0);
                 if (it == null)

@@ -132,7 +132,7 @@ namespace RalneMex
         {
             // zusammengefasst, weil es am Ende immer wieder benötigt wird
 
-            string prevName = (string)dataGridView.CurrentRow?.Cells[0]?.Value ?? string.Empty;
+            string prevName = (string)dataGridView.CurrentRow?.Cells[Const_ColumnScalarName]?.Value ?? string.Empty;
             int prevRowIndex = dataGridView.CurrentRow?.Index ?? Const_ColumnRowHeader;
             dataGridView.Rows.Clear();
             bool prevIsFound = false;

@@ -124,7 +124,7 @@ namespace RalneMex
           if (grNameToSelect?.Length > 0)
             if (string.Compare(pGr.name, grNameToSelect) == 0)
             {
-              dataGridViewGraphics.CurrentCell = dataGridViewGraphics.Rows[rowIndex].Cells[0];
+              dataGridViewGraphics.CurrentCell = dataGridViewGraphics.Rows[rowIndex].Cells[Const_ColumnGraphicName];
             }
       }
 
@@ -146,7 +146,7 @@ namespace RalneMex
     {
       try
       {
-        if (e.ColumnIndex == 0)
+        if (e.ColumnIndex == Const_ColumnGraphicName)
         {
           // A cleared cell yields an empty string, which then goes through preparation and
           // validation.
@@ -203,7 +203,7 @@ namespace RalneMex
         // into the page being left.
         getPlotData();
 
-        string mvGrName = dataGridViewGraphics.CurrentRow?.Cells[0].Value as string ?? string.Empty;
+        string mvGrName = dataGridViewGraphics.CurrentRow?.Cells[Const_ColumnGraphicName].Value as string ?? string.Empty;
 
         MVGraphics? mvGr = localGraphicsList.Find(x => string.Compare(x.name, mvGrName) == 0);
 
@@ -241,7 +241,7 @@ namespace RalneMex
         if (e.RowIndex < 0 || e.RowIndex >= dataGridViewGraphics.Rows.Count)
           return;
 
-        string graphicsName = dataGridViewGraphics.Rows[e.RowIndex].Cells[0].Value as string ?? string.Empty;
+        string graphicsName = dataGridViewGraphics.Rows[e.RowIndex].Cells[Const_ColumnGraphicName].Value as string ?? string.Empty;
 
         MVGraphics? selectedGraphics = localGraphicsList.Find(x => String.Compare(graphicsName, x.name) == 0);
 
@@ -278,7 +278,7 @@ namespace RalneMex
         if (e.RowIndex < 0 || e.RowIndex >= dataGridViewPlots.Rows.Count)
           return;
 
-        string plotName = dataGridViewPlots.Rows[e.RowIndex].Cells[1].Value as string ?? string.Empty;
+        string plotName = dataGridViewPlots.Rows[e.RowIndex].Cells[Const_ColumnPlotName].Value as string ?? string.Empty;
 
         MVSinglePlot? selectedPlot = pOrgModel.mvSinglePlotList.Find(x => String.Compare(plotName, x.name) == 0);
 
@@ -306,9 +306,9 @@ namespace RalneMex
     {
       foreach (DataGridViewRow rowPlot in dataGridViewPlots.Rows)
       {
-        string plotName = rowPlot.Cells[1].Value as string ?? string.Empty;
+        string plotName = rowPlot.Cells[Const_ColumnPlotName].Value as string ?? string.Empty;
 
-        rowPlot.Cells[0].Value = localCheckedPlotNamesList.Contains(plotName);
+        rowPlot.Cells[Const_ColumnCheckBox].Value = localCheckedPlotNamesList.Contains(plotName);
       }
     }
 
@@ -321,8 +321,8 @@ namespace RalneMex
       foreach (DataGridViewRow rowPlot in dataGridViewPlots.Rows)               // Schleife über alle Plots:
       {
         // The cast needs a bool value; both fill methods always store one.
-        bool bChecked = (bool)(rowPlot.Cells[0].Value);
-        string plotName = rowPlot.Cells[1].Value as string ?? string.Empty;
+        bool bChecked = (bool)(rowPlot.Cells[Const_ColumnCheckBox].Value);
+        string plotName = rowPlot.Cells[Const_ColumnPlotName].Value as string ?? string.Empty;
 
         List<string> plNameArr = localCheckedPlotNamesList;
 
@@ -425,7 +425,7 @@ namespace RalneMex
 
         dialogDataChanged = true;
 
-        dataGridViewGraphics.CurrentCell = dataGridViewGraphics.Rows[nextGrPageRow].Cells[0];
+        dataGridViewGraphics.CurrentCell = dataGridViewGraphics.Rows[nextGrPageRow].Cells[Const_ColumnGraphicName];
 
         dataGridViewGraphics_SelectionChanged(null, null);
 
@@ -479,7 +479,7 @@ namespace RalneMex
 
         dataGridViewGraphics.Rows.Insert(idxTarget, tmpMvGrPagePtr.name);
 
-        dataGridViewGraphics.CurrentCell = dataGridViewGraphics.Rows[idxTarget].Cells[0];
+        dataGridViewGraphics.CurrentCell = dataGridViewGraphics.Rows[idxTarget].Cells[Const_ColumnGraphicName];
 
         dataGridViewGraphics_SelectionChanged(null, null);
 

@@ -126,8 +126,8 @@ namespace RalneMex
             {
                 // Every row comes from fillData with a bool in column 0, so the cast holds as long
                 // as rows are only added there.
-                bool f = (bool)dgvr.Cells[0].Value;
-                string s = (string)dgvr.Cells[1].Value;
+                bool f = (bool)dgvr.Cells[Const_ColumnCheckBox].Value;
+                string s = (string)dgvr.Cells[Const_ColumnGraphicName].Value;
                 if (f) {
                     localCheckedGraphicsNamesList.Add(s);
                 }

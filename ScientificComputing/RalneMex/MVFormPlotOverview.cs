@@ -333,7 +333,7 @@ namespace RalneMex
             if (rowIndex < 0 || rowIndex >= dataGridViewPlots.Rows.Count)
                 return;
 
-            string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[0].Value;
+            string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[Const_ColumnPlotName].Value;
             MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
             // A grid row without a matching plot means grid and list are out of step. The action
             // is dropped after the message.
@@ -390,7 +390,7 @@ namespace RalneMex
 	            if (rowIndex < 0 || rowIndex >= dataGridViewPlots.Rows.Count)
 		            return;
 
-	            string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[0].Value;
+	            string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[Const_ColumnPlotName].Value;
 	            MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
 	            if (selectedMVSP == null)
 	            {
@@ -417,7 +417,7 @@ namespace RalneMex
 	        if (rowIndex < 0 || rowIndex >= dataGridViewPlots.Rows.Count)
 		        return;
 
-	        string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[0].Value;
+	        string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[Const_ColumnPlotName].Value;
 	        MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
 	        if (selectedMVSP == null)
 	        {
@@ -453,7 +453,7 @@ namespace RalneMex
 		        localPlotList.Insert(rowIndex + 1, newPlot);
 		        dialogDataChanged = true;
                 updateDataGridViewPlots();
-                dataGridViewPlots.CurrentCell = dataGridViewPlots.Rows[rowIndex + 1].Cells[0];
+                dataGridViewPlots.CurrentCell = dataGridViewPlots.Rows[rowIndex + 1].Cells[Const_ColumnPlotName];
 	        }
         }
         
@@ -462,7 +462,7 @@ namespace RalneMex
 	        if (rowIndex < 0 || rowIndex >= dataGridViewPlots.Rows.Count)
 		        return;
 
-	        string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[0].Value;
+	        string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[Const_ColumnPlotName].Value;
 	        MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
 	        if (selectedMVSP == null)
 	        {
@@ -484,7 +484,7 @@ namespace RalneMex
             if (rowIndex < 0 || rowIndex >= dataGridViewPlots.Rows.Count)
                 return;
 
-            string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[0].Value;
+            string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[Const_ColumnPlotName].Value;
             MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
             if (selectedMVSP == null)
             {
@@ -522,7 +522,7 @@ namespace RalneMex
             if (rowIndex < 0 || rowIndex >= dataGridViewPlots.Rows.Count)
                 return;
 
-            string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[0].Value;
+            string plotName = (string)dataGridViewPlots.Rows[rowIndex].Cells[Const_ColumnPlotName].Value;
             MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
             if (selectedMVSP == null)
             {
@@ -567,7 +567,7 @@ namespace RalneMex
                     return;
 
                 // Column 1 is the visibility checkbox.
-                if (e.ColumnIndex == 1)
+                if (e.ColumnIndex == Const_ColumnVisible)
                 {
                     // die Spalte "Visible" ist als editierbare CheckBox definiert;
                     // wird jedoch ein Doppelklick auf den Check-Button ausgeführt, dann kommt der Dialog coll!
@@ -586,11 +586,11 @@ namespace RalneMex
         {
 	        try
 	        {
-                if (e.ColumnIndex == 1)
+                if (e.ColumnIndex == Const_ColumnVisible)
                 { 
 	                // An unset checkbox value counts as not visible.
-	                bool visible = (bool)(dataGridViewPlots.Rows[e.RowIndex].Cells[1].Value ?? false);
-		            string plotName = (string)dataGridViewPlots.Rows[e.RowIndex].Cells[0].Value ?? string.Empty;
+	                bool visible = (bool)(dataGridViewPlots.Rows[e.RowIndex].Cells[Const_ColumnVisible].Value ?? false);
+		            string plotName = (string)dataGridViewPlots.Rows[e.RowIndex].Cells[Const_ColumnPlotName].Value ?? string.Empty;
 		            MVSinglePlot mVSP = localPlotList.Find(x =>string.Compare(plotName, x.name) == 0);
 		            if (mVSP == null)
 		                return;
@@ -726,7 +726,7 @@ namespace RalneMex
                 else
                     dataGridViewPlots.RowTemplate.DefaultCellStyle.BackColor = Color.White;
                 dataGridViewPlots.Rows.Insert(newRow, mvSP.name, mvSP.visible, mvSP.getPlotTypeInfoString(), getPlotFctStr(mvSP));   
-                dataGridViewPlots.CurrentCell = dataGridViewPlots.Rows[newRow].Cells[0];
+                dataGridViewPlots.CurrentCell = dataGridViewPlots.Rows[newRow].Cells[Const_ColumnPlotName];
                 dialogDataChanged = true;
 	        }
             catch (Exception ex)
@@ -771,8 +771,7 @@ namespace RalneMex
 
                 if (string.Compare(mvAddFct.name, selectedRowsAddFctName) == 0)
                 {
-                    // Const_ColumnPlotName and Const_ColumnAddFctName are both 0.
-                    dataGridViewAddFcts.CurrentCell = dataGridViewAddFcts.Rows[newRowIdx].Cells[Const_ColumnPlotName];
+                    dataGridViewAddFcts.CurrentCell = dataGridViewAddFcts.Rows[newRowIdx].Cells[Const_ColumnAddFctName];
                     newSelectionEstablished = true;
                 }
             }
@@ -781,7 +780,7 @@ namespace RalneMex
             if (!newSelectionEstablished)
                 if (selectedRowsIndex != -1 && selectedRowsIndex < dataGridViewAddFcts.Rows.Count)
                 {
-                    dataGridViewAddFcts.CurrentCell = dataGridViewAddFcts.Rows[selectedRowsIndex].Cells[Const_ColumnPlotName];
+                    dataGridViewAddFcts.CurrentCell = dataGridViewAddFcts.Rows[selectedRowsIndex].Cells[Const_ColumnAddFctName];
                 }
         }
 
@@ -805,7 +804,7 @@ namespace RalneMex
             {
                 if (!(dataGridViewPlots.SelectedRows?.Count > 0))
                     return;
-	            string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[0].Value;
+	            string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[Const_ColumnPlotName].Value;
                 // Mono raises this event from Rows.Add/Insert before the new row has its name; the
                 // callers run it again once the row is filled.
                 if (string.IsNullOrEmpty(plotName)) return;
@@ -835,7 +834,7 @@ namespace RalneMex
 
                 if (!(dataGridViewPlots.SelectedRows?.Count > 0))
                     return;
-                    string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[0].Value;
+                    string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[Const_ColumnPlotName].Value;
                 MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
                 if (selectedMVSP == null)
                 {
@@ -850,7 +849,7 @@ namespace RalneMex
                 string addFctName = string.Empty;
                 if (!(dataGridViewAddFcts.SelectedRows?.Count > 0))
                     return;
-                    addFctName = (string)dataGridViewAddFcts.SelectedRows[0].Cells[0].Value;
+                    addFctName = (string)dataGridViewAddFcts.SelectedRows[0].Cells[Const_ColumnAddFctName].Value;
                 if (string.IsNullOrEmpty(addFctName)) return;   // a row Mono has not filled yet
                 MVAddDglFct selectedMVSPAddFct = ((RalneMexGew)selectedMVSP).mvAddFctList.Find(x => string.Compare(addFctName, x.name) == 0);
                 if (selectedMVSPAddFct == null)
@@ -985,7 +984,7 @@ namespace RalneMex
 		        dialogDataChanged = true;
                 updateDataGridViewAddFcts(pt);
                 // Puts the cursor on the new copy, directly below its source.
-                dataGridViewAddFcts.CurrentCell = dataGridViewAddFcts.Rows[rowIndex + 1].Cells[0];
+                dataGridViewAddFcts.CurrentCell = dataGridViewAddFcts.Rows[rowIndex + 1].Cells[Const_ColumnAddFctName];
 	        }
         }
 
@@ -1051,7 +1050,7 @@ namespace RalneMex
 		        {
                     if (!((dataGridViewPlots.SelectedRows?.Count) > 0))
                         return;
-	                string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[0].Value;
+	                string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[Const_ColumnPlotName].Value;
 	                MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
 	                if (selectedMVSP == null)
 	                {
@@ -1074,7 +1073,7 @@ namespace RalneMex
 	                if (sender == contextMenuItemAddFctEdit || sender == dataGridViewAddFcts || sender == buttonAddFct)
 	                {
                         if ((dataGridViewAddFcts.SelectedRows?.Count) > 0)
-		                    addFctName = (string)dataGridViewAddFcts.SelectedRows[0].Cells[0].Value;
+		                    addFctName = (string)dataGridViewAddFcts.SelectedRows[0].Cells[Const_ColumnAddFctName].Value;
 		                MVAddDglFct mvAddFct = ((RalneMexGew)selectedMVSP).mvAddFctList.Find(x => string.Compare(addFctName, x.name) == 0);
 		                callAddFctsDefinitionsDialog((RalneMexGew)selectedMVSP, mvAddFct);
 	                }
@@ -1082,7 +1081,7 @@ namespace RalneMex
 	                {
                         if (!((dataGridViewAddFcts.SelectedRows?.Count) > 0))
                             return;
-		                addFctName = (string)dataGridViewAddFcts.SelectedRows[0].Cells[0].Value;
+		                addFctName = (string)dataGridViewAddFcts.SelectedRows[0].Cells[Const_ColumnAddFctName].Value;
 		                MVAddDglFct selectedMVSPAddFct = ((RalneMexGew)selectedMVSP).mvAddFctList.Find(x => string.Compare(addFctName, x.name) == 0);
 		                if (selectedMVSPAddFct == null)
 		                {
@@ -1147,7 +1146,7 @@ namespace RalneMex
                 dataGridViewAddFcts.Rows.RemoveAt(prevRow);    
                 dataGridViewAddFcts.Rows.Insert(newRow, mvAddDglFct.name, mvAddDglFct.visible, mvAddDglFct.getAddFctTypeInfoString(),
                                                         MVExpression.limitedOnEPSL(mvAddDglFct.mcFct?.fctStr, Const_MaxFctStringLength));      
-                dataGridViewAddFcts.CurrentCell = dataGridViewAddFcts.Rows[newRow].Cells[0];
+                dataGridViewAddFcts.CurrentCell = dataGridViewAddFcts.Rows[newRow].Cells[Const_ColumnAddFctName];
 
                 dialogDataChanged = true;
 	        }
@@ -1163,7 +1162,7 @@ namespace RalneMex
             {
                     // -1 is the row header (Const_ColumnRowHeader). Only a press there starts a
                     // drag, so clicks in cells still edit and select.
-                    if (e.ColumnIndex != -1) // die ganze Row muss zum Drag-markiert sein
+                    if (e.ColumnIndex != Const_ColumnRowHeader) // die ganze Row muss zum Drag-markiert sein
                         return;
 
                     // Right clicks are left alone so the context menu still opens.
@@ -1176,7 +1175,7 @@ namespace RalneMex
                     if (questionForCancellation())
                         return;
 
-                    string plotName = (string)dataGridViewPlots.Rows[e.RowIndex].Cells[0].Value;
+                    string plotName = (string)dataGridViewPlots.Rows[e.RowIndex].Cells[Const_ColumnPlotName].Value;
                     MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
                     if (selectedMVSP == null)
                     {
@@ -1201,7 +1200,7 @@ namespace RalneMex
         {
             try
             {
-                    if (e.ColumnIndex != -1) // die ganze Row muss zum Drag-markiert sein
+                    if (e.ColumnIndex != Const_ColumnRowHeader) // die ganze Row muss zum Drag-markiert sein
                         return;
 
                     if ( e.Button == System.Windows.Forms.MouseButtons.Right)
@@ -1216,7 +1215,7 @@ namespace RalneMex
 
                     if (!((dataGridViewPlots.SelectedRows?.Count) > 0))
                             return;
-                    string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[0].Value;
+                    string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[Const_ColumnPlotName].Value;
                 MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
                 if (selectedMVSP == null)
                 {
@@ -1233,7 +1232,7 @@ namespace RalneMex
                 }
 
                 string addFctName = string.Empty;
-                addFctName = (string)dataGridViewAddFcts.Rows[e.RowIndex].Cells[0].Value;
+                addFctName = (string)dataGridViewAddFcts.Rows[e.RowIndex].Cells[Const_ColumnAddFctName].Value;
                 MVAddDglFct selectedMVSPAddFct = ((RalneMexGew)selectedMVSP).mvAddFctList.Find(x => string.Compare(addFctName, x.name) == 0);
                 if (selectedMVSPAddFct == null)
                 {
@@ -1425,7 +1424,7 @@ namespace RalneMex
                             if (!(dataGridViewPlots.SelectedRows?.Count > 0))
                                 return;
 
-                            string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[0].Value;
+                            string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[Const_ColumnPlotName].Value;
                             selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
                             if (selectedMVSP == null)
                             {
@@ -1530,7 +1529,7 @@ namespace RalneMex
                 if (!(dataGridViewPlots.SelectedRows?.Count > 0))
                     return;
 
-                string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[0].Value;
+                string plotName = (string)dataGridViewPlots.SelectedRows[0].Cells[Const_ColumnPlotName].Value;
                 MVSinglePlot selectedMVSP = localPlotList.Find(x => string.Compare(plotName, x.name) == 0);
                 if (selectedMVSP == null)
                 {
