@@ -177,7 +177,7 @@ namespace MCAnalysis
 
         #region Sonstiges
 
-        public const double Const_zero_Tolerance_For_ValueUpdate = (double)0.0;
+        public const double Const_zero_Tolerance_For_ValueUpdate = 0.0;
 
         public static double deltaPrecision(double x1, double x2)
             {

@@ -469,7 +469,7 @@ namespace MCAnalysis
                     e.Handled = true;
                     return;
                 }
-                MainWindow.dragOver((Window)this, e);
+                MainWindow.dragOver(this, e);
             }
             catch (Exception exc)
             {

@@ -378,8 +378,7 @@ namespace MCAnalysis
                 MCMat.MCMatError rc = objPa.rc;
                 if (rc == MCMat.MCMatError.NONE)
                 {
-                    bool tmpB = MCVarious.validationCheck(localScalarList!, localMatList!, localFctList!, mcScalar_Len);
-                    if (tmpB == true)
+                    if (MCVarious.validationCheck(localScalarList!, localMatList!, localFctList!, mcScalar_Len))
                     {   // kein Dup.
                         // The combo box is rebuilt only when placing the scalar changed the matrix
                         // list.

@@ -167,7 +167,7 @@ namespace MCAnalysis
             this.labelViewResult.Visibility = Visibility.Hidden;
             this.textBoxIntegral.Text = string.Empty;
 
-            /* modi5: handover of scalars list, mat list and fct list */
+            /* handover of scalars list, mat list and fct list */
             this.mcExpressionEval = new MCExpressionEval(this.localScalarList, this.localMatList, this.localFctList);
         }
 
@@ -413,7 +413,7 @@ namespace MCAnalysis
             {
                 try
                 {
-                    value = mcExpressionEval.eval(strVal);      /* modi5: local eval is used */
+                    value = mcExpressionEval.eval(strVal);      /* local eval is used */
                     if (value.isRealScalar() == false)
                     {
                         errMsgStr += "- obere Grenze ist kein reeller Skalar.\r\n";
@@ -1096,7 +1096,7 @@ namespace MCAnalysis
                     int noOfRows = simpleMcSymTab.mcMat.is3dVector == true ? 3 : simpleMcSymTab.mcMat.rows;
                     MCExpressionPlausibility mcExpressionPlausibility = new MCExpressionPlausibility(this.mcExpressionEval, MCExpressionPlausibility.MCPlbPurpose.INTEGRATION);
 
-                    for (int i = 0; i < noOfRows; i++)    /* modi5: MCExpressionIntegration (und alle Integrations-Algorithmen) sind thread-sicher, da nur die globalen Symboltabellen darin durchsucht werden, beim Algorithmus selbst aber lokale Variablen verwendet werden! */
+                    for (int i = 0; i < noOfRows; i++)    /* MCExpressionIntegration (und alle Integrations-Algorithmen) sind thread-sicher, da nur die globalen Symboltabellen darin durchsucht werden, beim Algorithmus selbst aber lokale Variablen verwendet werden! */
                     {
                         // Each component string passes the plausibility check for INTEGRATION
                         // before it is integrated. Overwriting mcFct changes only the worker's

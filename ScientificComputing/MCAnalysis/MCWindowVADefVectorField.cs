@@ -150,7 +150,7 @@ namespace MCAnalysis
             if (pOrgVAList != null)
                 foreach (VAElement el in pOrgVAList)
                 {
-                    localVAList.Add((VAElement)el.getCopy());
+                    localVAList.Add(el.getCopy());
                 }
 
             // Single-field mode: the name combo holds only that field and cannot be edited, New
@@ -243,7 +243,7 @@ namespace MCAnalysis
             // Cartesian (shows v_kart). In every other case they keep what they showed before.
             MCOptions mcOption = MCOptions.getMainOptionElement();
             // Placeholder for the value column while a field is a draft or lacks the matrix.
-            string affentheater = "n.b.";
+            string notAvail = "n.b.";
 
             if (vaCoordSys != null)
             {
@@ -280,9 +280,9 @@ namespace MCAnalysis
 
                     // Draft fields are never evaluated by symbolicActionWorker, so only the
                     // placeholder is shown for them.
-                    label_vu_Value.Content = (cp.isDraft || cp.v_uvw == null) ? affentheater : cp.v_uvw.m[0, 0].getValueAsStringToShow();
-                    label_vv_Value.Content = (cp.isDraft || cp.v_uvw == null) ? affentheater : cp.v_uvw.m[1, 0].getValueAsStringToShow();
-                    label_vw_Value.Content = (cp.isDraft || cp.v_uvw == null) ? affentheater : cp.v_uvw.m[2, 0].getValueAsStringToShow();
+                    label_vu_Value.Content = (cp.isDraft || cp.v_uvw == null) ? notAvail : cp.v_uvw.m[0, 0].getValueAsStringToShow();
+                    label_vv_Value.Content = (cp.isDraft || cp.v_uvw == null) ? notAvail : cp.v_uvw.m[1, 0].getValueAsStringToShow();
+                    label_vw_Value.Content = (cp.isDraft || cp.v_uvw == null) ? notAvail : cp.v_uvw.m[2, 0].getValueAsStringToShow();
                     checkBoxDraft.IsChecked = cp.isDraft;
                 }
                 else
@@ -297,9 +297,9 @@ namespace MCAnalysis
                         textBox_vv.Text = cp.v_kart?.m[1, 0].getStringValue(MCOptions.MCPrecision.DISPLAY) ?? string.Empty;
                         textBox_vw.Text = cp.v_kart?.m[2, 0].getStringValue(MCOptions.MCPrecision.DISPLAY) ?? string.Empty;
 
-                        label_vu_Value.Content = (cp.isDraft || cp.v_kart == null) ? affentheater : cp.v_kart.m[0, 0].getValueAsStringToShow();
-                        label_vv_Value.Content = (cp.isDraft || cp.v_kart == null) ? affentheater : cp.v_kart.m[1, 0].getValueAsStringToShow();
-                        label_vw_Value.Content = (cp.isDraft || cp.v_kart == null) ? affentheater : cp.v_kart.m[2, 0].getValueAsStringToShow();
+                        label_vu_Value.Content = (cp.isDraft || cp.v_kart == null) ? notAvail : cp.v_kart.m[0, 0].getValueAsStringToShow();
+                        label_vv_Value.Content = (cp.isDraft || cp.v_kart == null) ? notAvail : cp.v_kart.m[1, 0].getValueAsStringToShow();
+                        label_vw_Value.Content = (cp.isDraft || cp.v_kart == null) ? notAvail : cp.v_kart.m[2, 0].getValueAsStringToShow();
                         checkBoxDraft.IsChecked = cp.isDraft;
 
                     }

@@ -756,7 +756,7 @@ namespace MCAnalysis
                 mcObj.excStr = exc.Message;
             }
             //
-            this.Dispatcher.Invoke(new showSymbolicActionWorkerResultDelegate(showSymbolicActionWorkerResult), new object[] { (Object)mcObj });
+            this.Dispatcher.Invoke(new showSymbolicActionWorkerResultDelegate(showSymbolicActionWorkerResult), new object[] { mcObj });
         }
 
         /// <summary>

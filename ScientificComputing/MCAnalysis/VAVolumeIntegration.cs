@@ -169,7 +169,7 @@ namespace MCAnalysis
           if (i == 0) mcIntPara[i].mcFct = new MCFct("IntegrationFct", funcStr);
           else mcIntPara[i].mcFct = new MCFct("IntegrationFct", mcExpressionSimplify.simplify(resultScalar.getStringValue()).simplified_Str);
 
-          tRCode = MCIntegration.doSymbolicIntegration(new MCExpressionIntegration((MCExpression)mcExpressionSimplify),
+          tRCode = MCIntegration.doSymbolicIntegration(new MCExpressionIntegration(mcExpressionSimplify),
                                                 mcIntPara[i], out MCIntegrationResult mcIntegrationResult);
 
           if (rcIntegration[0] == MCIntegration.MCIntegrationReturnCode.NO_ERROR
@@ -324,7 +324,7 @@ namespace MCAnalysis
               mcIntPara[i].mcFct = new MCFct("IntegrationFct",
                                         mcExpressionSimplify.simplify(resultMat.m[comp, 0].getStringValue()).simplified_Str);
 
-            tRCode = MCIntegration.doSymbolicIntegration(new MCExpressionIntegration((MCExpression)mcExpressionSimplify),
+            tRCode = MCIntegration.doSymbolicIntegration(new MCExpressionIntegration(mcExpressionSimplify),
                                                   mcIntPara[i], out MCIntegrationResult mcIntegrationResult);
 
             if (rcIntegration[comp] == MCIntegration.MCIntegrationReturnCode.NO_ERROR

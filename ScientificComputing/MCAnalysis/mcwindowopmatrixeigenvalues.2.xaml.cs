@@ -577,10 +577,10 @@ namespace MCAnalysis
                 MCMat.MCMatError rc = MCMat.MCMatError.UNDEF;
 
                 MCExpressionEval expEval = new MCExpressionEval(this.localScalarList, this.localMatList, this.localFctList);
-                MCSymTab exc1 = expEval.eval(mcMatA);
+                MCSymTab evaluated = expEval.eval(mcMatA);
                 // mcMatA is the instance found in localMatList, so its numeric values are
                 // overwritten in place with the evaluated result.
-                mcMatA.getNumericValuesFrom(exc1.mcMat);
+                mcMatA.getNumericValuesFrom(evaluated.mcMat);
 
                 // If the method index matches neither enum value, rc stays UNDEF and the run
                 // reports that the eigenvalues could not be computed.
@@ -830,8 +830,8 @@ namespace MCAnalysis
                 MCMat.MCMatError rc = MCMat.MCMatError.UNDEF;
 
                 MCExpressionEval expEval = new MCExpressionEval(this.localScalarList, this.localMatList, this.localFctList);
-                MCSymTab exc1 = expEval.eval(mcMatA);
-                mcMatA.getNumericValuesFrom(exc1.mcMat);
+                MCSymTab evaluated = expEval.eval(mcMatA);
+                mcMatA.getNumericValuesFrom(evaluated.mcMat);
 
                 // Without a target matrix nothing is computed, and rc stays UNDEF.
                 if (objPassed.mcMatEvectors != null)
