@@ -625,12 +625,10 @@ namespace MCAnalysis
             MCMat.MCMatError rc = MCMat.MCMatError.UNDEF;
             try
             {
-                // The local names do not follow the roles. mcMatABW is operand a, mcMatBW is the
-                // result container (mcMatAB), and mcMatW is operand b.
-                MCMat mcMatABW = objPassed.mcMatA_Passed;
-                MCMat mcMatBW = objPassed.mcMatAB;
-                MCMat mcMatW = objPassed.mcMatB;
-                MCScalar scalarW = objPassed.mcScalarB;
+                MCMat matA = objPassed.mcMatA_Passed;
+                MCMat matResult = objPassed.mcMatAB;
+                MCMat matB = objPassed.mcMatB;
+                MCScalar scalarB = objPassed.mcScalarB;
                 // A null simplifier means numeric evaluation. Symbolic mode passes a simplifier
                 // built over the dialog's local lists.
                 MCExpressionSimplify exprSimp = objPassed.symbolicChecked
@@ -641,43 +639,43 @@ namespace MCAnalysis
                     case ((int)MCVectorOpIndex.crossProduct):
                         // A missing operand or result holder is reported as ERROR_UNKNOWN_METHOD
                         // rather than as an exception.
-                        if (mcMatW != null && mcMatBW != null)
+                        if (matB != null && matResult != null)
                         {
-                            rc = MCMat.crossProduct3D(mcMatABW, mcMatW, mcMatBW, exprSimp, 0);
+                            rc = MCMat.crossProduct3D(matA, matB, matResult, exprSimp, 0);
                         }
                         else
                             rc = MCMat.MCMatError.ERROR_UNKNOWN_METHOD;
                         break;
                     case ((int)MCVectorOpIndex.dotProduct):
-                        if (mcMatW != null && objPassed.mcScalarAB != null)
+                        if (matB != null && objPassed.mcScalarAB != null)
                         {
                             // The result is passed by ref, so dotProduct3D may replace the scalar
                             // object. The field then holds whatever it returned.
-                            rc = MCMat.dotProduct3D(mcMatABW, mcMatW, ref objPassed.mcScalarAB, exprSimp, 0);
+                            rc = MCMat.dotProduct3D(matA, matB, ref objPassed.mcScalarAB, exprSimp, 0);
                         }
                         else
                             rc = MCMat.MCMatError.ERROR_UNKNOWN_METHOD;
                         break;
                     case ((int)MCVectorOpIndex.scalarMultiplication):
-                        if (scalarW != null && mcMatBW != null)
+                        if (scalarB != null && matResult != null)
                         {
-                            rc = MCMat.scalarProduct3D(mcMatABW, scalarW, mcMatBW, exprSimp, 0);
+                            rc = MCMat.scalarProduct3D(matA, scalarB, matResult, exprSimp, 0);
                         }
                         else
                             rc = MCMat.MCMatError.ERROR_UNKNOWN_METHOD;
                         break;
                     case ((int)MCVectorOpIndex.addition):
-                        if (mcMatW != null && mcMatBW != null)
+                        if (matB != null && matResult != null)
                         {
-                            rc = MCMat.add3D(mcMatABW, mcMatW, mcMatBW, exprSimp, 0);
+                            rc = MCMat.add3D(matA, matB, matResult, exprSimp, 0);
                         }
                         else
                             rc = MCMat.MCMatError.ERROR_UNKNOWN_METHOD;
                         break;
                     case ((int)MCVectorOpIndex.subtraction):
-                        if (mcMatW != null && mcMatBW != null)
+                        if (matB != null && matResult != null)
                         {
-                            rc = MCMat.minus3D(mcMatABW, mcMatW, mcMatBW, exprSimp, 0);
+                            rc = MCMat.minus3D(matA, matB, matResult, exprSimp, 0);
                         }
                         else
                             rc = MCMat.MCMatError.ERROR_UNKNOWN_METHOD;
@@ -697,11 +695,11 @@ namespace MCAnalysis
                             exprSimp, MCExpressionPlausibility.MCPlbPurpose.NOT_SPECIAL)
                             .checkPlausibility(objPassed.mcScalarAB.str_value);
                     }
-                    else if (mcMatBW != null)
+                    else if (matResult != null)
                     {
                         new MCExpressionPlausibility(
                             exprSimp, MCExpressionPlausibility.MCPlbPurpose.NOT_SPECIAL)
-                            .checkPlausibility(mcMatBW);
+                            .checkPlausibility(matResult);
                     }
                 }
                 // A generic text for any non-OK code. The catch block overwrites it with the
