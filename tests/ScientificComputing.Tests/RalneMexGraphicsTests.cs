@@ -620,7 +620,8 @@ namespace ScientificComputing.Tests
                 }));
                 int rows = 0;
                 List<string> messages = menu(main, "Definitionen/Plot-Übersicht...",
-                    on<MVFormPlotOverview>(f => click(f, "buttonAddFct")),
+                    // the user picks the ODE's row first (Mono does not always select a first row)
+                    on<MVFormPlotOverview>(f => { DataGridView plots = (DataGridView)field(f, "dataGridViewPlots"); plots.CurrentCell = plots.Rows[0].Cells[0]; click(f, "buttonAddFct"); }),
                     on<MVFormDglAddFcts>(f =>
                     {
                         click(f, "buttonComputeSolutions");
