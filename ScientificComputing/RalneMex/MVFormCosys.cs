@@ -330,12 +330,11 @@ namespace RalneMex
         {
             try
             {
-                MVFormPlotGraphics formPlotGraphics = new MVFormPlotGraphics(this.pOrgModel.mvGraphicsList, string.Empty, this.checkedGraphicsList)
+                using MVFormPlotGraphics formPlotGraphics = new MVFormPlotGraphics(this.pOrgModel.mvGraphicsList, string.Empty, this.checkedGraphicsList)
                 {
                     Text = "Auswahl der Grafikseiten",
                 };
                 formPlotGraphics.ShowDialog();
-                formPlotGraphics.Dispose();
 
             } // try buttonGraphics_Click
             catch (Exception exc)

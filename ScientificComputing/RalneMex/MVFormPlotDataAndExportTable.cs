@@ -396,7 +396,7 @@ namespace RalneMex
             // Current additional function name that shall be set active in dialog
             string addFctNameToShow = mvAddFct?.name ?? string.Empty;
 
-            MVFormDglAddFcts mvFormDglAddFcts = new MVFormDglAddFcts(this, this.pOrgModel, this.localPlotList, pt, addFctNameToShow);
+            using MVFormDglAddFcts mvFormDglAddFcts = new MVFormDglAddFcts(this, this.pOrgModel, this.localPlotList, pt, addFctNameToShow);
 
             // The sub-dialog edits localPlotList, so after OK the plot is looked up by name and
             // copied again.
@@ -410,7 +410,6 @@ namespace RalneMex
                 // update dataGridViewAddFcts only
                 this.updateDataGridViewAddFcts(this.currentPlot);
             }
-            mvFormDglAddFcts.Dispose();
         }
 
         // ----------------------------
