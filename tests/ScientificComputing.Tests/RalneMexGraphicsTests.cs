@@ -344,18 +344,22 @@ namespace ScientificComputing.Tests
             List<string> messages = new List<string>();
             int next = 0;
             Form pending = null;
+            List<Form> acted = new List<Form>();
             DateTime deadline = DateTime.Now.AddSeconds(60);
             using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 50 })
             {
                 timer.Tick += (s, e) =>
                 {
                     Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f != main && !f.InvokeRequired);
-                    if (top == null || top == pending) return;
+                    // a dialog that was closed but whose ShowDialog has not returned yet: the code
+                    // after it has still to run
+                    if (top == null || top == pending || acted.Any(f => f != top && f.Modal && !f.Visible && !f.IsDisposed)) return;
                     if (DateTime.Now > deadline) { messages.Add("timeout in " + top.Text); top.Close(); return; }
                     if (next < steps.Length && steps[next].match(top))
                     {
                         Step step = steps[next++];
                         pending = top;
+                        acted.Add(top);
                         top.BeginInvoke((Action)(() => { pending = null; step.act(top); }));
                     }
                     else if (top.GetType().Name == "MessageBoxForm")
@@ -364,6 +368,7 @@ namespace ScientificComputing.Tests
                         string text = (string)field(top, "msgbox_text");
                         if (!text.EndsWith("correct directory name.")) messages.Add(text);
                         pending = top;
+                        acted.Add(top);
                         top.BeginInvoke((Action)(() => { pending = null; top.Controls.OfType<Button>().Last().PerformClick(); }));
                     }
                 };
@@ -620,8 +625,7 @@ namespace ScientificComputing.Tests
                 }));
                 int rows = 0;
                 List<string> messages = menu(main, "Definitionen/Plot-Übersicht...",
-                    // the user picks the ODE's row first (Mono does not always select a first row)
-                    on<MVFormPlotOverview>(f => { DataGridView plots = (DataGridView)field(f, "dataGridViewPlots"); plots.CurrentCell = plots.Rows[0].Cells[0]; click(f, "buttonAddFct"); }),
+                    on<MVFormPlotOverview>(f => click(f, "buttonAddFct")),
                     on<MVFormDglAddFcts>(f =>
                     {
                         click(f, "buttonComputeSolutions");
