@@ -239,9 +239,6 @@ namespace RalneMex
                     // selected instead.
                     dataGridViewPlots.CurrentCell = dataGridViewPlots.Rows[selectedRowsIndex].Cells[Const_ColumnPlotName];
                 }
-            // Mono selects a row while Rows.Add has not yet filled its name, and setting the same
-            // cell again raises nothing: the selection's add functions are shown once more here.
-            dataGridViewPlots_SelectionChanged(null, null);
         }
 
 		/// <summary>
