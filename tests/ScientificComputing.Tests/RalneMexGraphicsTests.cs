@@ -351,10 +351,11 @@ namespace ScientificComputing.Tests
                 timer.Tick += (s, e) =>
                 {
                     Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f != main && !f.InvokeRequired);
+                    if (top == null || top == pending) return;
+                    if (DateTime.Now > deadline) { messages.Add("timeout in " + top.Text); top.Close(); return; }
                     // a dialog that was closed but whose ShowDialog has not returned yet: the code
                     // after it has still to run
-                    if (top == null || top == pending || acted.Any(f => f != top && f.Modal && !f.Visible && !f.IsDisposed)) return;
-                    if (DateTime.Now > deadline) { messages.Add("timeout in " + top.Text); top.Close(); return; }
+                    if (acted.Any(f => f != top && f.Modal && !f.Visible && !f.IsDisposed)) return;
                     if (next < steps.Length && steps[next].match(top))
                     {
                         Step step = steps[next++];
