@@ -197,14 +197,14 @@ public partial class MCWindowOpMatrixDet : Window, IComponentConnector
 
    /// <summary>
    /// Keeps the box and the method list in step. Checking it selects index 3 (symbolic), unchecking
-   /// it selects index 0. The loop with the method handler stops because setting an unchanged value
-   /// raises no further event.
+   /// it while symbolic is selected selects index 0. The loop with the method handler stops because
+   /// setting an unchanged value raises no further event.
    /// </summary>
    private void checkBoxSymbolic_Checked(object sender, RoutedEventArgs e)
    {
       if (checkBoxSymbolic.IsChecked == true)
          comboBoxDetMethod.SelectedIndex = 3;
-      else
+      else if (comboBoxDetMethod.SelectedIndex == 3)
          comboBoxDetMethod.SelectedIndex = 0;
    }
 

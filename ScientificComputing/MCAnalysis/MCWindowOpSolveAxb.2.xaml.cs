@@ -299,7 +299,7 @@ namespace MCAnalysis
         {
             if (checkBoxSymbolic.IsChecked == true)
                 comboBoxSolvingMethod.SelectedIndex = (int)MCMat.MCMatSolveAlg.SOLVE_TYPE_SYMBOLIC_DET;
-            else
+            else if (comboBoxSolvingMethod.SelectedIndex == (int)MCMat.MCMatSolveAlg.SOLVE_TYPE_SYMBOLIC_DET)
                 comboBoxSolvingMethod.SelectedIndex = (int)MCMat.MCMatSolveAlg.SOLVE_TYPE_GJP;
         }
 

@@ -87,6 +87,7 @@ namespace MCAnalysis
                     this.Title = "Datenreihe des Newton-Verfahrens:";
                     break;
                 case MCZeroDetection.MCDetectionMethod.BAIRSTOW:
+                case MCZeroDetection.MCDetectionMethod.BAIRSTOW_ALL:
                     this.Title = "Datenreihe des Bairstow-Verfahrens:";
                     break;
                 default:
@@ -134,7 +135,7 @@ namespace MCAnalysis
                 MCOptions mcOpt = MCOptions.getMainOptionElement();
 
 
-                if (mcMethod == MCZeroDetection.MCDetectionMethod.BAIRSTOW)
+                if (mcMethod == MCZeroDetection.MCDetectionMethod.BAIRSTOW || mcMethod == MCZeroDetection.MCDetectionMethod.BAIRSTOW_ALL)
                 {
                     col[0] = mcTable.Columns.Add("p", typeof(String));
                     col[1] = mcTable.Columns.Add("q", typeof(String));

@@ -245,7 +245,8 @@ namespace RalneMex
       try
       {
         string szPlotName = MVExpression.getPreparedPlotNameString(comboBoxName.Text);
-        // Whatever checkedGraphicsList holds when Add is pressed is what gets stored.
+        // For an existing dataset, whatever checkedGraphicsList holds when Add is pressed is what
+        // gets stored. A new dataset starts on the current page only, as new plots do in the other forms.
         using (MVFormPlotGraphics dlg = new MVFormPlotGraphics(pOrgModel.mvGraphicsList, szPlotName, checkedGraphicsList))
           dlg.ShowDialog();
       }
